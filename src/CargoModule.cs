@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Stat-only module with no behavior of its own.
+/// </summary>
+public class CargoModule : StatModule {
+}

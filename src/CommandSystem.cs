@@ -1,0 +1,5 @@
+/// <summary>
+/// No behaviour beyond the base system.
+/// </summary>
+public class CommandSystem : ShipSystem<CommandModule> {
+}

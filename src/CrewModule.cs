@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CrewModule : StatModule {
+    /// <summary>
+    /// Occupies two slots.
+    /// </summary>
+    public override int Size
+    {
+        get { return 2; }
+    }
+}

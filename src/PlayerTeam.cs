@@ -1,0 +1,7 @@
+/// <summary>
+/// Marker subclass of Team with no added behaviour.
+/// </summary>
+public class PlayerTeam : Team
+{
+
+}

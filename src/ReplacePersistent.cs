@@ -1,0 +1,27 @@
+using UnityEngine;
+
+/// <summary>
+/// Swaps an object for a new prefab spawn with the same id, sector and position.
+/// </summary>
+public class ReplacePersistent : MissionNode 
+{
+    public string persistentId;
+    public PersistentObject replacement;
+
+    public override void UpdateNode()
+    {
+        base.UpdateNode();
+        PersistentObject original = GameWorld.GetPersistent(persistentId);
+        if (original != null)
+        {
+            Transform parent = original.transform.parent;
+            // Deactivated first so it vanishes this frame; Destroy removes only the component.
+            original.gameObject.SetActive(false);
+            Destroy(original);
+
+            PersistentObject replaced = GameWorld.SpawnPersistent(replacement.name, original.Sector, original.persistentId);
+            replaced.transform.position = original.transform.position;
+            MoveNext();
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class SpawnEncounter : MissionNode
+{
+    public Encounter encounter;
+    public string targetId;
+
+    public override void UpdateNode()
+    {
+        base.UpdateNode();
+
+        // The node waits here until the target persistent exists, and then spawns the encounter in
+        // that object's sector.
+        PersistentObject obj = GameWorld.GetPersistent(targetId);
+
+        if (obj != null)
+        {
+            encounter.SpawnEncounter(obj.Sector, obj);
+            MoveNext();
+        }
+    }
+}

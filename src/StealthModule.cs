@@ -1,0 +1,7 @@
+/// <summary>
+/// Behaviour comes from ShipModule defaults.
+/// </summary>
+public class StealthModule : ShipModule
+{
+	
+}

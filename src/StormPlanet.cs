@@ -1,0 +1,29 @@
+using UnityEngine;
+using System;
+
+public class StormPlanet : Planet
+{
+    public Gradient specColor;
+    public Gradient lightningColor;
+
+    public Gradient lowTint;
+    public Gradient hightTint;
+
+    private Material localPlanetMaterial;
+
+    public override void GenerateFromSeed(int seed)
+    {
+        Renderer planetRenderer = visual.GetComponent<Renderer>();
+
+        localPlanetMaterial = new Material(planetRenderer.sharedMaterial);
+        System.Random random = new System.Random(seed);
+
+        var c = specColor.Evaluate((float)random.NextDouble());
+        localPlanetMaterial.SetColor("_SpecColor", c);
+
+        var l = lightningColor.Evaluate((float)random.NextDouble());
+        localPlanetMaterial.SetColor("_LightningColor", l);
+
+        planetRenderer.sharedMaterial = localPlanetMaterial;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds no members; all behaviour comes from DiamondSquarePlanet.
+/// </summary>
+public class TerrestrialPlanet : DiamondSquarePlanet
+{
+
+}

@@ -21,7 +21,7 @@ public class ActivateMissions : MissionNode
         base.UpdateNode();
         foreach (MissionGraph mission in missions)
         {
-            if (mission != null && mission.CurrentState == MissionGraph.State.INITIAL)
+            if (mission != null && mission.CurrentState == MissionGraph.State.UNSTARTED)
             {
                 // Run in parallel.
                 mission.Activate();

@@ -25,7 +25,7 @@ public class ActivateRandomMission : MissionNode
         UniverseGenerator.Shuffle(futures, random);
         foreach (var future in futures)
         {
-            if (future.CurrentState == MissionGraph.State.INITIAL)
+            if (future.CurrentState == MissionGraph.State.UNSTARTED)
             {
                 UnityEngine.Debug.Log($"Activating {future}");
                 future.Activate();

@@ -1,4 +1,3 @@
-using StarcomUtil;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

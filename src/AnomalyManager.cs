@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Starcom.Background;
 using UnityEngine.UI;
 using PixelCrushers.DialogueSystem;
 using System;

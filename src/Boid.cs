@@ -1,4 +1,3 @@
-using Belmenix;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Kite;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

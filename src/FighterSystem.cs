@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using StarcomUtil;
 
 /// <summary>
 /// Tracks fighter modules with ready waves and launches them in turn.

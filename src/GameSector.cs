@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Timeline;
 
 /// <summary>
 /// Scene object for one sector; its children are the sector's persistent objects, saved and

@@ -129,7 +129,7 @@ public class InputController : MonoBehaviour
 			Cursor.visible = false;
 		}
 		
-		if(GameManager.Context == GameManager.GameContext.MENU || GameManager.Context == GameManager.GameContext.START_MENU)
+		if(GameManager.Context == GameManager.GameContext.START_MENU)
 		{
 			return;
 		}
@@ -540,7 +540,7 @@ public class InputController : MonoBehaviour
 		{
 			if(Manager<GameUIManager>.Instance.taskbar.HasSelectFocus)
 			{
-				Manager<GameUIManager>.Instance.taskbar.ActiveButton.clickAction();
+				Manager<GameUIManager>.Instance.taskbar.ActiveButton.clickAction.Invoke();
 			}
 			else if(Player.Interactable != null)
 			{

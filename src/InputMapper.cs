@@ -110,7 +110,7 @@ public class InputMapper : Manager<InputMapper>
         var entry = GetMapping(action);
         if (entry == null) return "UNKNOWN ACTION";
 
-        if (InputController.InputType == InputType.KeyboardMouse)
+        if (InputController.InputType == InputController.InputDevice.MouseKeyboard)
         {
             if (entry.key1 != KeyCode.None) return KeyName(entry.key1);
             if (entry.key2 != KeyCode.None) return KeyName(entry.key2);

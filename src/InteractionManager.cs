@@ -462,9 +462,9 @@ public class InteractionManager : Manager<InteractionManager>, ISaveable<List<In
             return;
         }
 
-        // Only a mission still in NONE can be activated. Active or finished missions are left as
+        // Only a mission still in UNSTARTED can be activated. Active or finished missions are left as
         // they are.
-        if(mission.CurrentState == MissionGraph.State.NONE)
+        if(mission.CurrentState == MissionGraph.State.UNSTARTED)
         {
             mission.Activate();
         }

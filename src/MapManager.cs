@@ -248,7 +248,7 @@ public class MapManager : Manager<MapManager>, IInputCatcher {
             if (MetaUIManager.CurrentModalDialogue != null) {
                 return;
             }
-            if (InputController.InputType == InputController.InputTypes.MOUSE_KEYBOARD && Input.GetMouseButtonDown(1)) {
+            if (InputController.InputType == InputController.InputDevice.MouseKeyboard && Input.GetMouseButtonDown(1)) {
                 if (Hovered != null) {
                     Manager<GameUIManager>.Instance.playerNotePanel.Open();
                     Manager<GameUIManager>.Instance.playerNotePanel.LogItem = Hovered.LogItem;

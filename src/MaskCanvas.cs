@@ -1,5 +1,4 @@
 using UnityEngine;
-using DuloGames.UI;
 using UnityEngine.UI;
 
 public class MaskCanvas : MonoBehaviour

@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
-using sm = StarcomUtil.StringManipulation;
-using DuloGames.UI;
 using UnityEngine.UI;
 using UnityEngine.Events;
 

@@ -1,5 +1,4 @@
 using PixelCrushers.DialogueSystem;
-using StarcomUtil;
 using System;
 using System.Collections;
 using System.Collections.Generic;

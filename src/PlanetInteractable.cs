@@ -142,7 +142,7 @@ public class PlanetInteractable : Interactable
             }
 
             // A secret anomaly can only be surveyed once the player knows the secret.
-            if(anomaly.secretLocation != Secret.NONE)
+            if(anomaly.secretLocation != Lore.NONE)
             {
                 if(!LoreManager.PlayerKnows(anomaly.secretLocation))
                 {
@@ -191,7 +191,7 @@ public class PlanetInteractable : Interactable
             if(!anomaly.surfaceEncounter)
                 return false;
 
-            if(anomaly.secretLocation != Secret.NONE)
+            if(anomaly.secretLocation != Lore.NONE)
             {
                 if(!LoreManager.PlayerKnows(anomaly.secretLocation))
                 {
@@ -213,7 +213,7 @@ public class PlanetInteractable : Interactable
                 return false;
             }
 
-            if(anomaly.secretLocation == Secret.NONE)
+            if(anomaly.secretLocation == Lore.NONE)
             {
                 return false;
             }
@@ -319,7 +319,7 @@ public class PlanetInteractable : Interactable
             {
                 // The sound plays only when the anomaly can be seen, but the state becomes
                 // UNSURVEYED either way.
-                if(anomaly.secretLocation == Secret.NONE ||
+                if(anomaly.secretLocation == Lore.NONE ||
                     LoreManager.PlayerKnows(anomaly.secretLocation))
                 {
                     SoundManager.PlayUI(UISound.ANOMALY_DETECTED);
@@ -403,7 +403,7 @@ public class PlanetInteractable : Interactable
             if(_surveying)
             {
                 // Survey in progress
-                if(anomaly.secretLocation != Secret.NONE)
+                if(anomaly.secretLocation != Lore.NONE)
                 {
                     SetInteraction(
                         "PLANET_ANOMALY_SECRET", 
@@ -461,7 +461,7 @@ public class PlanetInteractable : Interactable
 
                         // The secret prompt shows only when AnomalyVisible passed, which means the
                         // player already knows the secret.
-                        if(anomaly.secretLocation == Secret.NONE)
+                        if(anomaly.secretLocation == Lore.NONE)
                         {
                             SetInteraction(
                                 "PLANET_ANOMALY_DETECTED",

@@ -1,4 +1,3 @@
-using Belmenix;
 using Sirenix.OdinInspector;
 using UnityEngine;
 

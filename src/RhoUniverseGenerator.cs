@@ -172,11 +172,11 @@ public class RhoUniverseGenerator : UniverseGenerator
     {
         // Pick a planet to be near
         List<PlanetData> planetData = new List<PlanetData>();
-        foreach (var persistent in sector.persistents)
+        foreach (var sectorPersistent in sector.persistents)
         {
-            if (persistent is PlanetData)
+            if (sectorPersistent is PlanetData)
             {
-                planetData.Add(persistent as PlanetData);
+                planetData.Add(sectorPersistent as PlanetData);
             }
         }
 

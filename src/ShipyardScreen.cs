@@ -251,7 +251,7 @@ public class ShipyardScreen : StationScreen {
         if(MetaUIManager.CurrentModalDialogue != Manager<GameUIManager>.Instance.stationScreen.ModalDialogue) {
             return;
         }
-        if (InputController.InputType == InputController.InputDevice.MouseAndKeyboard) {
+        if (InputController.InputType == InputController.InputDevice.MouseKeyboard) {
             ShipGridCell targetCell = null;
             // When several colliders are hit, the last one in MouseTargets wins, even if it has no
             // ShipGridCell, in which case the cursor clears.

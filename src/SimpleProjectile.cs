@@ -1,5 +1,4 @@
 using UnityEngine;
-using Belmenix;
 
 // Bullet with fading
 public class SimpleProjectile : Projectile {

@@ -1,5 +1,4 @@
 using System;
-using Kite;
 using PixelCrushers.DialogueSystem;
 using TMPro;
 using UnityEngine;

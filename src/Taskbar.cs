@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DuloGames.UI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,0 +1,7 @@
+// Stand-in for Unity's UnityEngine.Events.UnityAction delegates: the callbacks that UnityEvents call.
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+}

@@ -1,0 +1,15 @@
+// Stand-in for Unity's UnityEngine.WaitWhile: a coroutine waits while the predicate is true.
+using System;
+
+namespace UnityEngine
+{
+    public sealed class WaitWhile : YieldInstruction
+    {
+        internal readonly Func<bool> predicate;
+
+        public WaitWhile(Func<bool> predicate)
+        {
+            this.predicate = predicate;
+        }
+    }
+}

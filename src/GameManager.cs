@@ -370,7 +370,7 @@ public class GameManager : Manager<GameManager>, ISaveable<GameData> {
             Time.timeScale = Mathf.Lerp(Time.timeScale, unpausedTimeScale, 0.1f);
             // Game time uses scaled delta time and only advances while unpaused; it includes the
             // easing-in period.
-            if (_transition is WarpTransition) {
+            if (_transition is GatewayTransition) {
                 _gameTime += Time.deltaTime * WARP_TIME_SCALE;
             } else {
                 _gameTime += Time.deltaTime;

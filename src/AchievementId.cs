@@ -1,0 +1,8 @@
+/// <summary>
+/// Platform achievements. Ids come from mission nodes (AchievementUnlocked) and from Lua by name
+/// (parsed with Enum.Parse), so the member names are the ids the content uses. No achievement is
+/// named in code; content adds its members here with explicit numbers.
+/// </summary>
+public enum AchievementId
+{
+}

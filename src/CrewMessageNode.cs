@@ -52,9 +52,10 @@ public class CrewMessageNode : MissionNode
 			if (InputController.InputType == InputController.InputDevice.Gamepad && !string.IsNullOrEmpty(controllerExtra)) {
 				Manager<MetaUIManager>.Instance.controllerHelp.SetHelp( controllerExtra );
 			}
-            GameUIManager.CrewMessage = Manager<LocalizationManager>.Instance.missionLocalization.LocalizedMessage(message);
+            CrewMessage localized = Manager<LocalizationManager>.Instance.missionLocalization.LocalizedMessage(message);
+            GameUIManager.CrewMessage = localized;
             // Records the message so ClearMissionCrewMessage clears only this one.
-            Mission.LastCrewMessage = message;
+            Mission.LastCrewMessage = localized;
             MoveNext();
         }
     }

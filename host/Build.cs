@@ -361,7 +361,7 @@ namespace Host
 			{
 				foreach (FieldInfo field in t.GetFields(Fields | BindingFlags.DeclaredOnly))
 				{
-					if (field.IsInitOnly || (field.Attributes & FieldAttributes.NotSerialized) != 0 || typeof(Delegate).IsAssignableFrom(field.FieldType))
+					if (field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(field.FieldType))
 					{
 						continue;
 					}
@@ -381,7 +381,7 @@ namespace Host
 
 		private static bool IsSerializableClass(Type type)
 		{
-			return type.IsClass && (type.Attributes & TypeAttributes.Serializable) != 0 && IsGameType(type) && !typeof(UnityEngine.Object).IsAssignableFrom(type);
+			return type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && IsGameType(type) && !typeof(UnityEngine.Object).IsAssignableFrom(type);
 		}
 	}
 }

@@ -10,7 +10,7 @@ namespace Host
 	/// sector (procedural neighbours come from it), the teams and the technologies. Art is blank.
 	/// Build again after EngineLoop.Reset (assets are destroyed with everything else).
 	/// </summary>
-	public static class Content
+	public static partial class Content
 	{
 		public const string UNIVERSE = "main";
 		public const string STATION_ID = "KITE_STATION";

@@ -10,7 +10,7 @@ namespace Host
 	/// player with its cameras, the map, the ship builder's grid, and the UI with the panels that
 	/// GameUIManager holds. The game itself begins when MetaManager hears the scene is ready.
 	/// </summary>
-	public static class GameScene
+	public static partial class GameScene
 	{
 		public static void Build()
 		{

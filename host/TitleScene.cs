@@ -11,7 +11,7 @@ namespace Host
 	/// Builds the title scene as the editor laid it out. The meta objects (managers that live across
 	/// scenes) are built the first time only; MetaManager keeps them when other scenes load.
 	/// </summary>
-	public static class TitleScene
+	public static partial class TitleScene
 	{
 		public const string GameVersion = "1.0.0";
 

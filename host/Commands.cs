@@ -12,8 +12,8 @@ namespace Host
 {
 	/// <summary>
 	/// Runs the host's commands against the running game:
-	/// <c>frames N</c>, <c>key KEY [N]</c>, <c>mouse X Y</c>, <c>button B [N]</c>,
-	/// <c>send OBJECT METHOD [ARG]</c>, <c>set OBJECT VALUE</c>, <c>screen</c>, <c>quit</c>.
+	/// <c>frames N</c>, <c>key KEY[+KEY...] [N]</c>, <c>mouse X Y</c>, <c>button B [N]</c>,
+	/// <c>send OBJECT METHOD [ARG]</c>, <c>set OBJECT VALUE</c>, <c>click BUTTON</c>, <c>screen</c>, <c>lua CODE</c>, <c>quit</c>.
 	/// </summary>
 	public class Commands
 	{
@@ -47,7 +47,8 @@ namespace Host
 						Frames(Count(words, 1, 1));
 						break;
 					case "key":
-						Hold((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true), Count(words, 2, 1));
+						// Keys held together are joined by '+', e.g. LeftAlt+Mouse1.
+						Hold(Array.ConvertAll(words[1].Split('+'), k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)), Count(words, 2, 1));
 						break;
 					case "mouse":
 						Input.mousePosition = new Vector3(Number(words[1]), Number(words[2]), 0f);
@@ -63,6 +64,13 @@ namespace Host
 						break;
 					case "screen":
 						Screen();
+						break;
+					case "click":
+						Click(Rest(line, 1));
+						break;
+					case "lua":
+						// Lua as the dialogue system's Lua console runs it (the game's registered functions).
+						PixelCrushers.DialogueSystem.Lua.Run(Rest(line, 1));
 						break;
 					case "quit":
 						Done = true;
@@ -100,9 +108,17 @@ namespace Host
 		/// </summary>
 		public void Hold(KeyCode key, int frames)
 		{
-			Input.SetKey(key, true);
+			Hold(new[] { key }, frames);
+		}
+
+		/// <summary>
+		/// Holds the keys down together for n frames, then lets them go.
+		/// </summary>
+		public void Hold(KeyCode[] keys, int frames)
+		{
+			Array.ForEach(keys, key => Input.SetKey(key, true));
 			Frames(frames);
-			Input.SetKey(key, false);
+			Array.ForEach(keys, key => Input.SetKey(key, false));
 		}
 
 		/// <summary>
@@ -125,6 +141,34 @@ namespace Host
 				argument = holder == null ? null : holder.GetComponent(parameter);
 			}
 			target.SendMessage(method, argument);
+		}
+
+		/// <summary>
+		/// Clicks a button as a player does: the first active Button, in hierarchy order, on an object of
+		/// that name, else the first whose label (a text widget on it or under it) reads that text. A button
+		/// that is not interactable (itself or through a CanvasGroup above it) is not clicked.
+		/// </summary>
+		public void Click(string text)
+		{
+			var buttons = new System.Collections.Generic.List<Button>();
+			foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())
+			{
+				buttons.AddRange(root.GetComponentsInChildren<Button>());
+			}
+			Button button = buttons.Find(b => b.name == text)
+				?? buttons.Find(b => Array.Exists(b.GetComponentsInChildren<TMP_Text>(), label => label.text == text));
+			if (button == null)
+			{
+				_output.WriteLine("No active button " + text);
+			}
+			else if (!button.IsInteractable())
+			{
+				_output.WriteLine("Button " + text + " is not interactable");
+			}
+			else
+			{
+				button.onClick.Invoke();
+			}
 		}
 
 		/// <summary>

@@ -52,6 +52,7 @@ namespace Host
 
 		public static void Build()
 		{
+			StartConversations();
 			AudioSourcePrefab = Host.Build.Prefab("Audio Source").AddComponent<AudioSource>();
 			Technologies = new List<Technology>
 			{
@@ -97,6 +98,12 @@ namespace Host
 			TeamPrefab = Host.Build.Prefab("Team").AddComponent<Team>();
 			TeamPrefab.turretProjectiles = new List<Projectile> { Plasma };
 			Host.Build.Finish(TeamPrefab.gameObject, false);
+			BuildExploration();
+			Combat();
+			Story();
+			Flight();
+			Aliens();
+			StationAssets();
 		}
 
 		/// <summary>

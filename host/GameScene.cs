@@ -86,7 +86,12 @@ namespace Host
 			map.coordinateCamera = cameras.mapCamera;
 
 			BuildUI(root, cameras);
+			Story(root, map);
+			Flight(root, map, teams);
 			Host.Build.Child<DevUtil>(root, "DevUtil");
+			BuildCombat(root);
+			Aliens(root);
+			BuildStation(root);
 
 			Host.Build.Finish(root);
 		}
@@ -118,6 +123,7 @@ namespace Host
 			ui.dialoguePanel.uiControls = Controls(ui.dialoguePanel.gameObject);
 			ui.surveyPanel = TitleScene.Modal<SurveyPanel>(go, "SurveyPanel", false);
 			ui.surveyPanel.uiControls = Controls(ui.surveyPanel.gameObject);
+			Exploration(root, ui);
 			ui.menuPanel = TitleScene.Modal<MenuPanel>(go, "MenuPanel", true);
 			GameObject menu = ui.menuPanel.GetComponent<ModalDialogue>().canvasGroup.gameObject;
 			Host.Build.Button(menu, "ResumeButton", null, "Resume", ui.menuPanel.Close);

@@ -54,6 +54,7 @@ namespace Host
 			{
 				new Locale { displayName = "English", code = "en-us", experimental = false },
 			};
+			AddLocales(localization.locales);
 			localization.localizationDir = Application.dataPath + "/StreamingAssets/Localization";
 			localization.translationsUrl = Startup.Server.TranslationsUrl;
 			localization.suggestionUrl = Startup.Server.SuggestionUrl;
@@ -85,6 +86,8 @@ namespace Host
 			assets.allShipModules = new List<ShipModule>(Content.Modules);
 			assets.allSectors = new List<GameSector>(Content.Sectors);
 			assets.allPersistents = new List<PersistentObject>(Content.Persistents);
+			Content.ExplorationAssets(assets, localization);
+			localization.dialogueLocalization.database = Content.Conversations;
 
 			// The new game's creator and its generators.
 			GameObject creatorObject = Host.Build.Child(meta, "GameCreator");
@@ -105,6 +108,8 @@ namespace Host
 			metaManager.gameVersion = GameVersion;
 			metaManager.gameCreator = creator;
 			metaManager.maskCanvas = Host.Build.Child<MaskCanvas>(meta, "MaskCanvas");
+			Story(assets, metaManager);
+			Content.FlightAssets(assets);
 
 			// The dialogues the meta UI shows anywhere.
 			GameObject ui = Host.Build.Child(meta, "MetaUI");
@@ -158,6 +163,7 @@ namespace Host
 			mainMenu.languageDropdown.onValueChanged.AddListener(value => mainMenu.LanguageChanged(mainMenu.languageDropdown));
 			mainMenu.newsText = Host.Build.Text(mainPanel, "News", "No news from headquarters.");
 			Labels(mainLabels);
+			LayOutMainMenu(mainPanel);
 
 			screen.newGameMenu = BuildNewGameMenu(root);
 			screen.loadMenu = BuildLoadMenu(root);
@@ -227,6 +233,7 @@ namespace Host
 			row.GetComponent<Button>().onClick.AddListener(row.OnClick);
 			row.background = Host.Build.Child<Image>(row.gameObject, "Selected");
 			row.background.gameObject.SetActive(false);
+			CompleteLoadMenu(row);
 
 			menu.loadButton = Host.Build.Button(content, "LoadButton", "LOAD", "Load", menu.LoadGame).Button;
 			Host.Build.Button(content, "DeleteButton", "DELETE", "Delete", menu.DeleteSelected);
@@ -290,6 +297,7 @@ namespace Host
 			menu.optionsPanel.navButton = Host.Build.Button(content, "OptionsTab", "OPTIONS_TAB", "Options", menu.ShowOptions);
 			menu.keyboardPanel.navButton = Host.Build.Button(content, "ControlsTab", "CONTROLS_TAB", "Controls", menu.ShowControls);
 			Host.Build.Button(content, "CloseButton", "CLOSE", "Close", menu.Close);
+			CompleteOptionsMenu(menu);
 			Labels(labels);
 			return menu;
 		}

@@ -5,4 +5,12 @@
 /// </summary>
 public enum AchievementId
 {
+    /// <summary>
+    /// Docked at the station for the first time (mission ARRIVAL).
+    /// </summary>
+    FIRST_DOCKING = 1,
+    /// <summary>
+    /// Finished the game.
+    /// </summary>
+    GAME_COMPLETE = 2,
 }

@@ -15,4 +15,8 @@ public enum ActorId
     STATION = 1,
     RESEARCH = 2,
     SHIPYARD = 3,
+    /// <summary>
+    /// The captain of a Ulooquo trading ship, the default actor of that team.
+    /// </summary>
+    ULOOQUO = 1600,
 }

@@ -4,4 +4,8 @@
 /// </summary>
 public enum DropType
 {
+    /// <summary>
+    /// Wreckage of a destroyed ship.
+    /// </summary>
+    SALVAGE = 1,
 }

@@ -41,6 +41,11 @@ public class MetaManager : Manager<MetaManager>
 	/// Full-screen color overlay used by every transition; must survive scene loads like this object.
 	/// </summary>
 	public MaskCanvas maskCanvas;
+	/// <summary>
+	/// What a new game starts with (ship, technologies, lore, missions, research points); the
+	/// title scene sets it.
+	/// </summary>
+	public PlayerStartState playerStartState;
 
 	private bool _enterPending;
 	private GameData _pendingData;
@@ -291,7 +296,8 @@ public class MetaManager : Manager<MetaManager>
 	/// Called by SceneTransition once a scene is up. In the game scene a pending EnterGame begins:
 	/// the game managers are initialised, a new game is created when there is no save data (the
 	/// names chosen on the new game form go to the player), and the data is loaded, which puts the
-	/// game in play. The title and credits run at normal speed whatever the game left behind.
+	/// game in play; a new game then gets playerStartState. The title and credits run at normal
+	/// speed whatever the game left behind.
 	/// </summary>
 	public void SceneReady(string sceneName)
 	{
@@ -311,7 +317,8 @@ public class MetaManager : Manager<MetaManager>
 		_enterPending = false;
 
 		Manager<GameManager>.Instance.Init();
-		if (data == null)
+		bool newGame = data == null;
+		if (newGame)
 		{
 			data = gameCreator.CreateGame();
 			data.playerData.playerName = gameCreator.startPrefs.playerName;
@@ -327,6 +334,42 @@ public class MetaManager : Manager<MetaManager>
 		}
 
 		Manager<GameManager>.Instance.LoadFromData(data);
+		if (newGame && playerStartState != null)
+		{
+			StartState(playerStartState);
+		}
+		else if (!newGame)
+		{
+			// A new game's first mission lifts the transition's black mask; a save's missions are
+			// past that point.
+			maskCanvas.SetColor(Color.clear, 1f);
+		}
+	}
+
+	/// <summary>
+	/// Hands a new game its start: the ship blueprint built onto the player ship (if set), the
+	/// technologies to the player team, the lore told, the research points added and the missions
+	/// activated.
+	/// </summary>
+	private static void StartState(PlayerStartState start)
+	{
+		if (start.ship != null)
+		{
+			Shipbuilder.BuildShipFromBlueprint(Player.PlayerShip, start.ship);
+		}
+		foreach (Technology technology in start.technologies)
+		{
+			TechnologyManager.AddTech(Player.Team, technology);
+		}
+		foreach (Lore lore in start.lore)
+		{
+			LoreManager.TellPlayer(lore);
+		}
+		Player.ResearchPoints += start.researchPoints;
+		foreach (MissionGraph mission in start.missions)
+		{
+			mission.Activate();
+		}
 	}
 
 	private void LeaveGame(string sceneName)

@@ -12,4 +12,8 @@ public enum MusicState
     Unset = 0,
     DEFAULT = 0,
     NONE = 0,
+    /// <summary>
+    /// Docked at the station (StationMusicSource).
+    /// </summary>
+    STATION = 20,
 }

@@ -5,4 +5,8 @@
 public enum PlanetEnvironment
 {
     SPACE = 0,
+    /// <summary>
+    /// Rocky worlds with a solid surface a lander can set down on.
+    /// </summary>
+    TERRESTRIAL = 1,
 }

@@ -56,10 +56,11 @@ namespace TMPro
             RefreshShownValue();
         }
 
+        /// <summary>As in the Unity versions the game was made for, the value is kept (options added again show it; the
+        /// title menu rebuilds its language list so, and would otherwise raise onValueChanged from inside its own handler).</summary>
         public void ClearOptions()
         {
             _options.Clear();
-            _value = 0;
             RefreshShownValue();
         }
 

@@ -37,6 +37,8 @@ public sealed class Harness : IDisposable
 		Console.SetOut(Output);
 		Console.SetError(Errors);
 		EngineLoop.Reset();
+		// The dialogue system's conversation, databases and Lua, as a new process has them.
+		PixelCrushers.DialogueSystem.DialogueManager.Reset();
 		FreshStatics();
 		_server = Startup.Start(Startup.FindDataPath(), SavePath);
 		Commands = new Commands(Output);

@@ -1,0 +1,272 @@
+using System.Collections.Generic;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The combat jobs, driven as a player drives the program: a hostile raider is summoned next to the
+/// player's new ship (the game's own Summon, as its Lua console does), then the mouse, the left and
+/// right buttons and the weapon, shield and cloak keys do the rest. Then the rules those jobs rest
+/// on: crew lost to hits, shots against shields, and what the cargo hold picks up.
+/// </summary>
+public class CombatJobTests
+{
+	private static readonly string[] NewGame =
+	{
+		"frames 90", "send MainMenu NewGame", "frames 5",
+		"set NameField Ada", "set ShipField Dawn", "set DifficultySlider 1",
+		"send NewGameMenu NewGame", "frames 180",
+	};
+
+	private const string Summon = "send InteractionManager Summon Raider";
+
+	private static Ship Raider()
+	{
+		return GameWorld.ActiveShips.FirstOrDefault(ship => ship != null && ship.prefabName == "Raider");
+	}
+
+	private static float Hull(Ship ship)
+	{
+		return ship.Modules.Sum(module => module.Health.current);
+	}
+
+	/// <summary>
+	/// The mouse command that points at the ship's bridge on the screen.
+	/// </summary>
+	private static string AimAt(Ship ship)
+	{
+		Vector3 screen = Camera.main.WorldToScreenPoint(ship.Bridge.transform.position);
+		return string.Format(System.Globalization.CultureInfo.InvariantCulture, "mouse {0} {1}", screen.x, screen.y);
+	}
+
+	/// <summary>
+	/// The exceptions the game logged (errors of other content are not this job's).
+	/// </summary>
+	private static string Exceptions(Harness game)
+	{
+		return string.Join("\n", game.Faults().Split('\n').Where(line => line.StartsWith("Exception:")));
+	}
+
+	private static List<ShipKilledEventArgs> Kills()
+	{
+		var kills = new List<ShipKilledEventArgs>();
+		GameEventManager.ShipKilledEvent += (sender, args) => kills.Add(args);
+		return kills;
+	}
+
+	[Fact]
+	public void FirePrimary_TheLeftButtonShootsTheTurretAtTheMouse()
+	{
+		using (var game = new Harness().Run(NewGame))
+		{
+			game.Run(Summon, "frames 5");
+			Ship raider = Raider();
+			float hull = Hull(raider);
+
+			for (int i = 0; i < 20 && Hull(raider) == hull; i++)
+			{
+				game.Run(AimAt(raider), "button 0 30");
+			}
+
+			Assert.True(Hull(raider) < hull);
+			Assert.Equal(string.Empty, Exceptions(game));
+		}
+	}
+
+	[Fact]
+	public void Secondary_TheNearestHostileIsLockedAndSpaceFiresMissilesAtIt()
+	{
+		using (var game = new Harness().Run(NewGame))
+		{
+			game.Run(Summon, "frames 60");
+			Ship raider = Raider();
+			Assert.Same(raider, Manager<GameUIManager>.Instance.edgedar.SecondaryLock);
+			Assert.Contains("Active secondary: Missiles", game.Screen());
+			float hull = Hull(raider);
+
+			for (int i = 0; i < 10 && Hull(raider) == hull; i++)
+			{
+				game.Run("key Space 60");
+			}
+
+			Assert.True(Hull(raider) < hull);
+			Assert.Equal(string.Empty, Exceptions(game));
+		}
+	}
+
+	[Fact]
+	public void ShieldsAndCloak_FRaisesABubbleThatTakesHits_YCloaks()
+	{
+		using (var game = new Harness().Run(NewGame))
+		{
+			Ship player = Player.PlayerShip;
+			game.Run("frames 600", "key F", "frames 30");
+			Assert.True(player.Shields.ShieldsUp);
+			float strength = player.Shields.Strength;
+			game.Run(Summon, "frames 180");
+			Assert.True(player.Shields.Strength < strength - 10f);
+
+			game.Run("key Y", "frames 60");
+			Assert.True(player.Stealth.Cloaked);
+			Assert.True(player.Visible.visibility < 0.2f);
+			game.Run("key F", "key Y", "frames 10");
+			Assert.False(player.Shields.ShieldsUp);
+			Assert.False(player.Stealth.Cloaked);
+			Assert.Equal(string.Empty, Exceptions(game));
+		}
+	}
+
+	[Fact]
+	public void Death_TheRaiderKillsTheUndefendedPlayer_GameOverFollowsAfterFourAndAHalfSeconds()
+	{
+		using (var game = new Harness().Run(NewGame))
+		{
+			List<ShipKilledEventArgs> kills = Kills();
+			Ship player = Player.PlayerShip;
+			game.Run(Summon);
+			for (int i = 0; i < 720 && kills.Count == 0; i++)
+			{
+				game.Run("frames 10");
+			}
+
+			ShipKilledEventArgs kill = Assert.Single(kills);
+			Assert.Same(player, kill.ship);
+			Assert.Equal(Content.HOSTILE_TEAM, kill.aggressor);
+			Assert.True(player == null);
+			game.Run("frames 250");
+			Assert.DoesNotContain("Game Over", game.Screen());
+			game.Run("frames 30");
+			Assert.Contains("Content/title: Game Over", game.Screen());
+			Assert.Equal(GameManager.GameContext.MODAL_DIALOG, GameManager.Context);
+			Assert.Equal(string.Empty, Exceptions(game));
+		}
+	}
+
+	[Fact]
+	public void Loot_TheKilledRaidersSalvageIsTractoredIntoTheHold()
+	{
+		using (var game = new Harness().Run(NewGame))
+		{
+			List<ShipKilledEventArgs> kills = Kills();
+			game.Run(Summon, "frames 60");
+			for (int i = 0; i < 80 && Raider() != null; i++)
+			{
+				game.Run(AimAt(Raider()), "button 0 30", "key Space 30");
+			}
+			Assert.Equal(TeamId.PLAYER, Assert.Single(kills).aggressor);
+
+			for (int i = 0; i < 40 && Player.GetResourceQty(Commodity.TITANIUM) == 0; i++)
+			{
+				game.Run("frames 60");
+			}
+			Assert.True(Player.GetResourceQty(Commodity.TITANIUM) > 0);
+			Assert.Matches("HudLog/text: .*Picked up [0-9]+ TITANIUM", game.Screen());
+			Assert.Equal(string.Empty, Exceptions(game));
+		}
+	}
+
+	/// <summary>
+	/// A hit on the player's ship costs crew only with more than six aboard; the chance grows with
+	/// the damage, so a 500-point hit on the bridge always kills one.
+	/// </summary>
+	[Fact]
+	public void CrewLoss_BigHitsKillCrewOnlyWhenMoreThanSixAreAboard()
+	{
+		using (var game = new Harness().Run(NewGame))
+		{
+			Ship player = Player.PlayerShip;
+			int crew = Player.GetResourceQty(Commodity.CREW);
+			Assert.True(crew > 6);
+
+			player.OnDamage(player.Bridge.Health, 500f, Content.HOSTILE_TEAM);
+			Assert.Equal(crew - 1, Player.GetResourceQty(Commodity.CREW));
+			game.Run("frames 1");
+			Assert.Contains("1 Crew Killed in Action", game.Screen());
+
+			Player.AdjustResourceQty(Commodity.CREW, 6 - Player.GetResourceQty(Commodity.CREW));
+			player.OnDamage(player.Bridge.Health, 500f, Content.HOSTILE_TEAM);
+			Assert.Equal(6, Player.GetResourceQty(Commodity.CREW));
+		}
+	}
+
+	/// <summary>
+	/// A shot into a raised shield is absorbed when the shield holds at least its damage; a weaker
+	/// shield lets it through to the hull. A shield knocked under a tenth collapses and cannot be
+	/// raised again until it is back over a quarter.
+	/// </summary>
+	[Fact]
+	public void Shields_AbsorbShotsTheyCanHold_CollapseUnderATenth()
+	{
+		using (var game = new Harness().Run(NewGame))
+		{
+			Ship player = Player.PlayerShip;
+			ShieldBubble bubble = player.Shields.Bubble;
+			game.Run("frames 120", "key F", "frames 30");
+			Team hostile = TeamManager.GetTeam(Content.HOSTILE_TEAM);
+
+			bubble.current = 50f;
+			Projectile shot = Shoot(hostile, player, 30f);
+			game.Run("frames 30");
+			Assert.InRange(bubble.current, 18.5f, 20f);
+			Assert.Equal(player.totalHealth, Hull(player), 1);
+			Assert.False(shot.gameObject.activeSelf);
+
+			Shoot(hostile, player, 30f);
+			game.Run("frames 30");
+			Assert.InRange(bubble.current, 18f, 19.5f);
+			Assert.True(Hull(player) < player.totalHealth - 10f);
+
+			bubble.TakeDamage(10f, hostile);
+			Assert.False(player.Shields.ShieldsUp);
+			bubble.current = 0.2f * bubble.maxHealth;
+			player.Shields.ShieldsUp = true;
+			Assert.False(player.Shields.ShieldsUp);
+		}
+	}
+
+	/// <summary>
+	/// Fires a pooled shot of the team from 20 units ahead of the ship straight at it.
+	/// </summary>
+	private static Projectile Shoot(Team team, Ship target, float damage)
+	{
+		Projectile shot = PoolingManager.GetInstance(Content.Plasma.name).GetComponent<Projectile>();
+		shot.transform.position = target.Position + new Vector3(20f, 0f, 0f);
+		shot.Rigidbody.velocity = new Vector3(-60f, 0f, 0f);
+		shot.Owner.teamId = team.teamId;
+		shot.damage = damage;
+		shot.Range = 100f;
+		return shot;
+	}
+
+	/// <summary>
+	/// The hold scans for drops: one inside half the ship's radius is taken at once, one further
+	/// out but in pickup range gets a tractor beam (as many as the ship has beams), one out of
+	/// range is left.
+	/// </summary>
+	[Fact]
+	public void Cargo_TakesCloseDropsAtOnce_TractorsThoseInRange_LeavesTheRest()
+	{
+		using (var game = new Harness().Run(NewGame))
+		{
+			Ship player = Player.PlayerShip;
+			Drop close = DropAt(player.Position + new Vector3(player.Radius * 0.2f, 0f, 0f));
+			Drop near = DropAt(player.Position + new Vector3(0f, 0f, player.Cargo.PickUpDistance - 10f));
+			Drop second = DropAt(player.Position + new Vector3(0f, 0f, -(player.Cargo.PickUpDistance - 10f)));
+			Drop far = DropAt(player.Position + new Vector3(player.Cargo.PickUpDistance + 30f, 0f, 0f));
+			game.Run("frames 40");
+
+			Assert.False(close.Collider.enabled);
+			Assert.True((near.TractorBeam != null) ^ (second.TractorBeam != null));
+			Assert.Null(far.TractorBeam);
+			Assert.True(far.Collider.enabled);
+		}
+	}
+
+	private static Drop DropAt(Vector3 position)
+	{
+		Drop drop = Object.Instantiate(Content.Salvage, Manager<GameManager>.Instance.transients);
+		drop.transform.position = position;
+		return drop;
+	}
+}

@@ -74,6 +74,8 @@ namespace Host
 		{
 			Application.dataPath = dataPath;
 			Application.persistentDataPath = persistentDataPath;
+			// Project setting: one physics step a frame, so GameTaskManager's frame budget restarts every frame.
+			Time.fixedDeltaTime = 1f / 60f;
 
 			Server = new GameServer();
 			string localization = Path.Combine(dataPath, "StreamingAssets", "Localization");

@@ -98,7 +98,7 @@ namespace UnityEngine
 
         /// <summary>
         /// host API: a fresh start in the same process: every object destroyed (without messages), scenes,
-        /// time, input, resources, screen settings and the PlayerPrefs cache cleared.
+        /// time, input, resources, screen settings and the PlayerPrefs cache cleared, the random state seeded anew.
         /// </summary>
         public static void Reset()
         {
@@ -130,6 +130,7 @@ namespace UnityEngine
             Screen.Reset();
             QualitySettings.Reset();
             Cursor.visible = true;
+            Random.InitState(0);
         }
 
         internal static void ScheduleDestroy(Object obj, float delay)

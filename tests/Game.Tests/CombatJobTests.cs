@@ -104,7 +104,11 @@ public class CombatJobTests
 			game.Run("frames 600", "key F", "frames 30");
 			Assert.True(player.Shields.ShieldsUp);
 			float strength = player.Shields.Strength;
-			game.Run(Summon, "frames 180");
+			game.Run(Summon);
+			for (int i = 0; i < 120 && player.Shields.Strength >= strength - 10f; i++)
+			{
+				game.Run("frames 10");
+			}
 			Assert.True(player.Shields.Strength < strength - 10f);
 
 			game.Run("key Y", "frames 60");

@@ -68,10 +68,6 @@ namespace Host
 					case "click":
 						Click(Rest(line, 1));
 						break;
-					case "lua":
-						// Lua as the dialogue system's Lua console runs it (the game's registered functions).
-						PixelCrushers.DialogueSystem.Lua.Run(Rest(line, 1));
-						break;
 					case "quit":
 						Done = true;
 						break;

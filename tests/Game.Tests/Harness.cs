@@ -45,13 +45,21 @@ public sealed class Harness : IDisposable
 	}
 
 	/// <summary>
-	/// Runs the command lines in order.
+	/// Runs the command lines in order; a line "lua CODE" runs CODE as a dialogue script would
+	/// (the game's registered Lua functions), for jobs whose entry point is a script.
 	/// </summary>
 	public Harness Run(params string[] lines)
 	{
 		foreach (string line in lines)
 		{
-			Commands.Run(line);
+			if (line.StartsWith("lua "))
+			{
+				PixelCrushers.DialogueSystem.Lua.Run(line.Substring(4));
+			}
+			else
+			{
+				Commands.Run(line);
+			}
 		}
 		return this;
 	}
@@ -130,6 +138,9 @@ public sealed class Harness : IDisposable
 		Set(typeof(GameManager), "unpausedTimeScale", 1f);
 		Set(typeof(InputController), "_input", InputController.InputDevice.MouseKeyboard);
 		Set(typeof(InputController), "_cruiseOn", false);
+		Set(typeof(InteractionManager), "currentInteraction", null);
+		Set(typeof(InteractionManager), "interactionCoordinates", null);
+		Set(typeof(InteractionManager), "logData", null);
 	}
 
 	private static void Set(Type type, string field, object value)

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Host
@@ -182,7 +181,7 @@ namespace Host
 			{
 				return;
 			}
-			bool odin = target is Sirenix.OdinInspector.SerializedMonoBehaviour;
+			UnityEngine.Object.FillSerializedFields(target);
 			// The content panel first, so the blank widgets can go into it.
 			List<FieldInfo> fields = SerializedFields(type);
 			fields.Sort((a, b) => (b.FieldType == typeof(CanvasGroup)).CompareTo(a.FieldType == typeof(CanvasGroup)));
@@ -191,7 +190,7 @@ namespace Host
 				object value = field.GetValue(target);
 				if (value == null || (value is UnityEngine.Object o && o == null))
 				{
-					object made = Blank(field, owner, odin);
+					object made = Blank(field, owner);
 					if (made != null)
 					{
 						field.SetValue(target, made);
@@ -216,31 +215,12 @@ namespace Host
 		}
 
 		/// <summary>
-		/// What Unity would have in a serialized field that the scene left empty, or null.
+		/// A blank widget or asset for a reference the scene left empty, or null (the engine fills the
+		/// other serialized fields).
 		/// </summary>
-		private static object Blank(FieldInfo field, GameObject owner, bool odin)
+		private static object Blank(FieldInfo field, GameObject owner)
 		{
 			Type type = field.FieldType;
-			if (type == typeof(string))
-			{
-				return string.Empty;
-			}
-			if (type.IsArray)
-			{
-				return Array.CreateInstance(type.GetElementType(), 0);
-			}
-			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-			{
-				return Activator.CreateInstance(type);
-			}
-			if (odin && typeof(IDictionary).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
-			{
-				return Activator.CreateInstance(type);
-			}
-			if (typeof(UnityEventBase).IsAssignableFrom(type) && !type.IsAbstract)
-			{
-				return Activator.CreateInstance(type);
-			}
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				return BlankWidget(type, field.Name, owner);
@@ -248,10 +228,6 @@ namespace Host
 			if (typeof(UnityEngine.Object).IsAssignableFrom(type))
 			{
 				return BlankAsset(type);
-			}
-			if (IsSerializableClass(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
-			{
-				return Activator.CreateInstance(type);
 			}
 			return null;
 		}

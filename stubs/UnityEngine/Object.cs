@@ -426,9 +426,14 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// What Unity's serializer gives a new component or asset: serialized fields left null get an empty
+        /// (host API for objects the host makes with new) What Unity's serializer gives a new component or asset: serialized fields left null get an empty
         /// string, list, array, dictionary (Odin), event or [Serializable] object, nested up to 7 levels.
         /// </summary>
+        public static void FillSerializedFields(object target)
+        {
+            FillSerializedFields(target, 0);
+        }
+
         private static void FillSerializedFields(object target, int depth)
         {
             for (Type t = target.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)

@@ -18,7 +18,7 @@ public class CrewMessages : MonoBehaviour
 
     private CrewMessage _message;
     private Queue<CrewMessage> _queue = new Queue<CrewMessage>();
-    private float timer;
+    private float _timer;
 
     /// <summary>
     /// The message on screen, or null. A new message waits behind the one on screen; null clears
@@ -72,8 +72,8 @@ public class CrewMessages : MonoBehaviour
         // Scaled time: a timed message waits while the game is paused, e.g. during a conversation.
         if (_message != null && _message.duration > 0)
         {
-            timer += Time.deltaTime;
-            if (timer >= _message.duration)
+            _timer += Time.deltaTime;
+            if (_timer >= _message.duration)
             {
                 Continue();
             }
@@ -83,7 +83,7 @@ public class CrewMessages : MonoBehaviour
     private void Show(CrewMessage message)
     {
         _message = message;
-        timer = 0;
+        _timer = 0;
         if (message == null)
         {
             gameObject.SetActive(false);

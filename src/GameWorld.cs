@@ -112,11 +112,8 @@ public class GameWorld : Manager<GameWorld>
             return;
         }
 
-        // A new object each frame, so coordinates handed out earlier (e.g. into save data) stay as
-        // they were.
         Vector3 position = Player.PlayerShip.transform.position;
-        _playerCoordinates = new SuperCoordinates(
-            _playerCoordinates.universe, _playerCoordinates.uX, _playerCoordinates.uZ, position.x, position.z);
+        TakeShipPosition();
 
         if (_playerCoordinates.OutOfSector)
         {
@@ -390,10 +387,16 @@ public class GameWorld : Manager<GameWorld>
 
     /// <summary>
     /// Writes the loaded sector's persistents into the game data (the other sectors are saved when
-    /// they unload).
+    /// they unload), and the player's position as the ship stands now: code may have moved the ship
+    /// since the last LateUpdate (launching from the station saves in the same click).
     /// </summary>
     public static void SaveSectors(GameData data)
     {
+        if (Instance._playerCoordinates != null && Player.PlayerShip != null && data.playerData != null)
+        {
+            Instance.TakeShipPosition();
+            data.playerData.playerCoordinates = Instance._playerCoordinates;
+        }
         if (Instance._playerSector != null)
         {
             data.SetSectorData(Instance._playerSector.GetSaveData());
@@ -471,6 +474,17 @@ public class GameWorld : Manager<GameWorld>
         {
             world._lookup.Remove(persistent.persistentId);
         }
+    }
+
+    /// <summary>
+    /// The player's local position from the player ship, as a new object, so coordinates handed out
+    /// earlier (e.g. into save data) stay as they were.
+    /// </summary>
+    private void TakeShipPosition()
+    {
+        Vector3 position = Player.PlayerShip.transform.position;
+        _playerCoordinates = new SuperCoordinates(
+            _playerCoordinates.universe, _playerCoordinates.uX, _playerCoordinates.uZ, position.x, position.z);
     }
 
     private void MovePlayer(SuperCoordinates coordinates)

@@ -11,7 +11,7 @@ public class SaveIcon : MonoBehaviour
     public float showTime = 2f;
 
     private CanvasFader _fader;
-    private float timer;
+    private float _timer;
 
     private CanvasFader Fader
     {
@@ -27,19 +27,19 @@ public class SaveIcon : MonoBehaviour
 
     public void GameSaved()
     {
-        timer = showTime;
+        _timer = showTime;
         Fader.Visible = true;
     }
 
     void Update()
     {
-        if (timer > 0)
+        if (_timer > 0)
         {
             // Unscaled, so the icon also goes away when the save happened while paused.
-            timer = Mathf.MoveTowards(timer, 0, Time.unscaledDeltaTime);
+            _timer = Mathf.MoveTowards(_timer, 0, Time.unscaledDeltaTime);
         }
 
-        if (timer <= 0)
+        if (_timer <= 0)
         {
             Fader.Visible = false;
         }

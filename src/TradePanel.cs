@@ -33,7 +33,7 @@ public class TradePanel : MonoBehaviour
     private Commodity _selected = Commodity.NOTHING;
     private Dictionary<Commodity, UIButton> _rows = new Dictionary<Commodity, UIButton>();
     private ModalDialogue _modal;
-    private GameManager.GameContext previousContext;
+    private GameManager.GameContext _previousContext;
 
     /// <summary>
     /// The partner to trade with; set before Show.
@@ -112,7 +112,7 @@ public class TradePanel : MonoBehaviour
         }
 
         // The context is restored in CloseComplete, after the hide animation.
-        previousContext = GameManager.Context;
+        _previousContext = GameManager.Context;
         GameManager.Context = GameManager.GameContext.MODAL_DIALOG;
         MetaUIManager.OpenModal(Modal);
         SoundManager.PlayUI(UISound.OPEN_SURVEY, 1f);
@@ -132,7 +132,7 @@ public class TradePanel : MonoBehaviour
     /// </summary>
     public void CloseComplete()
     {
-        GameManager.Context = previousContext;
+        GameManager.Context = _previousContext;
         gameObject.SetActive(false);
     }
 

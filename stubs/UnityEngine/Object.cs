@@ -320,7 +320,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Copies every field (public and private, inherited too) except [NonSerialized] ones; on engine objects
+        /// Copies every field (public and private, inherited too) except [NonSerialized] ones and library objects other
+        /// than strings and collections (left as the copy's constructor made them); on engine objects
         /// event/delegate fields are not copied either (run-time subscriptions, as in Unity).
         /// </summary>
         private static void CopyFields(object from, object to, Dictionary<object, object> map, bool engineObject)
@@ -335,7 +336,14 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                f.SetValue(to, CopyValue(f.GetValue(from), map));
+                object value = f.GetValue(from);
+                if (value != null && IsLibraryType(value.GetType()) && !value.GetType().IsValueType && !(value is string || value is Type
+                    || value is MemberInfo || value is Delegate || value is Array || value is IList || value is IDictionary))
+                {
+                    // Unity does not serialize other library objects (HashSet, Queue...): the copy keeps its own.
+                    continue;
+                }
+                f.SetValue(to, CopyValue(value, map));
             }
         }
 

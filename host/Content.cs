@@ -104,6 +104,7 @@ namespace Host
 			Flight();
 			Aliens();
 			StationAssets();
+			SoundAssets();
 		}
 
 		/// <summary>

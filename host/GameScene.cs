@@ -92,6 +92,7 @@ namespace Host
 			BuildCombat(root);
 			Aliens(root);
 			BuildStation(root);
+			Sound(root);
 
 			Host.Build.Finish(root);
 		}

@@ -75,8 +75,7 @@ namespace Host
 
 			// Sound: the UI sounds (MISSING must be there), a source for them, a listener, the pool's prefab.
 			GameObject audio = Host.Build.Child(meta, "Audio");
-			sound.enableWise = false;
-			sound.uiSounds = new Dictionary<UISound, AudioClip> { { UISound.MISSING, new AudioClip() } };
+			Sound(sound);
 			sound.uiAudio = Host.Build.Child<AudioSource>(audio, "UI Audio");
 			sound.microphone = Host.Build.Child<AudioListener>(audio, "Microphone");
 			sound.audioPrefab = Content.AudioSourcePrefab;
@@ -168,6 +167,7 @@ namespace Host
 			screen.newGameMenu = BuildNewGameMenu(root);
 			screen.loadMenu = BuildLoadMenu(root);
 			screen.creditsMenu = BuildCreditsMenu(root);
+			MenuMusic(root);
 
 			// The transition into the game: the loading panel with its tip.
 			EnterGameWorldTransition transition = Host.Build.Child<EnterGameWorldTransition>(root, "EnterGameWorldTransition");

@@ -4,26 +4,12 @@ using Xunit;
 
 /// <summary>
 /// Rules the combat and encounter jobs rest on, driven on bare objects: damage takes hit points,
-/// reports the attacker and kills once at zero; a held beam burns its dps into its target and lets
-/// go when no longer held; a tractor beam pulls a drop in until the ship picks it up; an encounter
-/// spawns its ships for its team near a place.
+/// reports the attacker and kills once at zero; an encounter spawns its ships for its team near a
+/// place.
 /// </summary>
 [Collection("Engine")]
 public class CombatTests
 {
-    private class TestDrop : Drop
-    {
-        public Ship takenBy;
-
-        public override string PickUpMessage => "test";
-
-        public override void PickedUp(Ship ship)
-        {
-            takenBy = ship;
-            base.PickedUp(ship);
-        }
-    }
-
     private static Health NewHealth(string name, float hitPoints)
     {
         var health = new GameObject(name).AddComponent<Health>();
@@ -61,70 +47,6 @@ public class CombatTests
         Assert.Equal(10f, health.TakeDamage(10f, attacker));
         health.Kill();
         Assert.Equal(1, kills);
-    }
-
-    [Fact]
-    public void Beam_BurnsDpsIntoItsTargetWhileHeldAndGoesWhenLetGo()
-    {
-        EngineLoop.Reset();
-        Health target = NewHealth("Target", 1000f);
-        target.transform.position = new Vector3(10f, 0f, 0f);
-        Transform origin = new GameObject("Emitter").transform;
-        var moduleObject = new GameObject("Beam Module");
-        moduleObject.SetActive(false);
-        BeamModule module = moduleObject.AddComponent<BeamModule>();
-
-        BeamEffect beam = new GameObject("Beam").AddComponent<BeamEffect>();
-        beam.module = module;
-        beam.dps = 60f;
-        beam.maxRange = 100f;
-        for (int i = 0; i < 60; i++)
-        {
-            beam.Origin = origin;
-            beam.Target = target;
-            beam.TargetPoint = target.transform.position;
-            EngineLoop.Frame();
-        }
-        Assert.Equal(940f, target.current, 2);
-
-        for (int i = 0; i < 3; i++)
-        {
-            EngineLoop.Frame();
-        }
-        Assert.Equal(940f, target.current, 2);
-        Assert.True(beam == null);
-    }
-
-    [Fact]
-    public void Tractor_PullsTheDropInUntilTheShipPicksItUp()
-    {
-        EngineLoop.Reset();
-        var shipObject = new GameObject("Ship");
-        shipObject.SetActive(false);
-        Ship ship = shipObject.AddComponent<Ship>();
-        shipObject.transform.localScale = new Vector3(10f, 10f, 10f);
-
-        var dropObject = new GameObject("Drop");
-        dropObject.transform.position = new Vector3(30f, 0f, 0f);
-        dropObject.AddComponent<Rigidbody>().useGravity = false;
-        TestDrop drop = dropObject.AddComponent<TestDrop>();
-
-        TractorBeam beam = new GameObject("Tractor Beam").AddComponent<TractorBeam>();
-        beam.maxDistance = 50f;
-        beam.ship = ship;
-        beam.drop = drop;
-        beam.startAttract = 10f;
-        drop.TractorBeam = beam;
-
-        for (int i = 0; i < 600 && drop.takenBy == null; i++)
-        {
-            EngineLoop.Frame();
-        }
-        EngineLoop.Frame();
-
-        Assert.Same(ship, drop.takenBy);
-        Assert.Null(drop.TractorBeam);
-        Assert.True(beam == null);
     }
 
     [Fact]

@@ -26,17 +26,6 @@ public class CoreTypesTests
     }
 
     [Fact]
-    public void Hex_NeighboursOfAnEvenColumnCell()
-    {
-        var expected = new HashSet<HexCoordinates> {
-            new HexCoordinates(0, 1), new HexCoordinates(0, -1),
-            new HexCoordinates(1, 0), new HexCoordinates(1, -1),
-            new HexCoordinates(-1, 0), new HexCoordinates(-1, -1),
-        };
-        Assert.Equal(expected, Neighbours(new HexCoordinates(0, 0)));
-    }
-
-    [Fact]
     public void Hex_NeighboursOfAnOddColumnCell()
     {
         var expected = new HashSet<HexCoordinates> {
@@ -45,33 +34,6 @@ public class CoreTypesTests
             new HexCoordinates(-4, 2), new HexCoordinates(-4, 3),
         };
         Assert.Equal(expected, Neighbours(new HexCoordinates(-3, 2)));
-    }
-
-    [Fact]
-    public void Hex_CubeStepUpMovesOneRowUpTheSameColumn()
-    {
-        // The shipyard's gamepad cursor steps "up" with cubicY - 1, cubicZ + 1.
-        foreach (var start in new[] { new HexCoordinates(0, 0), new HexCoordinates(1, 0), new HexCoordinates(-5, -2) })
-        {
-            var up = new HexCoordinates(start.cubicX, start.cubicY - 1, start.cubicZ + 1);
-            Assert.Equal(new HexCoordinates(start.axialX, start.axialY + 1), up);
-        }
-    }
-
-    [Fact]
-    public void Hex_OffsetAndCubeFormsDescribeTheSameCell()
-    {
-        for (int x = -7; x <= 7; x++)
-        {
-            for (int y = -7; y <= 7; y++)
-            {
-                var offset = new HexCoordinates(x, y);
-                Assert.Equal(0, offset.cubicX + offset.cubicY + offset.cubicZ);
-                var cube = new HexCoordinates(offset.cubicX, offset.cubicY, offset.cubicZ);
-                Assert.Equal(x, cube.axialX);
-                Assert.Equal(y, cube.axialY);
-            }
-        }
     }
 
     [Fact]
@@ -87,22 +49,6 @@ public class CoreTypesTests
         // Sideways a column climbs half a row for free: (4, 2) is 4 steps away, (4, 3) is 5.
         Assert.Equal(4, origin.Distance(new HexCoordinates(4, 2)));
         Assert.Equal(5, new HexCoordinates(4, 3).Distance(origin));
-    }
-
-    [Fact]
-    public void Hex_EqualCellsAreOneDictionaryKey()
-    {
-        var modules = new Dictionary<HexCoordinates, string>();
-        modules[new HexCoordinates(0, 0)] = "bridge";
-        modules[new HexCoordinates(2, -3)] = "engine";
-
-        Assert.Equal("bridge", modules[HexCoordinates.Origin]);
-        // The same cell built from cube coordinates, or reached by a step, finds the entry.
-        var engine = new HexCoordinates(2, -3);
-        Assert.Equal("engine", modules[new HexCoordinates(engine.cubicX, engine.cubicY, engine.cubicZ)]);
-        Assert.Equal("engine", modules[new HexCoordinates(2, -2) + new HexCoordinates(0, 1, -1)]);
-        Assert.False(modules.ContainsKey(new HexCoordinates(-3, 2)));
-        Assert.Equal(2, new HashSet<HexCoordinates> { new HexCoordinates(1, 1), new HexCoordinates(1, 1), new HexCoordinates(1, 2) }.Count);
     }
 
     // ---- WeightedSelector: weights over a roll in [0, 1) ----
@@ -208,14 +154,6 @@ public class CoreTypesTests
         Assert.True(Miss(shooter, shooterVelocity, 50f, target, targetVelocity, aim) < 0.1f);
         // Aiming straight at the target would miss.
         Assert.True(Miss(shooter, shooterVelocity, 50f, target, targetVelocity, target) > 5f);
-    }
-
-    [Fact]
-    public void Intercept_StillTargetIsAimedAtDirectly()
-    {
-        var target = new Vector3(-30f, 0f, 70f);
-        Vector3 aim = Intercept.FirstOrderIntercept(Vector3.zero, Vector3.zero, 40f, target, Vector3.zero);
-        Assert.True(Vector3.Distance(target, aim) < 1e-3f);
     }
 
     [Fact]

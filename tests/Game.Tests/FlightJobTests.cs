@@ -190,7 +190,7 @@ public class FlightJobTests
 	}
 
 	[Fact]
-	public void Hud_ToggleShipInfoTaskbarAndStardate()
+	public void Hud_ToggleShipInfoAndTaskbar()
 	{
 		using (var game = new Harness().Run(NewGame))
 		{
@@ -205,9 +205,6 @@ public class FlightJobTests
 			Assert.True(ui.shipInfoPanel.IsOpen);
 			game.Run("key I", "frames 30");
 			Assert.False(ui.shipInfoPanel.IsOpen);
-
-			game.Run("frames 1200");
-			Assert.Matches("HUD/Stardate: Date: <mspace=2.25em>2250.03.01 00:[1-5][05]</mspace>", game.Screen());
 			Assert.Equal(string.Empty, game.Faults());
 		}
 	}

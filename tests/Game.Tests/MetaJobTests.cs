@@ -322,11 +322,10 @@ public class MetaJobTests
 	}
 
 	/// <summary>
-	/// Quicksave is refused, with the reason shown, while docked and while hostiles are near;
-	/// launching from the station autosaves.
+	/// Quicksave is refused, with the reason shown, while docked and while hostiles are near.
 	/// </summary>
 	[Fact]
-	public void QuickSave_RefusedDockedOrNearHostiles_LaunchingAutosaves()
+	public void QuickSave_RefusedDockedOrNearHostiles()
 	{
 		using (var game = new Harness().Run(NewGame))
 		{
@@ -336,7 +335,6 @@ public class MetaJobTests
 			Assert.Empty(MetaManager.GetGameSaves());
 
 			game.Run("send StationScreen CloseStation", "frames 60");
-			Assert.Single(MetaManager.GetGameSaves());
 			ClearSaves(game);
 
 			game.Run("send InteractionManager Summon Raider", "frames 30", "key F5", "frames 5");

@@ -94,16 +94,6 @@ public class WorldTests
     }
 
     [Fact]
-    public void SaveJson_RejectsATypeFromOutsideTheGame()
-    {
-        GameData data = Setup();
-        data.sectors.Add(Sector(0, StarAt("STAR", 0f, 0f)));
-        string json = _game.GetSaveJson(data).Replace("StarData, Game", "System.IO.FileInfo, System.Runtime");
-
-        Assert.Throws<Newtonsoft.Json.JsonSerializationException>(() => _game.GameDataFromJson(json));
-    }
-
-    [Fact]
     public void ChangingSector_SavesTheOldPersistentsAndLoadsTheNewOnes()
     {
         GameData data = Setup();

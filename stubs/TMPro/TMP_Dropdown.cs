@@ -56,8 +56,8 @@ namespace TMPro
             RefreshShownValue();
         }
 
-        /// <summary>As in the Unity versions the game was made for, the value is kept (options added again show it; the
-        /// title menu rebuilds its language list so, and would otherwise raise onValueChanged from inside its own handler).</summary>
+        /// <summary>The value is kept (options added again show it): the title menu rebuilds its language list from inside
+        /// its own onValueChanged handler, which a reset value would raise again.</summary>
         public void ClearOptions()
         {
             _options.Clear();

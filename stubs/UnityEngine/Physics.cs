@@ -147,7 +147,7 @@ namespace UnityEngine
         {
             Vector3 delta = b.Center - a.Center;
             float distance = delta.magnitude;
-            // Coincident centres part along +x (as PhysX does), a direction in the game's plane.
+            // Coincident centres part along +x, a fixed direction in the game's plane.
             Vector3 normal = distance > Vector3.kEpsilon ? delta / distance : Vector3.right;
             contact.Point = a.Center + normal * (a.Radius - (a.Radius + b.Radius - distance) * 0.5f);
 

@@ -100,9 +100,11 @@ namespace Host
 			Host.Build.Finish(TeamPrefab.gameObject, false);
 			BuildExploration();
 			Combat();
+			Defence();
 			Story();
 			Flight();
 			Aliens();
+			Weapons();
 			StationAssets();
 			SoundAssets();
 		}

@@ -90,6 +90,8 @@ namespace Host
 			Flight(root, map, teams);
 			Host.Build.Child<DevUtil>(root, "DevUtil");
 			BuildCombat(root);
+			BuildWeapons(root);
+			BuildDefence(root);
 			Aliens(root);
 			BuildStation(root);
 			Sound(root);

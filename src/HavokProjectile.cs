@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// A flak round of the area defence: it flies as launched and bursts (HavokSystem.GetBurst) where it
-/// meets something its ship is hostile to (an enemy, an asteroid or an alert mine), or when its
-/// fuse runs out.
+/// leaves its ship's umbrella (HavokSystem.UmbrellaRadius), where it meets something its ship is
+/// hostile to (an enemy, an asteroid or an alert mine), or when its fuse runs out.
 /// </summary>
 [RequireComponent(typeof(Rigidbody))]
 public class HavokProjectile : MonoBehaviour, IPoolableComponent {
@@ -27,6 +27,11 @@ public class HavokProjectile : MonoBehaviour, IPoolableComponent {
 		_age += Time.deltaTime;
 		if (_age > fuse) {
 			Burst();
+		} else if (havok != null && havok.Ship != null) {
+			float umbrella = havok.UmbrellaRadius;
+			if ((transform.position - havok.Ship.Position).sqrMagnitude >= umbrella * umbrella) {
+				Burst();
+			}
 		}
 	}
 

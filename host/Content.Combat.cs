@@ -120,9 +120,7 @@ namespace Host
 				GameObject prefab = Host.Build.Prefab(name);
 				Modules.Add(CombatModule(prefab, name));
 				Host.Build.Finish(prefab, false);
-				ShipModule module = CombatModule(Host.Build.Child(PlayerShip.moduleContainer.gameObject, name), name);
-				module.coordinates = new HexCoordinates(x, y);
-				module.transform.localPosition = new Vector3(x * HEX_WIDTH, 0f, y * HEX_HEIGHT + (x % 2 != 0 ? HEX_HEIGHT / 2f : 0f));
+				PlaceOnGrid(CombatModule(Host.Build.Child(PlayerShip.moduleContainer.gameObject, name), name), x, y);
 			}
 			PlayerShip.gameObject.AddComponent<ShieldSystem>();
 			PlayerShip.gameObject.AddComponent<StealthSystem>().cloakedVisModifier = -0.9f;
@@ -203,10 +201,7 @@ namespace Host
 		/// </summary>
 		private static ShipModule CombatModule(GameObject go, string kind)
 		{
-			Health health = go.AddComponent<Health>();
-			health.maxHealth = 100f;
-			health.current = 100f;
-			go.AddComponent<SphereCollider>().radius = 0.5f;
+			ModulePart(go);
 			go.layer = SHIP_LAYER;
 			ShipModule module;
 			switch (kind)
@@ -228,10 +223,7 @@ namespace Host
 					stealth.cloakedVisual = Host.Build.Child<Renderer>(go, "Cloaked Visual").gameObject;
 					break;
 			}
-			module.moduleName = kind;
-			module.prefabId = kind;
-			module.mass = 1f;
-			return module;
+			return Named(module, kind);
 		}
 
 		/// <summary>

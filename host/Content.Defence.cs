@@ -98,18 +98,12 @@ namespace Host
 		/// </summary>
 		private static ShipModule DefenceModule(Ship ship, string kind, int x, int y)
 		{
-			ShipModule module = DefenceModule(Host.Build.Child(ship.moduleContainer.gameObject, kind), kind);
-			module.coordinates = new HexCoordinates(x, y);
-			module.transform.localPosition = new Vector3(x * HEX_WIDTH, 0f, y * HEX_HEIGHT + (x % 2 != 0 ? HEX_HEIGHT / 2f : 0f));
-			return module;
+			return PlaceOnGrid(DefenceModule(Host.Build.Child(ship.moduleContainer.gameObject, kind), kind), x, y);
 		}
 
 		private static ShipModule DefenceModule(GameObject go, string kind)
 		{
-			Health health = go.AddComponent<Health>();
-			health.maxHealth = 100f;
-			health.current = 100f;
-			go.AddComponent<SphereCollider>().radius = 0.5f;
+			ModulePart(go);
 			go.layer = SHIP_LAYER;
 			ShipModule module;
 			if (kind == "Fighter Bay")
@@ -123,10 +117,7 @@ namespace Host
 			{
 				module = go.AddComponent<HavokModule>();
 			}
-			module.moduleName = kind;
-			module.prefabId = kind;
-			module.mass = 1f;
-			return module;
+			return Named(module, kind);
 		}
 
 		private static Fighter MakeFighter()

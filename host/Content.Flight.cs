@@ -81,15 +81,8 @@ namespace Host
 
 		private static ShipModule HopperModule(GameObject go)
 		{
-			Health health = go.AddComponent<Health>();
-			health.maxHealth = 100f;
-			health.current = 100f;
-			go.AddComponent<SphereCollider>().radius = 0.5f;
-			HopperModule module = go.AddComponent<HopperModule>();
-			module.moduleName = "Hopper";
-			module.prefabId = "Hopper";
-			module.mass = 1f;
-			return module;
+			ModulePart(go);
+			return Named(go.AddComponent<HopperModule>(), "Hopper");
 		}
 
 		/// <summary>

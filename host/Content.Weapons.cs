@@ -87,9 +87,7 @@ namespace Host
 			}
 			foreach ((string name, int x, int y) in PlayerWeaponLayout)
 			{
-				ShipModule module = WeaponModule(Host.Build.Child(PlayerShip.moduleContainer.gameObject, name), name);
-				module.coordinates = new HexCoordinates(x, y);
-				module.transform.localPosition = new Vector3(x * HEX_WIDTH, 0f, y * HEX_HEIGHT + (x % 2 != 0 ? HEX_HEIGHT / 2f : 0f));
+				PlaceOnGrid(WeaponModule(Host.Build.Child(PlayerShip.moduleContainer.gameObject, name), name), x, y);
 			}
 			PlayerShip.gameObject.AddComponent<BeamSystem>();
 			PlayerShip.gameObject.AddComponent<AxialSystem>();
@@ -139,10 +137,7 @@ namespace Host
 		/// </summary>
 		private static ShipModule WeaponModule(GameObject go, string kind)
 		{
-			Health health = go.AddComponent<Health>();
-			health.maxHealth = 100f;
-			health.current = 100f;
-			go.AddComponent<SphereCollider>().radius = 0.5f;
+			ModulePart(go);
 			go.layer = SHIP_LAYER;
 			ShipModule module;
 			switch (kind)
@@ -168,10 +163,7 @@ namespace Host
 					((PlayerDroneModule)module).fighterPrefab = Drone.gameObject;
 					break;
 			}
-			module.moduleName = kind;
-			module.prefabId = kind;
-			module.mass = 1f;
-			return module;
+			return Named(module, kind);
 		}
 	}
 }

@@ -193,11 +193,41 @@ namespace Host
 			ship.moduleContainer = Host.Build.Child(go, "Modules").transform;
 			foreach ((string name, int x, int y) in layout)
 			{
-				ShipModule module = Module(Host.Build.Child(ship.moduleContainer.gameObject, name), name);
-				module.coordinates = new HexCoordinates(x, y);
-				module.transform.localPosition = new Vector3(x * HEX_WIDTH, 0f, y * HEX_HEIGHT + (x % 2 != 0 ? HEX_HEIGHT / 2f : 0f));
+				PlaceOnGrid(Module(Host.Build.Child(ship.moduleContainer.gameObject, name), name), x, y);
 			}
 			return ship;
+		}
+
+		/// <summary>
+		/// What every module's part has: its health and collider.
+		/// </summary>
+		private static void ModulePart(GameObject go)
+		{
+			Health health = go.AddComponent<Health>();
+			health.maxHealth = 100f;
+			health.current = 100f;
+			go.AddComponent<SphereCollider>().radius = 0.5f;
+		}
+
+		/// <summary>
+		/// Names the module after its kind (the prefab the shipyard builds it from).
+		/// </summary>
+		private static ShipModule Named(ShipModule module, string kind)
+		{
+			module.moduleName = kind;
+			module.prefabId = kind;
+			module.mass = 1f;
+			return module;
+		}
+
+		/// <summary>
+		/// Puts a ship's module on its hex cell.
+		/// </summary>
+		private static ShipModule PlaceOnGrid(ShipModule module, int x, int y)
+		{
+			module.coordinates = new HexCoordinates(x, y);
+			module.transform.localPosition = new Vector3(x * HEX_WIDTH, 0f, y * HEX_HEIGHT + (x % 2 != 0 ? HEX_HEIGHT / 2f : 0f));
+			return module;
 		}
 
 		/// <summary>
@@ -206,10 +236,7 @@ namespace Host
 		/// </summary>
 		private static ShipModule Module(GameObject go, string kind)
 		{
-			Health health = go.AddComponent<Health>();
-			health.maxHealth = 100f;
-			health.current = 100f;
-			go.AddComponent<SphereCollider>().radius = 0.5f;
+			ModulePart(go);
 			ShipModule module;
 			switch (kind)
 			{
@@ -234,10 +261,7 @@ namespace Host
 					module = Stats(go.AddComponent<CargoModule>(), (Stat.DROP_PICKUP_RANGE, 40));
 					break;
 			}
-			module.moduleName = kind;
-			module.prefabId = kind;
-			module.mass = 1f;
-			return module;
+			return Named(module, kind);
 		}
 
 		private static StatModule Stats(StatModule module, params (Stat stat, int value)[] values)

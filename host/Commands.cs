@@ -1,5 +1,6 @@
 // The host's commands: what a player does at the keyboard, mouse and screen, one line each.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
@@ -12,12 +13,22 @@ namespace Host
 {
 	/// <summary>
 	/// Runs the host's commands against the running game:
-	/// <c>frames N</c>, <c>key KEY[+KEY...] [N]</c>, <c>mouse X Y</c>, <c>button B [N]</c>,
-	/// <c>send OBJECT METHOD [ARG]</c>, <c>set OBJECT VALUE</c>, <c>click BUTTON</c>, <c>screen</c>, <c>lua CODE</c>, <c>quit</c>.
+	/// <c>frames N</c>, <c>key KEY[+KEY...] [N]</c>, <c>mouse X Y</c>, <c>button B [N]</c>, <c>axis NAME VALUE [N]</c>,
+	/// <c>send OBJECT METHOD [ARG]</c>, <c>set OBJECT VALUE</c>, <c>click BUTTON</c>, <c>screen</c>, <c>quit</c>.
 	/// </summary>
 	public class Commands
 	{
 		private readonly TextWriter _output;
+
+		/// <summary>
+		/// The project's Input Manager: the left stick also drives "Horizontal" and "Vertical", the axes the
+		/// gamepad flies the ship with.
+		/// </summary>
+		private static readonly Dictionary<string, string> s_sameControl = new Dictionary<string, string>
+		{
+			{ "Left Stick X Axis", "Horizontal" },
+			{ "Left Stick Y Axis", "Vertical" },
+		};
 
 		public Commands(TextWriter output)
 		{
@@ -55,6 +66,11 @@ namespace Host
 						break;
 					case "button":
 						Hold(KeyCode.Mouse0 + Count(words, 1, 0), Count(words, 2, 1));
+						break;
+					case "axis":
+						// The axis's name may hold spaces: it runs up to the first number, the value.
+						int value = Array.FindIndex(words, 2, word => float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out _));
+						HoldAxis(string.Join(" ", words, 1, value - 1), Number(words[value]), Count(words, value + 1, 1));
 						break;
 					case "send":
 						Send(words[1], words[2], words.Length > 3 ? Rest(line, 3) : null);
@@ -115,6 +131,19 @@ namespace Host
 			Array.ForEach(keys, key => Input.SetKey(key, true));
 			Frames(frames);
 			Array.ForEach(keys, key => Input.SetKey(key, false));
+		}
+
+		/// <summary>
+		/// Holds a named axis (and the axes read from the same control) at the value for n frames, then lets it go.
+		/// </summary>
+		public void HoldAxis(string axis, float value, int frames)
+		{
+			s_sameControl.TryGetValue(axis, out string same);
+			Input.SetAxis(axis, value);
+			Input.SetAxis(same ?? axis, value);
+			Frames(frames);
+			Input.SetAxis(axis, 0f);
+			Input.SetAxis(same ?? axis, 0f);
 		}
 
 		/// <summary>

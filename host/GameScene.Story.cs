@@ -50,7 +50,7 @@ namespace Host
 			row.title = Host.Build.Text(row.gameObject, "Title", string.Empty);
 			row.date = Host.Build.Text(row.gameObject, "Date", string.Empty);
 			row.icon = Host.Build.Child<Image>(row.gameObject, "Icon");
-			row.GetComponent<Button>().onClick.AddListener(row.OnSelect);
+			row.GetComponent<Button>().onClick.AddPersistentListener(row.OnSelect);
 			MissionDetails details = Host.Build.Child<MissionDetails>(log.logContainer.gameObject, "Details", typeof(RectTransform));
 			details.details = Host.Build.Text(details.gameObject, "Text", string.Empty);
 			details.image = Host.Build.Child<Image>(details.gameObject, "Image");

@@ -83,7 +83,12 @@ namespace Host
 			map.nexusSelection = Host.Build.Child<NexusSelection>(map.gameObject, "NexusSelection");
 			map.mapTipPrefab = MapTip();
 			map.logMapIconPrefab = NoteIcon();
-			map.coordinateCamera = cameras.mapCamera;
+			// Fixed at the origin, looking down: the cursor's offset from the player is read at a depth of the game
+			// camera's height / 100, so its view is as wide as the map camera's at the height CameraController raises
+			// that one to (by the map's aspect). It renders nothing.
+			map.coordinateCamera = Camera(map.gameObject, "CoordinateCamera", 0f);
+			map.coordinateCamera.fieldOfView = 2f * (float)System.Math.Atan(System.Math.Tan(cameras.mapCamera.fieldOfView * 0.5f * Mathf.Deg2Rad) * Screen.width / Screen.height) * Mathf.Rad2Deg;
+			map.coordinateCamera.enabled = false;
 
 			BuildUI(root, cameras);
 			Story(root, map);

@@ -230,7 +230,7 @@ namespace Host
 			// The row every save is shown with (cloned per save; the prototype stays hidden).
 			LoadGameSelection row = Host.Build.Child<LoadGameSelection>(menu.selectionContainer.gameObject, "SaveRow", typeof(Button));
 			row.loadGameMenu = menu;
-			row.GetComponent<Button>().onClick.AddListener(row.OnClick);
+			row.GetComponent<Button>().onClick.AddPersistentListener(row.OnClick);
 			row.background = Host.Build.Child<Image>(row.gameObject, "Selected");
 			row.background.gameObject.SetActive(false);
 			CompleteLoadMenu(row);

@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Input: key, mouse and axis state that the host sets; GetKeyDown only in the frame it changed.
+// Stand-in for Unity's UnityEngine.Input: key, mouse and axis state that the host sets; GetKeyDown only in the frame it changed;
+// "Mouse X" and "Mouse Y" read the mouse's movement since the last frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,6 +11,7 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
         private static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
+        private static Vector3 s_lastMousePosition;
 
         /// <summary>host API: presses (true) or releases (false) a key from the next frame on.</summary>
         public static void SetKey(KeyCode key, bool down)
@@ -30,7 +32,7 @@ namespace UnityEngine
             SetKey(KeyCode.Mouse0 + button, down);
         }
 
-        /// <summary>host API: sets an axis (e.g. "Horizontal", "Mouse X", "Zoom"); it keeps the value until set again.</summary>
+        /// <summary>host API: sets an axis (e.g. "Horizontal", "Zoom"); it keeps the value until set again.</summary>
         public static void SetAxis(string axisName, float value)
         {
             s_axes[axisName] = value;
@@ -97,6 +99,9 @@ namespace UnityEngine
             }
             s_heldLastFrame.Clear();
             s_heldLastFrame.UnionWith(s_held);
+            s_axes["Mouse X"] = mousePosition.x - s_lastMousePosition.x;
+            s_axes["Mouse Y"] = mousePosition.y - s_lastMousePosition.y;
+            s_lastMousePosition = mousePosition;
         }
 
         internal static void Reset()
@@ -107,6 +112,7 @@ namespace UnityEngine
             s_up.Clear();
             s_axes.Clear();
             mousePosition = Vector3.zero;
+            s_lastMousePosition = Vector3.zero;
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -105,12 +106,16 @@ public class FlightJobTests
 			}
 			Assert.NotNull(planet);
 			Assert.Contains(MapManager.AllIcons, icon => icon is NexusIcon && icon.persistentId == "HOME_NEXUS");
-			Assert.Contains(MapManager.AllIcons, icon => icon is PlayerShipIcon);
+			MapIcon ship = MapManager.AllIcons.First(icon => icon is PlayerShipIcon);
 
 			MouseOver(game, planet.transform.position);
-			string screen = game.Screen();
-			Assert.Contains("MapTip(Clone)/text: Unscanned planet", screen);
-			Assert.Matches(@"MapCanvas/MapCursorCoordinates: Coordinates: <mspace=2.2em>0\.\d\d x 0\.\d\d</mspace> / <mspace=2.2em>\d+\.\d\d</mspace> AU", screen);
+			Assert.Contains("MapTip(Clone)/text: Unscanned planet", game.Screen());
+			MouseOver(game, ship.transform.position);
+			Assert.Matches(@"MapCanvas/MapCursorCoordinates: Coordinates: <mspace=2.2em>0\.50 x 0\.50</mspace> / <mspace=2.2em>0\.\d\d</mspace> AU", game.Screen());
+
+			// Dragging with button 0 pans the map the other way.
+			game.Run("button 0 2", "mouse 1060 540", "button 0 2");
+			Assert.True(Cameras.PanOffset.x < 0f);
 
 			game.Run("send Taskbar MapToggle", "frames 120");
 			Assert.False(MapManager.IsMapMode);
@@ -136,8 +141,10 @@ public class FlightJobTests
 			GameData saved = GameManager.QuickSave();
 			Assert.Contains(saved.logData, item => item.logType == LogItemType.PLAYER_NOTE && item.text == "Derelict here");
 
-			MouseOver(game, note.coordinates.MapCoordinates);
-			game.Run("button 1", "frames 30", "send PlayerNotePanel Delete", "frames 60");
+			// Right-clicking the same pixel again opens the note drawn there.
+			game.Run("button 1", "frames 30");
+			Assert.Equal("Derelict here", Object.FindObjectOfType<PlayerNotePanel>().editField.text);
+			game.Run("send PlayerNotePanel Delete", "frames 60");
 			Assert.DoesNotContain(LogManager.LogItems, item => item.logType == LogItemType.PLAYER_NOTE);
 			Assert.Null(Object.FindObjectOfType<NoteMapIcon>());
 			Assert.Equal(string.Empty, game.Faults());

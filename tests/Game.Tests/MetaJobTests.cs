@@ -88,7 +88,7 @@ public class MetaJobTests
 			Assert.Equal(new[] { quicksave }, MetaManager.GetGameSaves().Select(s => s.slotId));
 			Assert.DoesNotContain("SPARE/", game.Screen());
 
-			game.Run("send " + quicksave + " OnClick", "send LoadGameMenu LoadGame", "frames 240");
+			game.Run("click " + quicksave, "send LoadGameMenu LoadGame", "frames 240");
 			Assert.Equal(GameManager.GameContext.IN_GAME, GameManager.Context);
 			Assert.Equal("Dawn!", Player.Instance.shipName);
 			Assert.Equal(string.Empty, game.Faults());

@@ -117,7 +117,7 @@ public class StoryJobTests
 			Assert.Contains("Entry(Clone)/Title: Notification: Commander, all systems are green", screen);
 			Assert.Equal(GameManager.GameContext.MODAL_DIALOG, GameManager.Context);
 
-			game.Run("send Entry(Clone) OnSelect");
+			game.Run("click First orders at 0.50 x 0.53");
 			Assert.Contains("Details/Text: Ada, bring the Dawn to the station and dock.", game.Screen());
 			Assert.Equal(Content.ORDERS_LOG, viewed);
 

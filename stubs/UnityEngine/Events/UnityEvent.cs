@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Events.UnityEvent and UnityEvent<T0>: listeners added at run time, called in order by Invoke.
+// Stand-in for Unity's UnityEngine.Events.UnityEvent and UnityEvent<T0>: listeners set in the editor and added at run time, called in order by Invoke.
 namespace UnityEngine.Events
 {
     [System.Serializable]
@@ -12,6 +12,12 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction call)
         {
             RemoveCall(call);
+        }
+
+        /// <summary>A listener as the editor sets it on a scene or prefab object (the host calls this where the editor would).</summary>
+        public void AddPersistentListener(UnityAction call)
+        {
+            AddPersistentCall(call);
         }
 
         public void Invoke()

@@ -21,6 +21,10 @@ namespace Host
 		/// The global value the start mission counts up.
 		/// </summary>
 		public const string ORDERS_VALUE = "ORDERS_RECEIVED";
+		/// <summary>
+		/// The first officer's portrait (a blank placeholder), the resource path of its CrewInfo.
+		/// </summary>
+		public const string FIRST_OFFICER_PORTRAIT = "Images/Portraits/FirstOfficer";
 
 		/// <summary>
 		/// Every mission (AssetManager.allMissions).
@@ -43,6 +47,7 @@ namespace Host
 		/// </summary>
 		public static void Story()
 		{
+			Resources.Register(FIRST_OFFICER_PORTRAIT, new Sprite(new Texture2D(1, 1)) { name = "First Officer" });
 			MissionGraph start = Graph(START_MISSION);
 			MaskCanvasColor unmask = Node<MaskCanvasColor>(start, null);
 			unmask.color = Color.clear;

@@ -19,7 +19,9 @@ namespace Host
 			Host.Build.Child<Renderer>(indicator, "Visual");
 			Host.Build.Finish(indicator, false);
 
-			ShipInfo info = root.GetComponentInChildren<GameUIManager>(true).shipInfoPanel;
+			GameUIManager ui = root.GetComponentInChildren<GameUIManager>(true);
+			ui.crewInfo[Crew.FIRST_OFFICER] = new CrewInfo { portraitPath = Content.FIRST_OFFICER_PORTRAIT };
+			ShipInfo info = ui.shipInfoPanel;
 			GameObject content = info.GetComponent<ModalDialogue>().canvasGroup.gameObject;
 			info.title = Host.Build.Text(content, "Title", string.Empty);
 			info.missionLog = MissionLog(content);

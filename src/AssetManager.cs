@@ -37,7 +37,7 @@ public class AssetManager : Manager<AssetManager>
 	/// </summary>
 	public static Sprite GetSprite(string path)
 	{
-		return Resources.Load<Sprite>(path);
+		return string.IsNullOrEmpty(path) ? null : Resources.Load<Sprite>(path);
 	}
 
 	public override void Init()

@@ -120,6 +120,9 @@ public class StoryJobTests
 			game.Run("click First orders at 0.50 x 0.53");
 			Assert.Contains("Details/Text: Ada, bring the Dawn to the station and dock.", game.Screen());
 			Assert.Equal(Content.ORDERS_LOG, viewed);
+			game.Run("click Notification: Commander, all systems are green....");
+			Assert.Contains("Details/Text: Commander, all systems are green. The station has sent our first orders.", game.Screen());
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<MissionDetails>().image.sprite);
 
 			game.Run("set AllToggle false", "set ImportantToggle false", "set CompleteToggle false");
 			Assert.DoesNotContain("Title: First orders", game.Screen());

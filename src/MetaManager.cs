@@ -321,16 +321,20 @@ public class MetaManager : Manager<MetaManager>
 		if (newGame)
 		{
 			data = gameCreator.CreateGame();
-			data.playerData.playerName = gameCreator.startPrefs.playerName;
-			data.playerData.shipName = gameCreator.startPrefs.shipName;
 		}
 
 		// GameCreator returns a game without a player ship when it made no sectors.
-		if (data.playerData.playerShipData == null)
+		if (data.playerData?.playerShipData == null)
 		{
 			Debug.LogError("Game data has no player ship, returning to the title screen");
 			MainMenu();
 			return;
+		}
+
+		if (newGame)
+		{
+			data.playerData.playerName = gameCreator.startPrefs.playerName;
+			data.playerData.shipName = gameCreator.startPrefs.shipName;
 		}
 
 		Manager<GameManager>.Instance.LoadFromData(data);

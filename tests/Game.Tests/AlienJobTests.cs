@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -81,6 +82,23 @@ public class AlienJobTests
 			string screen = game.Screen();
 			Assert.Contains("Dialogue/Subtitle: A generous gift.", screen);
 			Assert.DoesNotContain("Take ten titanium as a gift.", screen);
+		}
+	}
+
+	/// <summary>
+	/// F1/F2: a script tag in the captain's line runs once; one in the ship name the player typed is
+	/// shown as typed and runs nothing.
+	/// </summary>
+	[Fact]
+	public void ScriptTags_RunOnceFromTheLine_NeverFromATypedName()
+	{
+		using (var game = new Harness())
+		{
+			Content.Conversations.GetConversation(Content.ALIEN_CONVERSATION).dialogueEntries[1].DefaultDialogueText += "[lua(Give(\"GOLD\", 1))]";
+			game.Run("frames 90", "send MainMenu NewGame", "frames 5", "set ShipField Dawn[lua(Give(\"GOLD\", 5))]",
+				"send NewGameMenu NewGame", "frames 180", "lua Summon(\"Ulooquo Trader\")", "key D 90", "key E", "frames 5");
+			Assert.Contains("Dialogue/Subtitle: Greetings, Dawn[lua(Give(\"GOLD\", 5))]. We are", game.Screen());
+			Assert.Equal(1, Cargo(Commodity.GOLD));
 		}
 	}
 

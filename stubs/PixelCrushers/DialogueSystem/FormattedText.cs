@@ -15,12 +15,12 @@ namespace PixelCrushers.DialogueSystem
         static readonly Regex VarTag = new Regex(@"\[var=([^\]]+)\]");
         static readonly Regex LuaTag = new Regex(@"\[lua\((.*?)\)\]");
 
-        /// <summary>[var=name] becomes Variable[name], [lua(code)] the value of the code; nil gives "".</summary>
+        /// <summary>[lua(code)] becomes the value of the code, then [var=name] Variable[name]; nil gives "".</summary>
         internal static FormattedText Parse(string rawText)
         {
             string text = rawText ?? string.Empty;
-            text = VarTag.Replace(text, m => DialogueLua.GetVariable(m.Groups[1].Value).AsText);
             text = LuaTag.Replace(text, m => Lua.Run("return " + m.Groups[1].Value).AsText);
+            text = VarTag.Replace(text, m => DialogueLua.GetVariable(m.Groups[1].Value).AsText);
             return new FormattedText(text);
         }
     }

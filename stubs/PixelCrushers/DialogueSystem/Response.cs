@@ -9,7 +9,6 @@ namespace PixelCrushers.DialogueSystem
         internal Response(DialogueEntry destinationEntry)
         {
             this.destinationEntry = destinationEntry;
-            formattedText = FormattedText.Parse(destinationEntry.ResponseText);
         }
     }
 }

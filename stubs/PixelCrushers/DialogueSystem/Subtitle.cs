@@ -13,7 +13,6 @@ namespace PixelCrushers.DialogueSystem
         {
             this.speakerInfo = speakerInfo;
             this.dialogueEntry = dialogueEntry;
-            formattedText = FormattedText.Parse(dialogueEntry.DialogueText);
         }
 
         public Texture2D GetSpeakerPortrait()

@@ -127,8 +127,6 @@ namespace UnityEngine
             Input.Reset();
             Resources.Reset();
             PlayerPrefs.Reset();
-            Screen.Reset();
-            QualitySettings.Reset();
             Cursor.visible = true;
             Random.InitState(0);
         }

@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Screen: the screen modes on offer and the one chosen; nothing is drawn.
+// Stand-in for Unity's UnityEngine.Screen: the screen modes on offer and the one chosen, kept in the PlayerPrefs as a
+// standalone player keeps them; nothing is drawn.
 namespace UnityEngine
 {
     public static class Screen
@@ -11,9 +12,18 @@ namespace UnityEngine
 
         public static Resolution[] resolutions => (Resolution[])s_resolutions.Clone();
 
-        public static Resolution currentResolution { get; private set; } = s_resolutions[1];
+        public static Resolution currentResolution => new Resolution
+        {
+            width = PlayerPrefs.GetInt("Screenmanager Resolution Width", s_resolutions[1].width),
+            height = PlayerPrefs.GetInt("Screenmanager Resolution Height", s_resolutions[1].height),
+            refreshRate = PlayerPrefs.GetInt("Screenmanager Resolution Refresh Rate", s_resolutions[1].refreshRate),
+        };
 
-        public static bool fullScreen { get; set; } = true;
+        public static bool fullScreen
+        {
+            get { return PlayerPrefs.GetInt("Screenmanager Fullscreen mode", 1) == 1; }
+            set { PlayerPrefs.SetInt("Screenmanager Fullscreen mode", value ? 1 : 0); }
+        }
 
         /// <summary>The window's size in pixels: the current resolution.</summary>
         public static int width => currentResolution.width;
@@ -22,14 +32,10 @@ namespace UnityEngine
 
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
         {
-            currentResolution = new Resolution { width = width, height = height, refreshRate = preferredRefreshRate };
+            PlayerPrefs.SetInt("Screenmanager Resolution Width", width);
+            PlayerPrefs.SetInt("Screenmanager Resolution Height", height);
+            PlayerPrefs.SetInt("Screenmanager Resolution Refresh Rate", preferredRefreshRate);
             fullScreen = fullscreen;
-        }
-
-        internal static void Reset()
-        {
-            currentResolution = s_resolutions[1];
-            fullScreen = true;
         }
     }
 }

@@ -186,6 +186,7 @@ public class MetaJobTests
 				Assert.True(OptionsManager.WarpAutoSaveDisable);
 				Assert.Equal(12, OptionsManager.MaxAudioSources);
 				Assert.Equal(0.5f, SoundManager.MasterVolume, 3);
+				Assert.Equal(1, QualitySettings.GetQualityLevel());
 				Assert.Equal(string.Empty, game.Faults());
 			}
 		});

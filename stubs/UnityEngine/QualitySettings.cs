@@ -10,12 +10,12 @@ namespace UnityEngine
 
         public static int GetQualityLevel()
         {
-            return PlayerPrefs.GetInt("UnityGraphicsQuality", DefaultLevel);
+            return PlayerPrefs.GetInt("QualityLevel", DefaultLevel);
         }
 
         public static void SetQualityLevel(int index, bool applyExpensiveChanges)
         {
-            PlayerPrefs.SetInt("UnityGraphicsQuality", System.Math.Clamp(index, 0, names.Length - 1));
+            PlayerPrefs.SetInt("QualityLevel", System.Math.Clamp(index, 0, names.Length - 1));
         }
     }
 }

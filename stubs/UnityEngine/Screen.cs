@@ -14,15 +14,15 @@ namespace UnityEngine
 
         public static Resolution currentResolution => new Resolution
         {
-            width = PlayerPrefs.GetInt("Screenmanager Resolution Width", s_resolutions[1].width),
-            height = PlayerPrefs.GetInt("Screenmanager Resolution Height", s_resolutions[1].height),
-            refreshRate = PlayerPrefs.GetInt("Screenmanager Resolution Refresh Rate", s_resolutions[1].refreshRate),
+            width = PlayerPrefs.GetInt("ScreenWidth", s_resolutions[1].width),
+            height = PlayerPrefs.GetInt("ScreenHeight", s_resolutions[1].height),
+            refreshRate = PlayerPrefs.GetInt("ScreenRefreshRate", s_resolutions[1].refreshRate),
         };
 
         public static bool fullScreen
         {
-            get { return PlayerPrefs.GetInt("Screenmanager Fullscreen mode", 1) == 1; }
-            set { PlayerPrefs.SetInt("Screenmanager Fullscreen mode", value ? 1 : 0); }
+            get { return PlayerPrefs.GetInt("ScreenFullScreen", 1) == 1; }
+            set { PlayerPrefs.SetInt("ScreenFullScreen", value ? 1 : 0); }
         }
 
         /// <summary>The window's size in pixels: the current resolution.</summary>
@@ -32,9 +32,9 @@ namespace UnityEngine
 
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
         {
-            PlayerPrefs.SetInt("Screenmanager Resolution Width", width);
-            PlayerPrefs.SetInt("Screenmanager Resolution Height", height);
-            PlayerPrefs.SetInt("Screenmanager Resolution Refresh Rate", preferredRefreshRate);
+            PlayerPrefs.SetInt("ScreenWidth", width);
+            PlayerPrefs.SetInt("ScreenHeight", height);
+            PlayerPrefs.SetInt("ScreenRefreshRate", preferredRefreshRate);
             fullScreen = fullscreen;
         }
     }

@@ -119,7 +119,8 @@ namespace Host
 
 		/// <summary>
 		/// One conversation per officer (ConversationManager opens "ACTOR_DEFAULT"): the commander
-		/// can post the fleet's news to the station board (Lua StationNotice).
+		/// can post the fleet's news to the station board (Lua StationNotice), and once the ship has
+		/// arrived she relieves the commander, which starts the finale (the end of the game).
 		/// </summary>
 		private static void OfficerConversations()
 		{
@@ -131,12 +132,15 @@ namespace Host
 			AddConversation("STATION_DEFAULT",
 				new DialogueEntry(0, price, string.Empty, links: new[] { 1 }),
 				new DialogueEntry(1, price, "Commander [var=playerName], the [var=shipName] is cleared for duty. Chart this sector and report anything unusual.",
-					string.Empty, string.Empty, string.Empty, 10, 11),
+					string.Empty, string.Empty, string.Empty, 10, 11, 12),
 				new DialogueEntry(10, C, "Any news from the fleet?", string.Empty, string.Empty,
 					"StationNotice(\"Fleet command: patrols report the lanes around the home sector quiet.\")", 20),
 				new DialogueEntry(11, C, "Understood. [var=shipName] out.", string.Empty, string.Empty, string.Empty, 21),
+				new DialogueEntry(12, C, "Request permission to stand down.", string.Empty, "IsMissionComplete(\"" + ARRIVAL_MISSION + "\")",
+					"ActivateMission(\"" + FINALE_MISSION + "\")", 22),
 				new DialogueEntry(20, price, "Patrols report quiet lanes. I've posted it to the station board.", string.Empty, string.Empty, string.Empty, 11),
-				new DialogueEntry(21, price, "Good hunting, Commander."));
+				new DialogueEntry(21, price, "Good hunting, Commander."),
+				new DialogueEntry(22, price, "Granted. The [var=shipName] has done all we asked of her. Welcome home, Commander."));
 
 			AddConversation("RESEARCH_DEFAULT",
 				new DialogueEntry(0, pilman, string.Empty, links: new[] { 1 }),

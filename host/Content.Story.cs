@@ -38,8 +38,8 @@ namespace Host
 		/// ARRIVAL: on docking the objective is cleared, the log entry updated, an achievement
 		/// unlocked and the arrival reported to analytics.
 		/// STATION_WATCH: game over when the station is destroyed.
-		/// FINALE (activated by Lua ActivateMission): a farewell and an achievement, then the game ends
-		/// and the credits roll.
+		/// FINALE (activated by the station commander once the ship has arrived): a farewell and an
+		/// achievement, then the game ends and the credits roll.
 		/// </summary>
 		public static void Story()
 		{
@@ -100,6 +100,8 @@ namespace Host
 			finished.achievementId = AchievementId.GAME_COMPLETE;
 			AwaitDelay pause = Node<AwaitDelay>(finale, finished);
 			pause.delay = 3f;
+			// Real time: the finale starts in the commander's conversation, while the docked game is paused.
+			pause.useUnscaled = true;
 			Node<EndGame>(finale, pause);
 
 			// The developers' technology the cheat key F11 gives (it lifts build and launch checks),

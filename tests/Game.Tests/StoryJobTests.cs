@@ -195,15 +195,20 @@ public class StoryJobTests
 	}
 
 	/// <summary>
-	/// The finale (activated from Lua) says farewell, ends the game and rolls the credits; Escape
-	/// goes back to the main menu.
+	/// Docked after the arrival, the commander grants the request to stand down: the finale says
+	/// farewell, ends the game and rolls the credits; Escape goes back to the main menu.
 	/// </summary>
 	[Fact]
 	public void EndGame_RollsTheCredits_ThenBackToTheMainMenu()
 	{
 		using (var game = new Harness().Run(NewGame))
 		{
-			game.Run("lua ActivateMission(\"" + Content.FINALE_MISSION + "\")", "frames 900");
+			for (int i = 0; i < 200 && Vector3.Distance(Player.PlayerShip.Position, GameWorld.GetPersistent(Content.STATION_ID).Position) > 30f; i++)
+			{
+				game.Run("key W 5");
+			}
+			game.Run("key E", "frames 120", "click Cdre Miranda Price", "frames 30", "click Request permission to stand down.", "frames 30",
+				"click ContinueButton", "frames 900");
 			Assert.Contains("Credit(Clone)/text: Thank you for playing", game.Screen());
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<Endgame>());
 

@@ -67,7 +67,7 @@ namespace Host
 				"Don't risk it.", "The team marks the caves and returns."));
 			AnomalyDatabase.conversations.Add(Survey(3, BEACON,
 				"A derelict beacon drifts in the dust, still pulsing on an old frequency.",
-				"Decode the signal.", "The signal repeats a maker's mark and a set of coordinates.", "Discover(\"Beacon Origin\")",
+				"Decode the signal.", "The signal repeats a maker's mark and a set of coordinates.", "Discover(\"Beacon Origin\"); ActivateMission(\"" + BEACON_ORIGIN_MISSION + "\")",
 				"Mark it and move on.", "The beacon is logged for a later visit."));
 
 			ScanShell = MakeScanShell();

@@ -13,6 +13,7 @@ namespace Host
 		public const string ARRIVAL_MISSION = "ARRIVAL";
 		public const string STATION_WATCH_MISSION = "STATION_WATCH";
 		public const string FINALE_MISSION = "FINALE";
+		public const string BEACON_ORIGIN_MISSION = "BEACON_ORIGIN";
 		/// <summary>
 		/// The log entry the start mission writes and the arrival mission updates.
 		/// </summary>
@@ -21,6 +22,10 @@ namespace Host
 		/// The global value the start mission counts up.
 		/// </summary>
 		public const string ORDERS_VALUE = "ORDERS_RECEIVED";
+		/// <summary>
+		/// The place the beacon origin mission puts near the hinted landmark and makes the objective.
+		/// </summary>
+		public const string BEACON_ORIGIN_ID = "BEACON_ORIGIN";
 
 		/// <summary>
 		/// Every mission (AssetManager.allMissions).
@@ -30,6 +35,10 @@ namespace Host
 		/// What a new game starts with: the start, arrival and station-watch missions, research points.
 		/// </summary>
 		public static PlayerStartState StartState { get; private set; }
+		/// <summary>
+		/// The landmarks missions may point the player to (MissionManager.objectiveHints).
+		/// </summary>
+		public static List<ObjectiveHint> ObjectiveHints { get; private set; }
 
 		/// <summary>
 		/// The missions, as the editor's graphs hold them: nodes connected next -> previous.
@@ -40,6 +49,8 @@ namespace Host
 		/// STATION_WATCH: game over when the station is destroyed.
 		/// FINALE (activated by the station commander once the ship has arrived): a farewell and an
 		/// achievement, then the game ends and the credits roll.
+		/// BEACON_ORIGIN (activated by decoding the silent beacon): once the beacon's hint is ready (its
+		/// lore known), a planet is put near the far nexus the hint names and made the objective.
 		/// </summary>
 		public static void Story()
 		{
@@ -104,13 +115,24 @@ namespace Host
 			pause.useUnscaled = true;
 			Node<EndGame>(finale, pause);
 
+			MissionGraph origin = Graph(BEACON_ORIGIN_MISSION);
+			InjectHintObjective inject = Node<InjectHintObjective>(origin, null);
+			inject.prefab = Planet;
+			inject.distance = 200f;
+			inject.assignedId = BEACON_ORIGIN_ID;
+			Node<SetObjective>(origin, inject).persistentId = BEACON_ORIGIN_ID;
+			ObjectiveHints = new List<ObjectiveHint>
+			{
+				new ObjectiveHint { persistentId = FAR_NEXUS_ID, prerequisite = Lore.SILENT_BEACON, priority = 1f },
+			};
+
 			// The developers' technology the cheat key F11 gives (it lifts build and launch checks),
 			// hidden from research behind lore nobody is told.
 			Technology cheat = Tech("_DEV_CHEAT", "Developer", 0);
 			cheat.lorePrereq = Lore.DEVELOPER;
 			Technologies.Add(cheat);
 
-			Missions = new List<MissionGraph> { start, arrival, watch, finale };
+			Missions = new List<MissionGraph> { start, arrival, watch, finale, origin };
 			StartState = ScriptableObject.CreateInstance<PlayerStartState>();
 			StartState.name = "Player Start";
 			StartState.technologies = new List<Technology>();

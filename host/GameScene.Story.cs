@@ -9,11 +9,13 @@ namespace Host
 	public static partial class GameScene
 	{
 		/// <summary>
-		/// The map's objective indicator prefab, and the ship info window's areas: the mission log
-		/// (rows, details, filter toggles, search) and the ship status, with the buttons between them.
+		/// The missions' objective hints, the map's objective indicator prefab, and the ship info
+		/// window's areas: the mission log (rows, details, filter toggles, search) and the ship status,
+		/// with the buttons between them.
 		/// </summary>
 		private static void Story(GameObject root, MapManager map)
 		{
+			root.transform.Find("MissionManager").GetComponent<MissionManager>().objectiveHints = new List<ObjectiveHint>(Content.ObjectiveHints);
 			GameObject indicator = Host.Build.Prefab("ObjectiveIndicator");
 			map.objectiveIndicator = indicator.AddComponent<ObjectiveIndicator>();
 			Host.Build.Child<Renderer>(indicator, "Visual");

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -80,21 +81,20 @@ public class StoryJobTests
 	}
 
 	/// <summary>
-	/// The start mission makes the station the objective: the map marks it; Lua ClearObjective
-	/// takes the flag and the marker away.
+	/// The start mission makes the station the objective; decoding the beacon cloud's signal starts
+	/// the beacon origin mission, whose hint (the far nexus, once the beacon's lore is known) gets a
+	/// place put near it, undiscovered, and made the objective: the map marks both.
 	/// </summary>
 	[Fact]
-	public void Objective_MarksTheStationOnTheMap_UntilCleared()
+	public void Objective_MarksTheStation_AndTheHintedPlaceOnceTheBeaconIsDecoded()
 	{
 		using (var game = new Harness().Run(NewGame))
 		{
-			Assert.True(GameWorld.GetPersistentFlag(Content.STATION_ID, "OBJECTIVE"));
+			game.Run("key W 120", "frames 60", "key E", "frames 5", "click Decode the signal.", "frames 5", "click ContinueButton", "frames 120");
 			game.Run("key M", "frames 30");
-			Assert.NotNull(UnityEngine.Object.FindObjectOfType<ObjectiveIndicator>());
-
-			game.Run("lua ClearObjective(\"" + Content.STATION_ID + "\")", "frames 30");
-			Assert.False(GameWorld.GetPersistentFlag(Content.STATION_ID, "OBJECTIVE"));
-			Assert.Null(UnityEngine.Object.FindObjectOfType<ObjectiveIndicator>());
+			var marked = Array.ConvertAll(UnityEngine.Object.FindObjectsOfType<ObjectiveIndicator>(), indicator => indicator.objective.persistentId);
+			Assert.Equal(new[] { Content.BEACON_ORIGIN_ID, Content.STATION_ID }, marked.OrderBy(id => id));
+			Assert.False(GameWorld.IsDiscovered(Content.BEACON_ORIGIN_ID));
 			Assert.Equal(string.Empty, game.Faults());
 		}
 	}

@@ -59,7 +59,7 @@ namespace Host
 			AnomalyDatabase.actors.Add(new CharacterInfo(COMMANDER, "Commander", true));
 			AnomalyDatabase.conversations.Add(Survey(1, RUINS,
 				"The lander sets down beside a field of broken columns, older than any record.",
-				"Search the ruins.", "The team brings back fuel cells and a star chart.", "Give(\"FUEL\", 10); TellPlayer(\"ANCIENT_RUINS\")",
+				"Search the ruins.", "The team brings back fuel cells and a star chart.", "Give(\"FUEL\", 10); TellPlayer(\"ANCIENT_RUINS\"); AdjustMorale(10)",
 				"Leave them for now.", "The lander lifts off and leaves the ruins as they were."));
 			AnomalyDatabase.conversations.Add(Survey(2, CAVES,
 				"Crystal caves open under the lander, ringing at every step.",

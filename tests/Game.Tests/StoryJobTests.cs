@@ -136,7 +136,8 @@ public class StoryJobTests
 
 	/// <summary>
 	/// The start mission's crew message shows with the first officer's text, is logged, and goes
-	/// on Continue; morale set through Lua decays each game minute and its high mark is recorded.
+	/// on Continue; searching Vesta's ruins cheers the crew, and that morale decays each game minute
+	/// and its high mark is recorded.
 	/// </summary>
 	[Fact]
 	public void CrewMessage_ShowsUntilContinued_AndMoraleDecays()
@@ -145,14 +146,16 @@ public class StoryJobTests
 		{
 			Assert.Contains("CrewMessages/text: Commander, all systems are green.", game.Screen());
 			Assert.Contains(LogManager.LogItems, item => item.logType == LogItemType.CREW_MESSAGE);
-			game.Run("send CrewMessages Continue");
+			game.Run("click Continue");
 			Assert.DoesNotContain("CrewMessages/", game.Screen());
 			Assert.False(GameUIManager.IsCrewMessageVisible);
 
-			game.Run("lua AdjustMorale(50)", "frames 3620");
-			Assert.Equal(50f * Player.MORALE_DECAY_POSITIVE, Player.Morale, 3);
-			Assert.Equal(50, LoreManager.GetValue("MAX_MORALE"));
-			Assert.Contains("KEY_VALUE\tMAX_MORALE\t50", Analytics(game));
+			game.Run("key E", "frames 150", "key E", "frames 900", "click Search the ruins.", "frames 5");
+			Assert.Equal(10f, Player.Morale);
+			game.Run("click ContinueButton", "frames 3620");
+			Assert.Equal(10f * Player.MORALE_DECAY_POSITIVE, Player.Morale, 3);
+			Assert.Equal(10, LoreManager.GetValue("MAX_MORALE"));
+			Assert.Contains("KEY_VALUE\tMAX_MORALE\t10", Analytics(game));
 		}
 	}
 

@@ -73,9 +73,10 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The Ulooquo: their trading ship (hailed through AlienInteractable, flown by ShipAI), the
-		/// encounter that brings one in, the home sector's encounter budget (they begin to arrive two
-		/// minutes into a game), and their captain's conversation. Runs at the end of Build.
+		/// The Ulooquo: their trading ship (hailed through AlienInteractable, flown by ShipAI, its wreck
+		/// dropping salvage as the raider's does), the encounter that brings one in, the home sector's
+		/// encounter budget (they begin to arrive two minutes into a game), and their captain's
+		/// conversation. Runs at the end of Build.
 		/// </summary>
 		private static void Aliens()
 		{
@@ -85,6 +86,7 @@ namespace Host
 			AlienShip = Ship(Host.Build.Prefab(ALIEN_SHIP), ALIEN_TEAM, new[] { ("Bridge", 0, 0), ("Cargo", 0, 1), ("Engine", 0, -1), ("Reactor", -1, 0), ("Turret", 1, 0) });
 			AlienShip.prefabName = ALIEN_SHIP;
 			AlienShip.threatModel = 5f;
+			AlienShip.dropType = DropType.SALVAGE;
 			AlienShip.mapIconPrefab = Station.mapIconPrefab;
 			AlienShip.gameObject.AddComponent<ShipAI>();
 			AlienInteractable hail = AlienShip.gameObject.AddComponent<AlienInteractable>();

@@ -6,9 +6,10 @@ using Xunit;
 
 /// <summary>
 /// The combat jobs, driven as a player drives the program: a hostile raider is summoned next to the
-/// player's new ship (the game's own Summon, as its Lua console does), then the mouse, the left and
-/// right buttons and the weapon, shield and cloak keys do the rest. Then the rules those jobs rest
-/// on: crew lost to hits, shots against shields, and what the cargo hold picks up.
+/// player's new ship (the game's own Summon, as its Lua console does), or the Ulooquo trader that
+/// comes by two minutes into a game is met in play, then the mouse, the left and right buttons and
+/// the weapon, shield and cloak keys do the rest. Then the rules those jobs rest on: crew lost to
+/// hits, shots against shields, and what the cargo hold picks up.
 /// </summary>
 public class CombatJobTests
 {
@@ -24,6 +25,25 @@ public class CombatJobTests
 	private static Ship Raider()
 	{
 		return GameWorld.ActiveShips.FirstOrDefault(ship => ship != null && ship.prefabName == "Raider");
+	}
+
+	private static Ship Trader()
+	{
+		return GameWorld.ActiveShips.FirstOrDefault(ship => ship != null && ship.Owner.teamId == TeamId.ULOOQUO);
+	}
+
+	/// <summary>
+	/// A new game run until the Ulooquo trader, arrived at a planet two minutes in, has come within
+	/// the distance of the player's ship on its patrol.
+	/// </summary>
+	private static Harness TraderWithin(float distance)
+	{
+		Harness game = new Harness().Run(NewGame).Run("frames 7500");
+		for (int i = 0; i < 300 && (Trader() == null || Vector3.Distance(Trader().Position, Player.PlayerShip.Position) > distance); i++)
+		{
+			game.Run("frames 10");
+		}
+		return game;
 	}
 
 	private static float Hull(Ship ship)
@@ -148,15 +168,14 @@ public class CombatJobTests
 	}
 
 	[Fact]
-	public void Loot_TheKilledRaidersSalvageIsTractoredIntoTheHold()
+	public void Loot_TheShotDownTradersSalvageIsTractoredIntoTheHold()
 	{
-		using (var game = new Harness().Run(NewGame))
+		using (Harness game = TraderWithin(150f))
 		{
 			List<ShipKilledEventArgs> kills = Kills();
-			game.Run(Summon, "frames 60");
-			for (int i = 0; i < 80 && Raider() != null; i++)
+			for (int i = 0; i < 80 && Trader() != null; i++)
 			{
-				game.Run(AimAt(Raider()), "button 0 30", "key Space 30");
+				game.Run(AimAt(Trader()), "button 0 30", "key Space 30");
 			}
 			Assert.Equal(TeamId.PLAYER, Assert.Single(kills).aggressor);
 

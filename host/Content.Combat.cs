@@ -123,7 +123,9 @@ namespace Host
 				PlaceOnGrid(CombatModule(Host.Build.Child(PlayerShip.moduleContainer.gameObject, name), name), x, y);
 			}
 			PlayerShip.gameObject.AddComponent<ShieldSystem>();
-			PlayerShip.gameObject.AddComponent<StealthSystem>().cloakedVisModifier = -0.9f;
+			// Cloaked, the ship's visibility (1, and 0.005 a module) falls to 0.01 or less: sensors of 1200
+			// see it within 12 units at most, closer than a raider fights (20 to 60).
+			PlayerShip.gameObject.AddComponent<StealthSystem>().cloakedVisModifier = -1.05f;
 			Host.Build.Finish(PlayerShip.gameObject, false);
 
 			Raider = Ship(Host.Build.Prefab(RAIDER), HOSTILE_TEAM, RaiderLayout);
@@ -251,7 +253,12 @@ namespace Host
 		private static ShieldBubble MakeShieldBubble()
 		{
 			GameObject go = Host.Build.Prefab("Shield Bubble");
-			go.AddComponent<SphereCollider>().isTrigger = true;
+			// The bubble's scale is (ship radius + 1.5) x 2, so this radius puts its edge at 3 x (ship radius
+			// + 1.5), 12 units round the player ship: a shot (5 to 6 units a physics step) touches it a step
+			// or more before it could touch a module (within 3 units).
+			SphereCollider sphere = go.AddComponent<SphereCollider>();
+			sphere.isTrigger = true;
+			sphere.radius = 1.5f;
 			go.AddComponent<Forge3D.Forcefield>();
 			go.AddComponent<AudioSource>();
 			ParticleSystem particles = Host.Build.Child<ParticleSystem>(go, "Particles");

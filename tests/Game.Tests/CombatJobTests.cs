@@ -115,27 +115,39 @@ public class CombatJobTests
 		}
 	}
 
+	/// <summary>
+	/// The trader that comes by, hailed with E and threatened, attacks: with F's shield up the bubble
+	/// takes every hit and the hull none; cloaked with Y (the shield down), the ship is lost to the
+	/// trader at the range it fights at, and no more hits land.
+	/// </summary>
 	[Fact]
-	public void ShieldsAndCloak_FRaisesABubbleThatTakesHits_YCloaks()
+	public void ShieldsAndCloak_FRaisesABubbleThatTakesEveryHit_YHidesTheShip()
 	{
-		using (var game = new Harness().Run(NewGame))
+		using (Harness game = TraderWithin(30f))
 		{
 			Ship player = Player.PlayerShip;
-			game.Run("frames 600", "key F", "frames 30");
+			Ship trader = Trader();
+			game.Run("key E", "frames 5", "click Leave this sector or be destroyed.", "frames 2", "click ContinueButton", "frames 30", "key F", "frames 30");
 			Assert.True(player.Shields.ShieldsUp);
 			float strength = player.Shields.Strength;
-			game.Run(Summon);
-			for (int i = 0; i < 120 && player.Shields.Strength >= strength - 10f; i++)
+			float hull = Hull(player);
+			for (int i = 0; i < 120 && player.Shields.Strength >= strength - 30f; i++)
 			{
 				game.Run("frames 10");
 			}
-			Assert.True(player.Shields.Strength < strength - 10f);
+			Assert.True(player.Shields.Strength < strength - 30f);
+			Assert.True(player.Shields.ShieldsUp);
+			Assert.True(Hull(player) >= hull);
 
-			game.Run("key Y", "frames 60");
-			Assert.True(player.Stealth.Cloaked);
-			Assert.True(player.Visible.visibility < 0.2f);
-			game.Run("key F", "key Y", "frames 10");
+			game.Run("key F", "key Y", "frames 60");
 			Assert.False(player.Shields.ShieldsUp);
+			Assert.True(player.Stealth.Cloaked);
+			Assert.InRange(Vector3.Distance(trader.Position, player.Position), 20f, 60f);
+			Assert.False(VisibilityManager.CanShipSee(trader, player.Visible));
+			hull = Hull(player);
+			game.Run("frames 300");
+			Assert.True(Hull(player) >= hull);
+			game.Run("key Y", "frames 10");
 			Assert.False(player.Stealth.Cloaked);
 			Assert.Equal(string.Empty, Exceptions(game));
 		}

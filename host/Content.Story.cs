@@ -13,6 +13,7 @@ namespace Host
 		public const string ARRIVAL_MISSION = "ARRIVAL";
 		public const string STATION_WATCH_MISSION = "STATION_WATCH";
 		public const string FINALE_MISSION = "FINALE";
+		public const string BEACON_ORIGIN_MISSION = "BEACON_ORIGIN";
 		/// <summary>
 		/// The log entry the start mission writes and the arrival mission updates.
 		/// </summary>
@@ -25,6 +26,10 @@ namespace Host
 		/// The first officer's portrait (a blank placeholder), the resource path of its CrewInfo.
 		/// </summary>
 		public const string FIRST_OFFICER_PORTRAIT = "Images/Portraits/FirstOfficer";
+		/// <summary>
+		/// The place the beacon origin mission puts near the hinted landmark and makes the objective.
+		/// </summary>
+		public const string BEACON_ORIGIN_ID = "BEACON_ORIGIN";
 
 		/// <summary>
 		/// Every mission (AssetManager.allMissions).
@@ -34,6 +39,10 @@ namespace Host
 		/// What a new game starts with: the start, arrival and station-watch missions, research points.
 		/// </summary>
 		public static PlayerStartState StartState { get; private set; }
+		/// <summary>
+		/// The landmarks missions may point the player to (MissionManager.objectiveHints).
+		/// </summary>
+		public static List<ObjectiveHint> ObjectiveHints { get; private set; }
 
 		/// <summary>
 		/// The missions, as the editor's graphs hold them: nodes connected next -> previous.
@@ -42,8 +51,10 @@ namespace Host
 		/// ARRIVAL: on docking the objective is cleared, the log entry updated, an achievement
 		/// unlocked and the arrival reported to analytics.
 		/// STATION_WATCH: game over when the station is destroyed.
-		/// FINALE (activated by Lua ActivateMission): a farewell and an achievement, then the game ends
-		/// and the credits roll.
+		/// FINALE (activated by the station commander once the ship has arrived): a farewell and an
+		/// achievement, then the game ends and the credits roll.
+		/// BEACON_ORIGIN (activated by decoding the silent beacon): once the beacon's hint is ready (its
+		/// lore known), a planet is put near the far nexus the hint names and made the objective.
 		/// </summary>
 		public static void Story()
 		{
@@ -105,7 +116,20 @@ namespace Host
 			finished.achievementId = AchievementId.GAME_COMPLETE;
 			AwaitDelay pause = Node<AwaitDelay>(finale, finished);
 			pause.delay = 3f;
+			// Real time: the finale starts in the commander's conversation, while the docked game is paused.
+			pause.useUnscaled = true;
 			Node<EndGame>(finale, pause);
+
+			MissionGraph origin = Graph(BEACON_ORIGIN_MISSION);
+			InjectHintObjective inject = Node<InjectHintObjective>(origin, null);
+			inject.prefab = Planet;
+			inject.distance = 200f;
+			inject.assignedId = BEACON_ORIGIN_ID;
+			Node<SetObjective>(origin, inject).persistentId = BEACON_ORIGIN_ID;
+			ObjectiveHints = new List<ObjectiveHint>
+			{
+				new ObjectiveHint { persistentId = FAR_NEXUS_ID, prerequisite = Lore.SILENT_BEACON, priority = 1f },
+			};
 
 			// The developers' technology the cheat key F11 gives (it lifts build and launch checks),
 			// hidden from research behind lore nobody is told.
@@ -113,7 +137,7 @@ namespace Host
 			cheat.lorePrereq = Lore.DEVELOPER;
 			Technologies.Add(cheat);
 
-			Missions = new List<MissionGraph> { start, arrival, watch, finale };
+			Missions = new List<MissionGraph> { start, arrival, watch, finale, origin };
 			StartState = ScriptableObject.CreateInstance<PlayerStartState>();
 			StartState.name = "Player Start";
 			StartState.technologies = new List<Technology>();

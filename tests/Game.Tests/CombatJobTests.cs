@@ -6,9 +6,10 @@ using Xunit;
 
 /// <summary>
 /// The combat jobs, driven as a player drives the program: a hostile raider is summoned next to the
-/// player's new ship (the game's own Summon, as its Lua console does), then the mouse, the left and
-/// right buttons and the weapon, shield and cloak keys do the rest. Then the rules those jobs rest
-/// on: crew lost to hits, shots against shields, and what the cargo hold picks up.
+/// player's new ship (the game's own Summon, as its Lua console does), or the Ulooquo trader that
+/// comes by two minutes into a game is met in play, then the mouse, the left and right buttons and
+/// the weapon, shield and cloak keys do the rest. Then the rules those jobs rest on: crew lost to
+/// hits, shots against shields, and what the cargo hold picks up.
 /// </summary>
 public class CombatJobTests
 {
@@ -24,6 +25,25 @@ public class CombatJobTests
 	private static Ship Raider()
 	{
 		return GameWorld.ActiveShips.FirstOrDefault(ship => ship != null && ship.prefabName == "Raider");
+	}
+
+	private static Ship Trader()
+	{
+		return GameWorld.ActiveShips.FirstOrDefault(ship => ship != null && ship.Owner.teamId == TeamId.ULOOQUO);
+	}
+
+	/// <summary>
+	/// A new game run until the Ulooquo trader, arrived at a planet two minutes in, has come within
+	/// the distance of the player's ship on its patrol.
+	/// </summary>
+	private static Harness TraderWithin(float distance)
+	{
+		Harness game = new Harness().Run(NewGame).Run("frames 7500");
+		for (int i = 0; i < 300 && (Trader() == null || Vector3.Distance(Trader().Position, Player.PlayerShip.Position) > distance); i++)
+		{
+			game.Run("frames 10");
+		}
+		return game;
 	}
 
 	private static float Hull(Ship ship)
@@ -95,27 +115,39 @@ public class CombatJobTests
 		}
 	}
 
+	/// <summary>
+	/// The trader that comes by, hailed with E and threatened, attacks: with F's shield up the bubble
+	/// takes every hit and the hull none; cloaked with Y (the shield down), the ship is lost to the
+	/// trader at the range it fights at, and no more hits land.
+	/// </summary>
 	[Fact]
-	public void ShieldsAndCloak_FRaisesABubbleThatTakesHits_YCloaks()
+	public void ShieldsAndCloak_FRaisesABubbleThatTakesEveryHit_YHidesTheShip()
 	{
-		using (var game = new Harness().Run(NewGame))
+		using (Harness game = TraderWithin(30f))
 		{
 			Ship player = Player.PlayerShip;
-			game.Run("frames 600", "key F", "frames 30");
+			Ship trader = Trader();
+			game.Run("key E", "frames 5", "click Leave this sector or be destroyed.", "frames 2", "click ContinueButton", "frames 30", "key F", "frames 30");
 			Assert.True(player.Shields.ShieldsUp);
 			float strength = player.Shields.Strength;
-			game.Run(Summon);
-			for (int i = 0; i < 120 && player.Shields.Strength >= strength - 10f; i++)
+			float hull = Hull(player);
+			for (int i = 0; i < 120 && player.Shields.Strength >= strength - 30f; i++)
 			{
 				game.Run("frames 10");
 			}
-			Assert.True(player.Shields.Strength < strength - 10f);
+			Assert.True(player.Shields.Strength < strength - 30f);
+			Assert.True(player.Shields.ShieldsUp);
+			Assert.True(Hull(player) >= hull);
 
-			game.Run("key Y", "frames 60");
-			Assert.True(player.Stealth.Cloaked);
-			Assert.True(player.Visible.visibility < 0.2f);
-			game.Run("key F", "key Y", "frames 10");
+			game.Run("key F", "key Y", "frames 60");
 			Assert.False(player.Shields.ShieldsUp);
+			Assert.True(player.Stealth.Cloaked);
+			Assert.InRange(Vector3.Distance(trader.Position, player.Position), 20f, 60f);
+			Assert.False(VisibilityManager.CanShipSee(trader, player.Visible));
+			hull = Hull(player);
+			game.Run("frames 300");
+			Assert.True(Hull(player) >= hull);
+			game.Run("key Y", "frames 10");
 			Assert.False(player.Stealth.Cloaked);
 			Assert.Equal(string.Empty, Exceptions(game));
 		}
@@ -148,15 +180,14 @@ public class CombatJobTests
 	}
 
 	[Fact]
-	public void Loot_TheKilledRaidersSalvageIsTractoredIntoTheHold()
+	public void Loot_TheShotDownTradersSalvageIsTractoredIntoTheHold()
 	{
-		using (var game = new Harness().Run(NewGame))
+		using (Harness game = TraderWithin(150f))
 		{
 			List<ShipKilledEventArgs> kills = Kills();
-			game.Run(Summon, "frames 60");
-			for (int i = 0; i < 80 && Raider() != null; i++)
+			for (int i = 0; i < 80 && Trader() != null; i++)
 			{
-				game.Run(AimAt(Raider()), "button 0 30", "key Space 30");
+				game.Run(AimAt(Trader()), "button 0 30", "key Space 30");
 			}
 			Assert.Equal(TeamId.PLAYER, Assert.Single(kills).aggressor);
 

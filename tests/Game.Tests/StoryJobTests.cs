@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -80,21 +81,20 @@ public class StoryJobTests
 	}
 
 	/// <summary>
-	/// The start mission makes the station the objective: the map marks it; Lua ClearObjective
-	/// takes the flag and the marker away.
+	/// The start mission makes the station the objective; decoding the beacon cloud's signal starts
+	/// the beacon origin mission, whose hint (the far nexus, once the beacon's lore is known) gets a
+	/// place put near it, undiscovered, and made the objective: the map marks both.
 	/// </summary>
 	[Fact]
-	public void Objective_MarksTheStationOnTheMap_UntilCleared()
+	public void Objective_MarksTheStation_AndTheHintedPlaceOnceTheBeaconIsDecoded()
 	{
 		using (var game = new Harness().Run(NewGame))
 		{
-			Assert.True(GameWorld.GetPersistentFlag(Content.STATION_ID, "OBJECTIVE"));
+			game.Run("key W 120", "frames 60", "key E", "frames 5", "click Decode the signal.", "frames 5", "click ContinueButton", "frames 120");
 			game.Run("key M", "frames 30");
-			Assert.NotNull(UnityEngine.Object.FindObjectOfType<ObjectiveIndicator>());
-
-			game.Run("lua ClearObjective(\"" + Content.STATION_ID + "\")", "frames 30");
-			Assert.False(GameWorld.GetPersistentFlag(Content.STATION_ID, "OBJECTIVE"));
-			Assert.Null(UnityEngine.Object.FindObjectOfType<ObjectiveIndicator>());
+			var marked = Array.ConvertAll(UnityEngine.Object.FindObjectsOfType<ObjectiveIndicator>(), indicator => indicator.objective.persistentId);
+			Assert.Equal(new[] { Content.BEACON_ORIGIN_ID, Content.STATION_ID }, marked.OrderBy(id => id));
+			Assert.False(GameWorld.IsDiscovered(Content.BEACON_ORIGIN_ID));
 			Assert.Equal(string.Empty, game.Faults());
 		}
 	}
@@ -139,7 +139,8 @@ public class StoryJobTests
 
 	/// <summary>
 	/// The start mission's crew message shows with the first officer's text, is logged, and goes
-	/// on Continue; morale set through Lua decays each game minute and its high mark is recorded.
+	/// on Continue; searching Vesta's ruins cheers the crew, and that morale decays each game minute
+	/// and its high mark is recorded.
 	/// </summary>
 	[Fact]
 	public void CrewMessage_ShowsUntilContinued_AndMoraleDecays()
@@ -148,14 +149,16 @@ public class StoryJobTests
 		{
 			Assert.Contains("CrewMessages/text: Commander, all systems are green.", game.Screen());
 			Assert.Contains(LogManager.LogItems, item => item.logType == LogItemType.CREW_MESSAGE);
-			game.Run("send CrewMessages Continue");
+			game.Run("click Continue");
 			Assert.DoesNotContain("CrewMessages/", game.Screen());
 			Assert.False(GameUIManager.IsCrewMessageVisible);
 
-			game.Run("lua AdjustMorale(50)", "frames 3620");
-			Assert.Equal(50f * Player.MORALE_DECAY_POSITIVE, Player.Morale, 3);
-			Assert.Equal(50, LoreManager.GetValue("MAX_MORALE"));
-			Assert.Contains("KEY_VALUE\tMAX_MORALE\t50", Analytics(game));
+			game.Run("key E", "frames 150", "key E", "frames 900", "click Search the ruins.", "frames 5");
+			Assert.Equal(10f, Player.Morale);
+			game.Run("click ContinueButton", "frames 3620");
+			Assert.Equal(10f * Player.MORALE_DECAY_POSITIVE, Player.Morale, 3);
+			Assert.Equal(10, LoreManager.GetValue("MAX_MORALE"));
+			Assert.Contains("KEY_VALUE\tMAX_MORALE\t10", Analytics(game));
 		}
 	}
 
@@ -198,15 +201,20 @@ public class StoryJobTests
 	}
 
 	/// <summary>
-	/// The finale (activated from Lua) says farewell, ends the game and rolls the credits; Escape
-	/// goes back to the main menu.
+	/// Docked after the arrival, the commander grants the request to stand down: the finale says
+	/// farewell, ends the game and rolls the credits; Escape goes back to the main menu.
 	/// </summary>
 	[Fact]
 	public void EndGame_RollsTheCredits_ThenBackToTheMainMenu()
 	{
 		using (var game = new Harness().Run(NewGame))
 		{
-			game.Run("lua ActivateMission(\"" + Content.FINALE_MISSION + "\")", "frames 900");
+			for (int i = 0; i < 200 && Vector3.Distance(Player.PlayerShip.Position, GameWorld.GetPersistent(Content.STATION_ID).Position) > 30f; i++)
+			{
+				game.Run("key W 5");
+			}
+			game.Run("key E", "frames 120", "click Cdre Miranda Price", "frames 30", "click Request permission to stand down.", "frames 30",
+				"click ContinueButton", "frames 900");
 			Assert.Contains("Credit(Clone)/text: Thank you for playing", game.Screen());
 			Assert.NotNull(UnityEngine.Object.FindObjectOfType<Endgame>());
 

@@ -138,12 +138,10 @@ namespace Host
 		/// </summary>
 		public void HoldAxis(string axis, float value, int frames)
 		{
-			s_sameControl.TryGetValue(axis, out string same);
-			Input.SetAxis(axis, value);
-			Input.SetAxis(same ?? axis, value);
+			string[] axes = s_sameControl.TryGetValue(axis, out string same) ? new[] { axis, same } : new[] { axis };
+			Array.ForEach(axes, name => Input.SetAxis(name, value));
 			Frames(frames);
-			Input.SetAxis(axis, 0f);
-			Input.SetAxis(same ?? axis, 0f);
+			Array.ForEach(axes, name => Input.SetAxis(name, 0f));
 		}
 
 		/// <summary>

@@ -61,6 +61,22 @@ public class CombatJobTests
 	}
 
 	/// <summary>
+	/// The keys that turn the player's ship toward the point (A or D, unless it lies ahead) and
+	/// thrust (W), a few frames each.
+	/// </summary>
+	private static string[] FlyToward(Vector3 point)
+	{
+		Ship ship = Player.PlayerShip;
+		Vector3 course = point - ship.Position;
+		course.y = 0f;
+		if (Vector3.Angle(ship.transform.forward, course) < 15f)
+		{
+			return new[] { "key W 5" };
+		}
+		return new[] { Vector3.Cross(ship.transform.forward, course).y > 0f ? "key D 5" : "key A 5", "key W 2" };
+	}
+
+	/// <summary>
 	/// The exceptions the game logged (errors of other content are not this job's).
 	/// </summary>
 	private static string Exceptions(Harness game)
@@ -191,9 +207,14 @@ public class CombatJobTests
 			}
 			Assert.Equal(TeamId.PLAYER, Assert.Single(kills).aggressor);
 
-			for (int i = 0; i < 40 && Player.GetResourceQty(Commodity.TITANIUM) == 0; i++)
+			// The wreck may fall beyond the hold's reach: the player flies to the nearest titanium.
+			for (int i = 0; i < 400 && Player.GetResourceQty(Commodity.TITANIUM) == 0; i++)
 			{
-				game.Run("frames 60");
+				ResourceDrop salvage = Object.FindObjectsOfType<ResourceDrop>()
+					.Where(drop => drop.commodity == Commodity.TITANIUM)
+					.OrderBy(drop => Vector3.Distance(drop.transform.position, Player.PlayerShip.Position))
+					.FirstOrDefault();
+				game.Run(salvage == null ? new[] { "frames 10" } : FlyToward(salvage.transform.position));
 			}
 			Assert.True(Player.GetResourceQty(Commodity.TITANIUM) > 0);
 			Assert.Matches("HudLog/text: .*Picked up [0-9]+ TITANIUM", game.Screen());

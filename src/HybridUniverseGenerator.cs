@@ -158,6 +158,7 @@ public class HybridUniverseGenerator : UniverseGenerator
 
         foreach (GameSector sector in AssetManager.AllSectors)
         {
+            if (sector == null) continue;
             sectorMap[sector.name] = sector;
         }
 

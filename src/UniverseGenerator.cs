@@ -294,6 +294,8 @@ public abstract class UniverseGenerator : MonoBehaviour
         var sectorsByPrefab = new Dictionary<string, GameSector>();
         foreach(var sector in AssetManager.AllSectors)
         {
+            if(sector == null)
+                continue;
             sectorsByPrefab[sector.sectorPrefab] = sector;
         }
 

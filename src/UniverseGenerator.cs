@@ -360,7 +360,8 @@ public abstract class UniverseGenerator : MonoBehaviour
                 sectors.Sort((x, y) => x.PoiDensity.CompareTo(y.PoiDensity));
                 foreach(var sector in sectors)
                 {
-                    var gs = sectorsByPrefab[sector.sectorPrefab];
+                    if(!sectorsByPrefab.TryGetValue(sector.sectorPrefab, out var gs))
+                        continue;
                     if (proc.IsValidForSector(gs, sector))
                     {
                         bool placed = proc.TryPlaceInSector(gs, sector, random);

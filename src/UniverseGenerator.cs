@@ -239,6 +239,8 @@ public abstract class UniverseGenerator : MonoBehaviour
 
                 // reduces the chance as the sector fills up, based on poiControlFactor
                 float roll = Mathf.Pow((1 - sector.PoiDensity), factor);
+                if(sector.PoiDensity >= 1f)
+                    roll = 0;
                 // A failed roll or an invalid planet moves on to the next planet. An anomaly that
                 // no planet accepts is left out.
                 if (random.NextDouble() < roll)

@@ -90,6 +90,11 @@ public class NewSectorGenerator : MonoBehaviour
 
         StarData starData = null;
         starData = GenerateStar(baseSector, random);
+        if (starData == null)
+        {
+            UnityEngine.Debug.LogWarning("Failed to generate star");
+            return sectorData;
+        }
         sectorData.persistents.Add(starData);
 
         GenerateOrbits(sectorData, random);

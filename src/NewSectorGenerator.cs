@@ -62,7 +62,7 @@ public class NewSectorGenerator : MonoBehaviour
         if (starData == null)
         {
             starData = GenerateStar(sector, random);
-            sectorData.persistents.Add(starData);
+            if (starData != null) sectorData.persistents.Add(starData);
         }
 
         if (starData == null)

@@ -75,7 +75,7 @@ public class PlanetVisualDiamondSquare : MonoBehaviour
 		int dim = (int)Mathf.Pow(2, gridScale);
 		
 		// Each pixel averages four neighbouring grid corners, one fewer than the corners per side.
-		thermalMap = new Texture2D(dim - 1, dim - 1);
+		thermalMap = new Texture2D(dim, dim);
 		
 		// Starting low at 1 and high at 0 assumes grid values lie within 0 to 1.
 		float lowPoint = 1;

@@ -75,7 +75,7 @@ public class DiamondSquarePlanet : Planet
         
         // With gridScale 9, dim is 2^9 = 512.
         int dim = (int)Mathf.Pow(2, gridScale);
-        thermalMap = new Texture2D(dim - 1, dim - 1);
+        thermalMap = new Texture2D(dim, dim);
         // Start inverted so the first sample sets both the low and the high point.
         float lowPoint = 1f;
         float highPoint = 0f;
@@ -183,7 +183,7 @@ public class DiamondSquarePlanet : Planet
         yield return true;
         
         int dim = (int)Mathf.Pow(2, gridScale);
-        thermalMap = new Texture2D(dim - 1, dim - 1);
+        thermalMap = new Texture2D(dim, dim);
         float lowPoint = 1f;
         float highPoint = 0f;
         

@@ -219,11 +219,11 @@ public class DiamondSquarePlanet : Planet
         
         localPlanetMaterial.SetFloat("_Oceans", seaLevel);
 
-        // Here the base-tint draw happens only when enabled, so later draws can fall on different
-        // values than in ImmediateGeneration.
+        // Drawn even when randomBaseTint is false, as in ImmediateGeneration, so later draws match.
+        float s = (float)random.NextDouble();
         if(randomBaseTint)
         {
-            var c = baseTintRange.Evaluate((float)random.NextDouble());
+            var c = baseTintRange.Evaluate(s);
             localPlanetMaterial.SetColor("_BaseTint", c);           
         }
 

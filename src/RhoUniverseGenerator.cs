@@ -61,9 +61,8 @@ public class RhoUniverseGenerator : UniverseGenerator
             // 0.5 wide.
             angle += 3.14f / rad;
 
-            // The jitter uses Unity's global random rather than the seeded source, so sector
-            // positions can differ between runs that share a seed.
-            float err = UnityEngine.Random.Range(-minSpacing, minSpacing);
+            // The jitter comes from the seeded source too, so a seed gives the same sector positions.
+            float err = Range(-minSpacing, minSpacing, random);
             
             int x = (int)(sdStart.ux + Mathf.Cos(angle) * (rad + err));
             int z = (int)(sdStart.uz + Mathf.Sin(angle) * (rad + err));

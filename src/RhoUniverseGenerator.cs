@@ -186,9 +186,8 @@ public class RhoUniverseGenerator : UniverseGenerator
             // Truncation keeps the index within 0 to Count-1.
             int i = (int)(random.NextDouble() * planetData.Count);
             loc = new Vector3(planetData[i].x, 0, planetData[i].z);
-            // The angle is only in [0, 1) radians, so the offset always points in the same
-            // quadrant, 100 units from the planet.
-            float angle = (float)random.NextDouble();
+            // The offset points any way round the planet, 100 units from it.
+            float angle = (float)random.NextDouble() * Mathf.PI * 2f;
             loc.x += Mathf.Cos(angle) * 100f;
             loc.z += Mathf.Sin(angle) * 100f;
         }

@@ -175,7 +175,7 @@ public class HopTransition : GameTransition
         chargeSound.pitch = Mathf.MoveTowards( chargeSound.pitch, 1, Time.deltaTime * 5 );
         if ( flare != null )
         {
-            flare.GlobalBrightness = Mathf.Lerp( flare.GlobalScale, 0, Time.deltaTime * 5 );
+            flare.GlobalScale = Mathf.Lerp( flare.GlobalScale, 0, Time.deltaTime * 5 );
         }
 
         if ( stateTimer > 1.0f )

@@ -47,7 +47,7 @@ public class MinMaxDistPlacement : ProceduralPlacement
                 newData.x = x;
                 newData.z = z;
                 sectorData.persistents.Add(newData);
-                sectorData.pointsOfInterest += persistent.proceduralPOI;
+                sectorData.pointsOfInterest += poiValue;
                 
                 return true;
             }

@@ -76,10 +76,9 @@ public class SuperCoordinates
 		var coords = new SuperCoordinates();
 
 		coords.universe = universe;
-		// The cast truncates toward zero, so for negative map coordinates the sector is the one
-		// nearer zero, not the floor.
-		coords.uX = (int) mapCoord.x;
-		coords.uZ = (int) mapCoord.z;
+		// The floor, so a negative map coordinate falls in the sector below it, e.g. -0.25 in -1.
+		coords.uX = Mathf.FloorToInt(mapCoord.x);
+		coords.uZ = Mathf.FloorToInt(mapCoord.z);
 
 		// Map units are sectors with the centre at +0.5, e.g. map x 3.75 gives uX 3 and localX
 		// (0.75 - 0.5) * 4000 = 1000.

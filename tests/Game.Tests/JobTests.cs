@@ -91,6 +91,23 @@ public class JobTests
 	}
 
 	/// <summary>
+	/// A note put on the map left of and below the home sector's corner lies in the sector there,
+	/// within its bounds.
+	/// </summary>
+	[Fact]
+	public void MapNote_PastTheHomeSectorsCornerLiesInTheSectorThere()
+	{
+		using (var game = new Harness().Run(NewGame))
+		{
+			game.Run("key M", "frames 120", "mouse 700 300", "frames 2", "button 1", "frames 30");
+			SuperCoordinates where = LogManager.LogItems.Find(item => item.logType == LogItemType.PLAYER_NOTE).coordinates;
+			Assert.Equal(-1, where.uX);
+			Assert.Equal(-1, where.uZ);
+			Assert.False(where.OutOfSector);
+		}
+	}
+
+	/// <summary>
 	/// A difficulty past the slider's end (one an earlier run left stored, or typed past the end)
 	/// is clamped by the menu to the end, and the label names that difficulty.
 	/// </summary>

@@ -205,8 +205,9 @@ public class HybridUniverseGenerator : UniverseGenerator
                 }
             }
 
-            // Throws if a sector's prefab name is not among the loaded sectors.
-            GameSector sectorAsset = sectorMap[sectorData.sectorPrefab];
+            // A sector whose prefab name is not among the loaded sectors is skipped, as placement
+            // skips it.
+            if (!sectorMap.TryGetValue(sectorData.sectorPrefab, out GameSector sectorAsset)) continue;
             if (sectorData.pointsOfInterest < sectorAsset.minPOI && sectorAsset.allowProcedural)
             {
                 string error = sectorData.SectorId + "(" + sectorAsset.name + ") had a poi level of " + sectorData.pointsOfInterest;

@@ -43,8 +43,7 @@ public class NearPlanetPlacement : ProceduralPlacement
             persistentData.z = baseData.z + Mathf.Sin(angle) * distance;
             
             sectorData.persistents.Add(persistentData);
-            // Adds the prefab's interest value; this class does not read poiValue.
-            sectorData.pointsOfInterest += persistent.proceduralPOI;
+            sectorData.pointsOfInterest += poiValue;
             
             return true;
         }

@@ -8,12 +8,12 @@ public class AwaitOtherMissionState : MissionNode
     public MissionGraph.State targetState;
 
     /// <summary>
-    /// Waits for targetMission to be COMPLETE regardless of targetState; a null target will throw.
+    /// Waits for targetMission to reach targetState; a null target will throw.
     /// </summary>
     public override void UpdateNode()
     {
         base.UpdateNode();
-        if (targetMission.CurrentState == MissionGraph.State.COMPLETE)
+        if (targetMission.CurrentState == targetState)
         {
             MoveNext();
         }

@@ -369,9 +369,11 @@ public class InteractionManager : Manager<InteractionManager>, ISaveable<List<In
             currentInteraction.flags = new List<string>();
         }
 
-        // Adding does not check for duplicates, so a flag may be stored twice. Remove then deletes
-        // only one copy, and GetFlag stays true.
-        currentInteraction.flags.Add(flagId);
+        // A flag is stored once, so a single ClearFlag removes it.
+        if(!currentInteraction.flags.Contains(flagId))
+        {
+            currentInteraction.flags.Add(flagId);
+        }
     }
 
     public void ClearFlag(string flagId)

@@ -65,7 +65,7 @@ public class AlienJobTests
 	/// <summary>
 	/// F2: the captain's scripts act on the game: the greeting tells the player of the Ulooquo and
 	/// gives titanium; the gift takes it, warms the team (friendly) and sets a flag of this
-	/// interaction that hides the gift from then on.
+	/// interaction that hides the gift from then on; set again and cleared once, the flag is gone.
 	/// </summary>
 	[Fact]
 	public void CaptainsScripts_TellGiveTakeAdjustDispositionAndSetFlags()
@@ -82,6 +82,9 @@ public class AlienJobTests
 			string screen = game.Screen();
 			Assert.Contains("Dialogue/Subtitle: A generous gift.", screen);
 			Assert.DoesNotContain("Take ten titanium as a gift.", screen);
+
+			game.Run("lua SetFlag(\"GIFT\")", "lua ClearFlag(\"GIFT\")");
+			Assert.False(Manager<InteractionManager>.Instance.GetFlag("GIFT"));
 		}
 	}
 

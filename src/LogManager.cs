@@ -46,7 +46,6 @@ public class LogManager : Manager<LogManager>, ISaveable<List<LogItem>> {
         // The random suffix keeps two notices logged in the same game second from sharing an id
         // and overwriting each other.
         logItem.id = "STATION_NOTICE_"+logItem.gametime+"_"+Random.Range(0, int.MaxValue);
-        GameEventManager.LogItem(logItem);
         LogEvent(logItem);
     }
 

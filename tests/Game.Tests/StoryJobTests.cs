@@ -163,6 +163,22 @@ public class StoryJobTests
 	}
 
 	/// <summary>
+	/// A station notice posted by a script (Lua StationNotice) is logged once: its listeners hear of
+	/// it once.
+	/// </summary>
+	[Fact]
+	public void StationNotice_IsLoggedOnce()
+	{
+		using (var game = new Harness().Run(NewGame))
+		{
+			int notices = 0;
+			GameEventManager.LogItemEvent += (sender, args) => notices += args.item.logType == LogItemType.STATION_NOTICE ? 1 : 0;
+			game.Run("lua StationNotice(\"Fleet command: the lanes are quiet.\")", "frames 5");
+			Assert.Equal(1, notices);
+		}
+	}
+
+	/// <summary>
 	/// The start mission tells the player its lore and counts a global value; Lua reads and changes
 	/// both.
 	/// </summary>

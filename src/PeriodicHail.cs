@@ -53,9 +53,9 @@ public class PeriodicHail : MissionNode
                     ConversationManager.SetActorConversation(actorId, conversationId);
                     Mission.SetValue("LAST_HAIL", (int)GameManager.GameTime);
                     ship.AlienInteractable.StartConversation();
-                    // The loop continues after advancing, so several nearby ships could each hail
-                    // in one tick.
+                    // One hail a tick: the loop stops once the node has advanced.
                     MoveNext();
+                    break;
                 }
             }
         }

@@ -123,6 +123,9 @@ public class PlanetInteractable : Interactable
 			if(State == PlanetInteractionState.SURVEY_COMPLETE)
 				return false;
 
+			if(!surveyable)
+				return false;
+
 			if(anomaly == null)
 				return false;
 

@@ -205,6 +205,21 @@ public class ExplorationJobTests
 	}
 
 	/// <summary>
+	/// A scanned planet marked not surveyable says there is nothing to survey, and E launches no survey.
+	/// </summary>
+	[Fact]
+	public void UnsurveyablePlanet_LaunchesNoSurvey()
+	{
+		using (var game = new Harness().Run(NewGame))
+		{
+			Planet("Vesta").surveyable = false;
+			game.Run("key E", "frames 150", "key E", "frames 5");
+			Assert.Contains("InteractionPrompt/text: Nothing to survey", game.Screen());
+			Assert.False(AnomalyManager.SurveyInProgress);
+		}
+	}
+
+	/// <summary>
 	/// A discovery pays its points scaled by anomaly progress (up to 1.5 times), to the nearest 5 and
 	/// at least 5: 2 points give 5 at the start; 15 give 20 once one of the two surface anomalies is done.
 	/// </summary>

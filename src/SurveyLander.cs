@@ -185,6 +185,7 @@ public class SurveyLander : MonoBehaviour
     public void Return()
     {
         state = LanderState.RETURNING_OUT;
+        timer = 0f;
         SetFarPoint();
     }
 

@@ -253,8 +253,8 @@ public class MissionManager : Manager<MissionManager>, ISaveable<MissionManagerD
     }
 
     /// <summary>
-    /// Restores every saved mission and requeues those saved as ACTIVE; they run from the next
-    /// Update, not at once.
+    /// Restores every saved mission still among the assets and requeues those saved as ACTIVE; they
+    /// run from the next Update, not at once.
     /// </summary>
     public void LoadFromData(MissionManagerData data)
     {
@@ -266,6 +266,11 @@ public class MissionManager : Manager<MissionManager>, ISaveable<MissionManagerD
         foreach (MissionGraphData missionData in data.missions)
         {
             var mission = GetMission(missionData.id);
+            // A mission no longer among the assets is skipped; GetMission has warned of it.
+            if (mission == null)
+            {
+                continue;
+            }
             mission.LoadFromData(missionData);
             if (missionData.state == MissionGraph.State.ACTIVE)
             {

@@ -46,7 +46,8 @@ public class StoryJobTests
 	/// <summary>
 	/// Saved missions come back with their state and the node they wait at: a save made while the
 	/// arrival mission waits for docking, loaded from the title screen, still completes on docking;
-	/// the finished start mission stays finished.
+	/// the finished start mission stays finished; a saved mission no longer in the game is passed
+	/// over.
 	/// </summary>
 	[Fact]
 	public void Missions_SurviveSaveAndLoad_AtTheNodeTheyWaitAt()
@@ -56,7 +57,9 @@ public class StoryJobTests
 		{
 			using (var game = new Harness(saves).Run(NewGame))
 			{
-				MetaManager.SaveGame(Manager<GameManager>.Instance.GetSaveData(), "SLOT_1", "Dawn");
+				GameData data = Manager<GameManager>.Instance.GetSaveData();
+				data.missionManagerData.missions.Add(new MissionGraphData { id = "RETIRED", state = MissionGraph.State.ACTIVE });
+				MetaManager.SaveGame(data, "SLOT_1", "Dawn");
 			}
 			using (var game = new Harness(saves).Run("frames 90", "send MainMenu Continue", "frames 240"))
 			{

@@ -39,11 +39,10 @@ public class SimpleSecondaryTarget : MonoBehaviour, ISecondaryTarget
 
     public bool IsAlive {
         get {
-            // This reads the cached field, so it stays false until Position or EdgedarTarget has
-            // loaded the persistent object.
-            if (this == null || _persistentObject == null || gameObject == null)
+            // Reads through Persistent, so the persistent object is fetched on first use.
+            if (this == null || Persistent == null || gameObject == null)
                 return false;
-            return _persistentObject.IsAlive;
+            return Persistent.IsAlive;
         }
     }
 

@@ -294,10 +294,13 @@ public class TeamManager : Manager<TeamManager>, ISaveable<TeamData>
     #region Persistence functions
 
     /// <summary>
-    /// Every pair is zeroed first because the save stores only non-zero values.
+    /// Every pair is zeroed first because the save stores only non-zero values; the damage counters
+    /// are not saved, so they start again from zero.
     /// </summary>
     public void LoadFromData(TeamData data)
     {
+        playerDamageDealt.Clear();
+        playerDamageReceived.Clear();
         foreach (TeamId team in Enum.GetValues(typeof(TeamId)))
         {
             foreach (TeamId other in Enum.GetValues(typeof(TeamId)))

@@ -150,6 +150,29 @@ public class SaveStateJobTests
 	}
 
 	/// <summary>
+	/// Damage traded with a raider after a quicksave counts for nothing once that quicksave is
+	/// loaded (F7): the player's advantage against the raider's team is even again.
+	/// </summary>
+	[Fact]
+	public void DamageTraded_IsForgottenOnQuickload()
+	{
+		using (var game = new Harness().Run(NewGame).Run(Quicksave).Run("send InteractionManager Summon Raider", "frames 5"))
+		{
+			Ship raider = GameWorld.ActiveShips.Find(ship => ship.prefabName == "Raider");
+			TeamId team = raider.Owner.teamId;
+			for (int i = 0; i < 40 && raider != null && TeamManager.GetPlayerDamageAdvantage(team) == 1f; i++)
+			{
+				Vector3 aim = Camera.main.WorldToScreenPoint(raider.Bridge.transform.position);
+				game.Run(FormattableString.Invariant($"mouse {aim.x} {aim.y}"), "button 0 30");
+			}
+			Assert.NotEqual(1f, TeamManager.GetPlayerDamageAdvantage(team));
+
+			game.Run("key F7", "frames 30");
+			Assert.Equal(1f, TeamManager.GetPlayerDamageAdvantage(team));
+		}
+	}
+
+	/// <summary>
 	/// Warped through the nexus into the free sector: the next run starts there, beside the far nexus.
 	/// </summary>
 	[Fact]

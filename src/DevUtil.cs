@@ -316,9 +316,7 @@ public class DevUtil : MonoBehaviour, IStatModifier
 		}
 
 		Player.PlayerShip.transform.position = dest;
-		// LookAt is called with the ship's own new position, so it gives no heading toward the
-		// target.
-		Player.PlayerShip.transform.LookAt(dest);
+		Player.PlayerShip.transform.LookAt(lastCheatLeap.Position);
 	}
 
 	void CheatDelaySkip() {

@@ -190,17 +190,18 @@ public class DevUtil : MonoBehaviour, IStatModifier
 			GameUIManager.Instance.stationScreen.OpenStation();
 		}
 		if (Input.GetKeyDown(KeyCode.F11)) {
-			// Assumes a player ship exists. Unlike the other ship hotkeys, this one has no null
-			// check.
 			Player.ResearchPoints += 520;
-			Player.PlayerShip.Commodities.Adjust(Commodity.TITANIUM, 545);
-			Player.PlayerShip.Commodities.Adjust(Commodity.NEUTRONIUM, 220);
-			Player.PlayerShip.Commodities.Adjust(Commodity.ADAMANTINE, 130);
-			Player.PlayerShip.Commodities.Adjust(Commodity.GOLD, 175);
-			Player.PlayerShip.Commodities.Adjust(Commodity.PLATINUM, 151);
-			Player.PlayerShip.Commodities.Adjust(Commodity.YTTRIUM, 280);
-			Player.PlayerShip.Commodities.Adjust(Commodity.CHIRALITE, 282);
-			Player.PlayerShip.Commodities.Adjust(Commodity.COBALT_60, 140);
+			// The commodities need a player ship, as the other ship hotkeys do.
+			if (Player.PlayerShip != null) {
+				Player.PlayerShip.Commodities.Adjust(Commodity.TITANIUM, 545);
+				Player.PlayerShip.Commodities.Adjust(Commodity.NEUTRONIUM, 220);
+				Player.PlayerShip.Commodities.Adjust(Commodity.ADAMANTINE, 130);
+				Player.PlayerShip.Commodities.Adjust(Commodity.GOLD, 175);
+				Player.PlayerShip.Commodities.Adjust(Commodity.PLATINUM, 151);
+				Player.PlayerShip.Commodities.Adjust(Commodity.YTTRIUM, 280);
+				Player.PlayerShip.Commodities.Adjust(Commodity.CHIRALITE, 282);
+				Player.PlayerShip.Commodities.Adjust(Commodity.COBALT_60, 140);
+			}
 
 			TechnologyManager.AddTech(Player.Team, TechnologyManager.GetTech("_DEV_CHEAT"));
 		}

@@ -74,7 +74,7 @@ public class DiscoveryManager : Manager<DiscoveryManager>, ISaveable<List<string
     }
 
     public static bool HasPlayerDiscovered(Discovery discovery) {
-        return playerDiscoveries.Contains(discovery.name);
+        return discovery != null && playerDiscoveries.Contains(discovery.name);
     }
 
     public override void Init() {

@@ -44,7 +44,7 @@ public class DiscoverySequenceDrop : Drop {
             return;
         }
         foreach (var discovery in discoveries) {
-            if (!DiscoveryManager.HasPlayerDiscovered(discovery)) {
+            if (discovery != null && !DiscoveryManager.HasPlayerDiscovered(discovery)) {
                 DiscoveryManager.PlayerDiscovered(discovery);
                 break;
             }

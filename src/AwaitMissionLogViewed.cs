@@ -8,11 +8,13 @@ public class AwaitMissionLogViewed : MissionNode
     bool complete = false;
 
     /// <summary>
-    /// Subscribes on every entry with no matching unsubscribe in this node.
+    /// Subscribes on entry, once, and starts incomplete; the handler is removed on advancing.
     /// </summary>
     public override void OnEnter()
     {
         base.OnEnter();
+        complete = false;
+        GameEventManager.MissionLogViewEvent -= OnMissionLogViewed;
         GameEventManager.MissionLogViewEvent += OnMissionLogViewed;
     }
 
@@ -21,6 +23,7 @@ public class AwaitMissionLogViewed : MissionNode
         base.SlowUpdate();
         if (complete)
         {
+            GameEventManager.MissionLogViewEvent -= OnMissionLogViewed;
             MoveNext();
         }
     }

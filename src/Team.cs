@@ -433,8 +433,8 @@ public class Team : MonoBehaviour
         }
         
         float divisor = 1;
-        // Without a price for the preferred resource the raw price is returned.
-        if (!commodityPrices.TryGetValue(preferedResource, out divisor))
+        // Without a positive price for the preferred resource the raw price is returned.
+        if (!commodityPrices.TryGetValue(preferedResource, out divisor) || divisor <= 0)
         {
             divisor = 1;
         }

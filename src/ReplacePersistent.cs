@@ -15,9 +15,9 @@ public class ReplacePersistent : MissionNode
         if (original != null)
         {
             Transform parent = original.transform.parent;
-            // Deactivated first so it vanishes this frame; Destroy removes only the component.
+            // Deactivated first so it vanishes this frame; its game object goes at the frame's end.
             original.gameObject.SetActive(false);
-            Destroy(original);
+            Destroy(original.gameObject);
 
             PersistentObject replaced = GameWorld.SpawnPersistent(replacement.name, original.Sector, original.persistentId);
             replaced.transform.position = original.transform.position;

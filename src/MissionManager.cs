@@ -76,7 +76,7 @@ public class MissionManager : Manager<MissionManager>, ISaveable<MissionManagerD
     /// </summary>
     public static void RegisterActiveMission(MissionGraph mission)
     {
-        if (Instance.activeMissions.Contains(mission))
+        if (Instance.activeMissions.Contains(mission) || Instance.pending.Contains(mission))
         {
             Debug.LogWarning($"{mission} already in active mission list");
         }

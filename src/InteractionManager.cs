@@ -710,9 +710,9 @@ public class InteractionManager : Manager<InteractionManager>, ISaveable<List<In
 
     public void GiveRange(string commodity, double min, double max)
     {
-        // The int overload of Random.Range excludes max, so GiveRange(x, 1, 5) yields 1 to 4.
-        // TakeRange adds 1 so that its max is inclusive. The two ranges are not symmetric.
-        float delta = Mathf.Round(UnityEngine.Random.Range((int)min, (int)max));
+        // The +1 makes max inclusive for the int overload, as in TakeRange: GiveRange(x, 1, 5)
+        // yields 1 to 5.
+        float delta = Mathf.Round(UnityEngine.Random.Range((int)min, (int)max + 1));
 
         Give(commodity, delta);
     }

@@ -66,6 +66,7 @@ public class AlienJobTests
 	/// F2: the captain's scripts act on the game: the greeting tells the player of the Ulooquo and
 	/// gives titanium; the gift takes it, warms the team (friendly) and sets a flag of this
 	/// interaction that hides the gift from then on; set again and cleared once, the flag is gone.
+	/// GiveRange gives from min up to max, both included.
 	/// </summary>
 	[Fact]
 	public void CaptainsScripts_TellGiveTakeAdjustDispositionAndSetFlags()
@@ -85,6 +86,9 @@ public class AlienJobTests
 
 			game.Run("lua SetFlag(\"GIFT\")", "lua ClearFlag(\"GIFT\")");
 			Assert.False(Manager<InteractionManager>.Instance.GetFlag("GIFT"));
+
+			game.Run("lua for i = 1, 20 do GiveRange(\"GOLD\", 1, 2) end");
+			Assert.InRange(Cargo(Commodity.GOLD), 21, 40);
 		}
 	}
 

@@ -46,7 +46,8 @@ public class StoryJobTests
 	/// <summary>
 	/// Saved missions come back with their state and the node they wait at: a save made while the
 	/// arrival mission waits for docking, loaded from the title screen, still completes on docking;
-	/// the finished start mission stays finished.
+	/// the finished start mission stays finished; a saved mission no longer in the game is passed
+	/// over.
 	/// </summary>
 	[Fact]
 	public void Missions_SurviveSaveAndLoad_AtTheNodeTheyWaitAt()
@@ -56,7 +57,9 @@ public class StoryJobTests
 		{
 			using (var game = new Harness(saves).Run(NewGame))
 			{
-				MetaManager.SaveGame(Manager<GameManager>.Instance.GetSaveData(), "SLOT_1", "Dawn");
+				GameData data = Manager<GameManager>.Instance.GetSaveData();
+				data.missionManagerData.missions.Add(new MissionGraphData { id = "RETIRED", state = MissionGraph.State.ACTIVE });
+				MetaManager.SaveGame(data, "SLOT_1", "Dawn");
 			}
 			using (var game = new Harness(saves).Run("frames 90", "send MainMenu Continue", "frames 240"))
 			{
@@ -159,6 +162,22 @@ public class StoryJobTests
 			Assert.Equal(10f * Player.MORALE_DECAY_POSITIVE, Player.Morale, 3);
 			Assert.Equal(10, LoreManager.GetValue("MAX_MORALE"));
 			Assert.Contains("KEY_VALUE\tMAX_MORALE\t10", Analytics(game));
+		}
+	}
+
+	/// <summary>
+	/// A station notice posted by a script (Lua StationNotice) is logged once: its listeners hear of
+	/// it once.
+	/// </summary>
+	[Fact]
+	public void StationNotice_IsLoggedOnce()
+	{
+		using (var game = new Harness().Run(NewGame))
+		{
+			int notices = 0;
+			GameEventManager.LogItemEvent += (sender, args) => notices += args.item.logType == LogItemType.STATION_NOTICE ? 1 : 0;
+			game.Run("lua StationNotice(\"Fleet command: the lanes are quiet.\")", "frames 5");
+			Assert.Equal(1, notices);
 		}
 	}
 

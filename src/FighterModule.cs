@@ -178,14 +178,12 @@ public class FighterModule : ShipModule
 		
 		squadron.Add(f);
 		
-		// The counter is checked before it is incremented, so one wave launches MaxFighters + 1
+		// The counter counts this fighter before it is checked, so one wave launches MaxFighters
 		// fighters.
-		if(fighterCounter >= MaxFighters) {
+		if(++fighterCounter >= MaxFighters) {
 			waveLaunching = false;
 			fighterCounter = 0;
 		}
-		else
-			fighterCounter++;
 		launchTimer = 0f;
 	}
 	

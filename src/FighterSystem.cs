@@ -71,15 +71,20 @@ public class FighterSystem : ShipSystem<FighterModule> {
 	int moduleIndex;
 	public bool LaunchWave(Ship target) {
 		if (WavesReady > 0) {
-			// Round-robin over modules; the index wraps in case modules were removed since the
-			// last launch.
-			if (moduleIndex >= modules.Count) {
-				moduleIndex = 0;
+			// Round-robin over the modules with a ready wave; the index wraps in case modules were
+			// removed since the last launch.
+			for (int i = 0; i < modules.Count; i++) {
+				if (moduleIndex >= modules.Count) {
+					moduleIndex = 0;
+				}
+				FighterModule module = modules[moduleIndex];
+				moduleIndex++;
+				if (module.WaveReady) {
+					module.LaunchWave(target);
+					_wavesReady--;
+					return true;
+				}
 			}
-			FighterModule module = modules[moduleIndex];
-			module.LaunchWave(target);
-			moduleIndex++;
-			return true;
 		}
 		return false;
 	}

@@ -1135,8 +1135,8 @@ public class ShipAI : MonoBehaviour, IPersistentComponent, ISaveable<object> {
 		}
 
 		float dist = Vector3.Distance(Ship.Position, target.Position);
-		// Fighter reach is limited by missile range, not fighterRange.
-		if (dist > Ship.Missiles.Range*0.95f) {
+		// Fighter reach is limited by fighterRange.
+		if (dist > fighterRange*0.95f) {
 			return 0;
 		}
 

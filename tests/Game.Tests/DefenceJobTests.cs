@@ -51,6 +51,31 @@ public class DefenceJobTests
 			Assert.NotEmpty(Object.FindObjectsOfType<Fighter>());
 			Assert.True(Hull(player) < hull);
 			Assert.Equal(carrierHull, Hull(Carrier()));
+			game.Run("frames 60");
+			Assert.Equal(Carrier().GetComponentInChildren<FighterModule>().MaxFighters, Object.FindObjectsOfType<Fighter>().Length);
+			Assert.Equal(string.Empty, Exceptions(game));
+		}
+	}
+
+	/// <summary>
+	/// A carrier laid 500 units off, beyond missile range but within its fighters' reach, sends its
+	/// squadron from there.
+	/// </summary>
+	[Fact]
+	public void Fighters_TheCarrierLaunchesFromBeyondMissileRange()
+	{
+		using (var game = new Harness().Run(NewGame))
+		{
+			Ship player = Player.PlayerShip;
+			game.Run("lua InjectPersistentNear(\"Carrier\", \"" + player.persistentId + "\", 500, \"CARRIER_1\")", "frames 5");
+			Ship carrier = Carrier();
+			for (int i = 0; i < 60 && Object.FindObjectsOfType<Fighter>().Length == 0; i++)
+			{
+				game.Run("frames 10");
+			}
+
+			Assert.NotEmpty(Object.FindObjectsOfType<Fighter>());
+			Assert.True(Vector3.Distance(carrier.Position, player.Position) > carrier.Missiles.Range);
 			Assert.Equal(string.Empty, Exceptions(game));
 		}
 	}

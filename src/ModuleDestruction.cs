@@ -31,9 +31,10 @@ public class ModuleDestruction : MonoBehaviour
         if (timer > shatterDelay)
         {
             // Only direct children are checked; each module is reparented to its shatter piece
-            // inside the loop.
-            foreach (Transform t in transform)
+            // inside the loop, so the children are walked from the last.
+            for (int i = transform.childCount - 1; i >= 0; i--)
             {
+                Transform t = transform.GetChild(i);
                 ShipModule sm = t.GetComponent<ShipModule>();
                 if (sm != null)
                 {

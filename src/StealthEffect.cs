@@ -93,9 +93,9 @@ public class StealthEffect : MonoBehaviour
                 cloakMaterial.SetColor("_Tint", cloakColor);
             }
 
-            // When uncloaking, the cloaked visual stays shown below half, so it is still active
-            // after the fade ends.
-            if (cloakLevel > 0.5f)
+            // When uncloaking, the cloaked visual stays shown until the fade ends, when the normal
+            // visual is back.
+            if (cloakLevel <= 0f)
             {
                 cloakedVisual.SetActive(false);
             }

@@ -176,6 +176,7 @@ public class CombatJobTests
 		{
 			List<ShipKilledEventArgs> kills = Kills();
 			Ship player = Player.PlayerShip;
+			ShipModule bridge = player.Bridge;
 			game.Run(Summon);
 			for (int i = 0; i < 720 && kills.Count == 0; i++)
 			{
@@ -186,12 +187,38 @@ public class CombatJobTests
 			Assert.Same(player, kill.ship);
 			Assert.Equal(Content.HOSTILE_TEAM, kill.aggressor);
 			Assert.True(player == null);
-			game.Run("frames 250");
+			// The modules broken off with the bridge each shatter in a piece of their own.
+			ShipModule[] wreck = bridge.transform.parent.GetComponentsInChildren<ShipModule>();
+			Assert.True(wreck.Length > 1);
+			game.Run("frames 70");
+			Assert.All(wreck, module => Assert.True(module != null && module.transform.parent.GetComponent<ModuleShatter>() != null));
+			game.Run("frames 180");
 			Assert.DoesNotContain("Game Over", game.Screen());
 			game.Run("frames 30");
 			Assert.Contains("Content/title: Game Over", game.Screen());
 			Assert.Equal(GameManager.GameContext.MODAL_DIALOG, GameManager.Context);
 			Assert.Equal(string.Empty, Exceptions(game));
+		}
+	}
+
+	/// <summary>
+	/// Y fades the cloaked look in; Y again fades it out, and once the fade is done only the
+	/// normal look shows, as it did before.
+	/// </summary>
+	[Fact]
+	public void Cloak_TheCloakedLookShowsOnlyWhileCloakedOrFading()
+	{
+		using (var game = new Harness().Run(NewGame))
+		{
+			StealthEffect stealth = Player.PlayerShip.GetComponentInChildren<StealthEffect>();
+			game.Run("frames 120");
+			Assert.False(stealth.cloakedVisual.activeSelf);
+			game.Run("key Y", "frames 60");
+			Assert.True(Player.PlayerShip.Stealth.Cloaked);
+			Assert.True(stealth.cloakedVisual.activeSelf);
+			game.Run("key Y", "frames 90");
+			Assert.False(stealth.cloakedVisual.activeSelf);
+			Assert.True(stealth.visual.activeSelf);
 		}
 	}
 

@@ -47,8 +47,8 @@ public abstract class Drop : MonoBehaviour {
 
     protected virtual void Update() {
         _age += Time.deltaTime;
-        // Past maxAge this runs every frame, so it keeps adding EffectFade components.
-        if (_age > maxAge) {
+        // Past maxAge the drop fades out once: the fade is added only while it has none.
+        if (_age > maxAge && GetComponent<EffectFade>() == null) {
             gameObject.AddComponent<EffectFade>();
             foreach (var col in GetComponents<Collider>()) {
                 col.enabled = false;

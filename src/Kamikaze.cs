@@ -44,9 +44,9 @@ public class Kamikaze : Fighter
 								r.velocity = Rigid.velocity * Random.Range(0.1f, 0.2f) + module.Health.Rigidbody.velocity * Random.Range(0.2f, 0.5f);
 							}
 
-							// Kill runs inside the loop, so several nearby modules can be hit in
-							// the same frame.
+							// The fighter detonates once, on the first module in reach.
 							Health.Kill();
+							break;
 						}
 					}
 				} catch (System.Exception ex) {

@@ -98,7 +98,7 @@ public class ModuleShatter : MonoBehaviour, IPoolableComponent
     /// </summary>
     public void Recommission()
     {
-        // broken is not reset here, so on reuse the outward push does not fire again.
+        broken = false;
         destroyed = false;
         timer = 0f;
 

@@ -106,7 +106,7 @@ public class Projectile : MonoBehaviour, IPoolableComponent
 			}
 		} else if (o != null && o.IsAlive && !Owner.Team.IsFriend(o)) {
 			// Push only from damage over 3: 10 damage gives (10−3)×30 = 210 force.
-			if (damage > 3 && kineticImpact) o.Rigidbody.AddForce(Rigidbody.velocity.normalized * (damage - 3) * 30);
+			if (damage > 3 && kineticImpact && o.Rigidbody != null) o.Rigidbody.AddForce(Rigidbody.velocity.normalized * (damage - 3) * 30);
 
 			var left = o.TakeDamage(damage, Owner.Team);
 

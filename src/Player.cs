@@ -83,6 +83,7 @@ public class Player : Manager<Player>, ISaveable<PlayerData>
             }
 
             Instance._playerShip = value;
+            Instance._playerRigid = null;
 
             if (Instance._playerShip != null)
             {
@@ -90,8 +91,6 @@ public class Player : Manager<Player>, ISaveable<PlayerData>
                 if (playerAI != null) playerAI.enabled = false;
 
                 Instance._playerShip.transform.parent = Instance.transform;
-                // The rigidbody reference is kept from the last ship even when the new value is
-                // null.
                 Instance._playerRigid = Instance._playerShip.GetComponent<Rigidbody>();
             }
         }

@@ -78,8 +78,8 @@ public class RiftAttractor : MonoBehaviour
         {
             LineRenderer beam = lines[i];
 
-            // Reads the player ship without the null check above, so this throws once it is gone.
-            Vector3 linePos = Player.PlayerShip.Position - transform.position;
+            // Aims at the player's last position, which stays set once the ship is gone.
+            Vector3 linePos = Player.PlayerPosition - transform.position;
             // Each beam circles its end 2 units around the ship, phase-shifted by 2 radians per
             // index.
             linePos.x += Mathf.Cos(timer + i * 2) * 2f;

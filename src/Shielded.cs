@@ -13,8 +13,11 @@ public class Shielded : MonoBehaviour {
 
 	void Update () {
 		bubble.maxHealth = maxStrength;
-		// Recharge is added without clamping here.
+		// Recharge stops at maxStrength.
 		bubble.current += rechargeRate * Time.deltaTime;
+		if (bubble.current > maxStrength) {
+			bubble.current = maxStrength;
+		}
 
 		bubble.Radius = radius;
 

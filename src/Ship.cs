@@ -412,10 +412,13 @@ public class Ship : PersistentObject, ISecondaryTarget
     {
         base.Update();
 
-        // currentHealth is reset before the context check, so outside the game context it stays 0.
-        // OnCollisionEnter compares against it, so any collision force above zero then counts as
-        // overwhelming.
+        // currentHealth is summed before the context check, as OnCollisionEnter compares collision
+        // forces against it in any context and for any hullCollapse.
         currentHealth = 0;
+        foreach (ShipModule module in modules.Values)
+        {
+            currentHealth += module.Health.current;
+        }
         if (GameManager.Context != GameManager.GameContext.IN_GAME)
         {
             return;
@@ -452,8 +455,6 @@ public class Ship : PersistentObject, ISecondaryTarget
                 moduleToRepair = module;
                 moduleDamage = damage;
             }
-
-            currentHealth += module.Health.current;
         }
 
         if (moduleToRepair != null)
@@ -1019,9 +1020,9 @@ public class Ship : PersistentObject, ISecondaryTarget
 
         if (otherBody != Rigid)
         {
-            // The mass ratio is raised to SLOW_UPDATE from the base class, so a lighter body
-            // scales the impulse down and a heavier one scales it up.
-            float damage = UnityEngine.Mathf.Pow(otherBody.mass / Rigid.mass, SLOW_UPDATE);
+            // The impulse is scaled by the square root of the mass ratio, so a lighter body
+            // scales it down and a heavier one scales it up.
+            float damage = UnityEngine.Mathf.Pow(otherBody.mass / Rigid.mass, 0.5f);
 
             float impulse = collision.impulse.magnitude * damage;
 

@@ -101,8 +101,9 @@ public class ShipModule : MonoBehaviour, ISaveable<ModuleData>
 
 	public int Rotation
 	{
-		// Reads back as an integer from 0 to 359, since Unity reports euler angles in that range.
-		get { return (int)transform.localEulerAngles.y; }
+		// Reads back as the nearest integer from 0 to 359, since Unity reports euler angles in that
+		// range, a little off the whole angle that was set.
+		get { return Mathf.RoundToInt(transform.localEulerAngles.y) % 360; }
 		set {
 			Vector3 euler = transform.localEulerAngles;
 			euler.y = value;

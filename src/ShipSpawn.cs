@@ -25,8 +25,6 @@ public class ShipSpawn : MonoBehaviour, IPoolableComponent
             _ship.transform.localScale = new Vector3(scale, scale, scale);
             // The ship stays inactive, and cannot collide, until the area is clear.
             _ship.gameObject.SetActive(false);
-
-            pooled = GetComponent<PooledObject>();
         }
     }
 
@@ -43,6 +41,7 @@ public class ShipSpawn : MonoBehaviour, IPoolableComponent
     private void Awake()
     {
         particles = GetComponentsInChildren<ParticleSystem>();
+        pooled = GetComponent<PooledObject>();
     }
 
     private Collider[] colliders = new Collider[1];

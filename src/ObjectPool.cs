@@ -96,13 +96,15 @@ public class ObjectPool
             return;
         }
 
-        // Iterate backwards to remove inactive elements
-        for (int i = pooledObjects.Count - 1; i >= 0; i--)
+        // Iterate backwards to remove and destroy inactive elements, only as many as the extras
+        for (int i = pooledObjects.Count - 1; i >= 0 && count > 0; i--)
         {
-            if (!pooledObjects[i].gameObject.activeSelf)
+            if (pooledObjects[i] != null && !pooledObjects[i].gameObject.activeSelf)
             {
                 PooledObject po = pooledObjects[i];
                 pooledObjects.Remove(po);
+                GameObject.Destroy(po.gameObject);
+                count--;
             }
         }
     }

@@ -456,7 +456,7 @@ public class EngineSystem : ShipSystem<EngineModule> {
 		}
 
 		if (ThrustImpulse >= 0) {
-			_effectiveImpulse = thrust / maxThrust;
+			_effectiveImpulse = maxThrust > 0 ? thrust / maxThrust : 0;
 			if (TurboOn) {
 				thrust *= _turboBoost;
 			}
@@ -474,7 +474,7 @@ public class EngineSystem : ShipSystem<EngineModule> {
 		} else {
 			// Reverse thrust gets half force but the full energy cost.
 			thrust = thrust * .5F;
-			_effectiveImpulse = ((float)-thrust) / maxThrust;
+			_effectiveImpulse = maxThrust > 0 ? ((float)-thrust) / maxThrust : 0;
 			rigid.AddForce(-transform.forward * thrust, ForceMode.Force);
 		}
 		Ship.Reactor.DrawEnergy(energyCost);

@@ -153,9 +153,8 @@ public class PlayerDroneSystem : ShipSystem<PlayerDroneModule>, ISecondaryWeapon
             if (buildProgress < 1) {
                 buildProgress += droneProductionRate * Time.deltaTime;
             } else {
-                // Needs more titanium than the cost, not an equal amount; progress is kept until
-                // it can pay.
-                if (Ship.Commodities.GetCurrent(Commodity.TITANIUM) > DroneBuildCost) {
+                // Needs at least the cost in titanium; progress is kept until it can pay.
+                if (Ship.Commodities.GetCurrent(Commodity.TITANIUM) >= DroneBuildCost) {
                     Ship.Commodities.Adjust(Commodity.TITANIUM, -DroneBuildCost);
                     AddDrone();
                     buildProgress = 0;

@@ -62,9 +62,8 @@ public class SmoothRemove : MonoBehaviour
         if (_light != null){
             _light.intensity = normalLightIntensity * fade;
         }
-        // Multiplies the current scale each frame, so scale shrinks faster than the linear fade;
-        // Reset restores it.
-        transform.localScale = new Vector3(transform.localScale.x * fade, transform.localScale.y * fade, transform.localScale.z * fade);
+        // Scales down from the normal scale with the linear fade; Reset restores it.
+        transform.localScale = normalScale * fade;
 
         for(int i=0; i<trailRenderers.Length; i++){
             trailRenderers[i].time = normalTrailTimes[i] * fade;

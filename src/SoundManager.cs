@@ -94,15 +94,16 @@ public class SoundManager : Manager<SoundManager>
         {
             float v = 0;
             // Mixer levels are stored in decibels; exp(dB/20) turns them back into a linear slider
-            // value, e.g. -6.02 dB gives about 0.74.
+            // value, e.g. -6.02 dB gives about 0.74. Silence, -80 dB, reads as 0, so the music
+            // volume scaled by it is silent too.
             Instance.audioMixer.GetFloat("MasterVolume", out v);
-            return Mathf.Exp(v / 20f);
+            return v <= -80f ? 0f : Mathf.Exp(v / 20f);
         }
         set
         {
-            float v2 = 0;
-            // Zero or negative slider values map to 0 dB rather than silence, because Log(0) is
-            // negative infinity; muting therefore goes through IsMuted, not MasterVolume = 0.
+            float v2 = -80f;
+            // Zero or negative slider values map to -80 dB, the mixer's silence, because Log(0) is
+            // negative infinity; IsMuted mutes by setting zero.
             if (value > 0)
                 v2 = Mathf.Log(value) * 20f;
 
@@ -140,7 +141,7 @@ public class SoundManager : Manager<SoundManager>
         }
         set
         {
-            float v2 = 0;
+            float v2 = -80f;
             if (value > 0)
                 v2 = Mathf.Log(value) * 20f;
 
@@ -159,7 +160,7 @@ public class SoundManager : Manager<SoundManager>
         }
         set
         {
-            float v2 = 0;
+            float v2 = -80f;
             if (value > 0)
                 v2 = Mathf.Log(value) * 20f;
 

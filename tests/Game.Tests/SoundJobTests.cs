@@ -94,8 +94,8 @@ public class SoundJobTests
 	}
 
 	/// <summary>
-	/// The options' master volume goes to the mixer in decibels and scales the music's Volume
-	/// parameter (0..50); the music volume scales it too.
+	/// The options' master volume goes to the mixer in decibels (-80, silence, at zero) and scales
+	/// the music's Volume parameter (0..50, silent at zero); the music volume scales it too.
 	/// </summary>
 	[Fact]
 	public void MasterVolume_ReachesTheMixerAndTheMusicVolume()
@@ -108,6 +108,11 @@ public class SoundJobTests
 			Assert.Equal(25f, Rtpc("Volume"), 3);
 			game.Run("set MusicVolume 0.4");
 			Assert.Equal(10f, Rtpc("Volume"), 3);
+			// At zero the mixer and the music are silent.
+			game.Run("set MasterVolume 0");
+			Assert.True(mixer.GetFloat("MasterVolume", out db));
+			Assert.Equal(-80f, db);
+			Assert.Equal(0f, Rtpc("Volume"));
 		}
 	}
 

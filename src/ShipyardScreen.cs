@@ -366,7 +366,7 @@ public class ShipyardScreen : StationScreen {
         }
         // Any non-zero trigger value counts as pressed, so holding the trigger repeats the build
         // attempt every frame; TryBuildModule returns early once the cell is occupied.
-        if (Input.GetAxis("Right Trigger") != 0f) {
+        if (Input.GetAxis("Right Trigger") != 0f && MouseCell != null) {
             SelectedShipModule = Ship.GetModuleAt(MouseCell.Coordinates);
             if (SelectedShipModule == null && BuildSelection != null) {
                 TryBuildModule(MouseCell.Coordinates);

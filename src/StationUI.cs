@@ -296,6 +296,11 @@ public class StationUI : MonoBehaviour
 		{
 			yield return null;
 		}
+		// An area chosen during the wait opens in its place.
+		if (area != _currentArea)
+		{
+			yield break;
+		}
 		areaTitle.text = area.areaName;
 		area.Open();
 	}

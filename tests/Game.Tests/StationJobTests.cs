@@ -216,6 +216,42 @@ public class StationJobTests
 	}
 
 	/// <summary>
+	/// An area chosen while the one before it is still opening takes its place: that one never
+	/// opens, and the title names the area shown.
+	/// </summary>
+	[Fact]
+	public void Areas_ChosenInQuickSuccession_OnlyTheLastOpens()
+	{
+		using (var game = Docked())
+		{
+			game.Run("click Research", "frames 5", "click Shipyard", "frames 60");
+			StationUI station = Manager<GameUIManager>.Instance.stationScreen;
+			Assert.True(station.shipyard.IsOpen);
+			Assert.False(station.research.IsOpen);
+			Assert.False(station.research.gameObject.activeSelf);
+			Assert.Contains("Content/AreaTitle: Shipyard", game.Screen());
+		}
+	}
+
+	/// <summary>
+	/// On a gamepad the right stick walks the shipyard cursor off the grid with the right trigger
+	/// held, and the shipyard goes on.
+	/// </summary>
+	[Fact]
+	public void Shipyard_GamepadCursorOffTheGridWithTheTriggerHeld()
+	{
+		using (var game = Docked())
+		{
+			game.Run("click Shipyard", "frames 60");
+			Input.SetAxis("Right Trigger", 1f);
+			game.Run("axis Right Stick X Axis 1 200");
+			Input.SetAxis("Right Trigger", 0f);
+			Assert.Equal(InputController.InputDevice.Gamepad, InputController.InputType);
+			Assert.Equal(string.Empty, game.Faults());
+		}
+	}
+
+	/// <summary>
 	/// In the shipyard, a module chosen from the list is built on the free cell clicked beside the
 	/// ship and charged; right-clicking it recycles it for a refund.
 	/// </summary>

@@ -718,7 +718,7 @@ public class InputController : MonoBehaviour
 			_playerShip.Turrets.Firing = false;
 		}
 		
-		if(Input.GetKeyDown(KeyCode.Joystick1Button1))
+		if(Input.GetKeyDown(KeyCode.Joystick1Button1) && _playerShip.Shields != null)
 		{
 			_playerShip.Shields.ShieldsUp = !_playerShip.Shields.ShieldsUp;
 		}
@@ -736,9 +736,11 @@ public class InputController : MonoBehaviour
 			}
 		}
 		
-		if(Input.GetAxis("Left Trigger") != 0)
+		// Held, the trigger steps to the next target once per dPadDelay.
+		if(Input.GetAxis("Left Trigger") != 0 && lockTimer > dPadDelay)
 		{
 			CycleSecondaryLock();
+			lockTimer = 0f;
 		}
 		
 		if(dPadYCharge > 0)
@@ -1133,7 +1135,7 @@ public class InputController : MonoBehaviour
 			{
 				i = 0;
 			}
-			else if (i <= 0)
+			else if (i < 0)
 			{
 				i = validTargets.Count - 1;
 			}

@@ -110,6 +110,28 @@ public class CombatJobTests
 		}
 	}
 
+	/// <summary>
+	/// On a gamepad, the left trigger held steps the missile lock to the next hostile once, not once
+	/// a frame.
+	/// </summary>
+	[Fact]
+	public void Gamepad_TheLeftTriggerHeldStepsTheLockOnce()
+	{
+		using (var game = new Harness().Run(NewGame))
+		{
+			game.Run(Summon, Summon, "frames 60", "axis Right Stick Y Axis 1 1");
+			ISecondaryWeapon missiles = Object.FindObjectOfType<InputController>().ActiveSecondary;
+			ISecondaryTarget first = missiles.Target;
+			var locks = new List<ISecondaryTarget>();
+			for (int i = 0; i < 6; i++)
+			{
+				game.Run("axis Left Trigger 1 1");
+				locks.Add(missiles.Target);
+			}
+			Assert.NotSame(first, Assert.Single(locks.Distinct()));
+		}
+	}
+
 	[Fact]
 	public void Secondary_TheNearestHostileIsLockedAndSpaceFiresMissilesAtIt()
 	{

@@ -23,6 +23,8 @@ public class UILocalizationSource : LocalizationSource {
         {
             pairs = new Dictionary<string, string>();
         }
+        // Emptied each time, so a second call doesn't take its own earlier entries for duplicates.
+        pairs.Clear();
 
         textMeshLocalizers = GetComponentsInChildren<TextMeshLocalizer>(includeInactive: true);
         foreach (var textmesh in textMeshLocalizers)
@@ -35,9 +37,9 @@ public class UILocalizationSource : LocalizationSource {
                 id = textmesh.name;
 
                 int guard = 1;
-                while (pairs.ContainsKey(id))
+                while (pairs.ContainsKey(sourceId + "." + id))
                 {
-                    id = textmesh.name + "i";
+                    id += "i";
                     guard++;
                 }
             }
@@ -52,8 +54,8 @@ public class UILocalizationSource : LocalizationSource {
     }
 
     /// <summary>
-    /// Symbols use localizeId directly, unlike GetSymbolTextPairs, which falls back to object
-    /// names.
+    /// Symbols fall back to the object name, as GetSymbolTextPairs registers an unnamed localizer;
+    /// the suffix it gives a duplicate is not known here.
     /// </summary>
     public override void LocaleChanged(Locale locale)
     {
@@ -67,7 +69,7 @@ public class UILocalizationSource : LocalizationSource {
                 continue;
             }
 
-            string symbol = string.Format("{0}.{1}", sourceId, textmesh.localizeId);
+            string symbol = string.Format("{0}.{1}", sourceId, string.IsNullOrEmpty(textmesh.localizeId) ? textmesh.name : textmesh.localizeId);
             string translated = LocalizationManager.GetLocalizedText(symbol);
             textmesh.SetTranslated(translated);
             textmesh.SetFont(locale.font);
@@ -94,12 +96,12 @@ public class UILocalizationSource : LocalizationSource {
                 continue;
             }
 
-            string id = string.Format("{0}.{1}", sourceId, textmesh.localizeId);
+            string id = string.Format("{0}.{1}", sourceId, string.IsNullOrEmpty(textmesh.localizeId) ? textmesh.name : textmesh.localizeId);
             string translation = LocalizationManager.GetLocalizedText(id);
 
             textmesh.SetTranslated(translation);
-            // Needs a locale here: GetLocale returns null when the locales list is empty.
-            textmesh.SetFont(locale.font);
+            // GetLocale returns null when the locales list is empty; the editor font stays then.
+            textmesh.SetFont(locale == null ? null : locale.font);
 
             textmesh.Suggestion.symbol = id;
         }

@@ -27,8 +27,12 @@ public class Alert : MonoBehaviour
         titleText.text = title;
         text.text = message;
 
-        // Saved before switching to the modal context so CloseComplete can restore it.
-        previousContext = GameManager.Context;
+        // Saved before switching to the modal context so CloseComplete can restore it; an alert
+        // already showing keeps the context it saved.
+        if (!gameObject.activeSelf)
+        {
+            previousContext = GameManager.Context;
+        }
 
         canvasGroup.alpha = 1f;
         gameObject.SetActive(true);

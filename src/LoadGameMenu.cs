@@ -145,6 +145,10 @@ public class LoadGameMenu : MonoBehaviour
 			{
 				Debug.Log("Deleting " + selectable.SaveMeta.slotId);
 				MetaManager.DeleteSave(selectable.SaveMeta.slotId);
+				if (selectable == Selection)
+				{
+					Selection = null;
+				}
 
 				Destroy(selectable.gameObject);
 			}

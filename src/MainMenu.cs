@@ -44,10 +44,10 @@ public class MainMenu : MonoBehaviour
 	private void Update()
 	{
 		// Runs every frame, so the menu stays locked while any modal dialogue is open, whatever
-		// else set interactable.
+		// else set interactable, and while a chosen action waits for the hide to finish.
 		if (MetaUIManager.CurrentModalDialogue != null) {
 			canvasGroup.interactable = false;
-		} else {
+		} else if (onCloseComplete == null) {
 			canvasGroup.interactable = true;
 		}
 	}

@@ -121,11 +121,15 @@ public class MetaUIManager : Manager<MetaUIManager>
     void Update()
     {
         // A destroyed top dialogue compares equal to null in Unity, so it is popped; only one is
-        // removed per frame.
+        // removed per frame. Focus goes back to the dialogue that is now on top.
         if(modalDialogues.Count > 0 && modalDialogues.Peek() == null)
         {
             Debug.LogWarning("Top modal is gone, removing");
             modalDialogues.Pop();
+            if(modalDialogues.Count > 0 && modalDialogues.Peek() != null)
+            {
+                modalDialogues.Peek().SetAsFocus();
+            }
         }
     }
 

@@ -103,8 +103,8 @@ public class OptionsMenu : MonoBehaviour
 
         SoundManager.PlayUI(UISound.OPEN_SURVEY, 1f);
 
-        // The music slider is not refreshed here, so it keeps whatever value it last held.
         masterVolumeSlider.value = SoundManager.MasterVolume;
+        musicVolumeSlider.value = SoundManager.MusicVolume;
         gameVolumeSlider.value = SoundManager.GameVolume;
         uiVolumeSlider.value = SoundManager.UIVolume;
 

@@ -142,8 +142,11 @@ public class BranchConnector : MonoBehaviour
             vBridge.gameObject.SetActive(true);
         }
 
-        // Only the NE and SW corners are ever shown; nw and se stay hidden whatever the
-        // directions, and Bake will destroy them.
+        // A corner appears where two neighbouring stubs meet, e.g. UP and LEFT shows nw.
+        if (dirs.Contains(Directions.UP) && dirs.Contains(Directions.LEFT))
+        {
+            nw.gameObject.SetActive(true);
+        }
         if (dirs.Contains(Directions.UP) && dirs.Contains(Directions.RIGHT))
         {
             ne.gameObject.SetActive(true);
@@ -151,6 +154,10 @@ public class BranchConnector : MonoBehaviour
         if (dirs.Contains(Directions.DOWN) && dirs.Contains(Directions.LEFT))
         {
             sw.gameObject.SetActive(true);
+        }
+        if (dirs.Contains(Directions.DOWN) && dirs.Contains(Directions.RIGHT))
+        {
+            se.gameObject.SetActive(true);
         }
     }
 }

@@ -216,8 +216,8 @@ public class CameraController : MonoBehaviour
             mapCamera.transform.position = mapCamCenter;
             float fadeInPoint = maxGameElevation + 25;
             // Alpha is 0 at or below maxGameElevation + 25. With maxGameElevation 975, fadeInPoint
-            // is 1000 and band 500, so it reaches 1 at 2500, not at 1500.
-            float a = Mathf.Clamp((nextY - fadeInPoint) / (fadeInPoint + mapFadeInBand), 0, 1);
+            // is 1000 and band 500, so it reaches 1 at 1500.
+            float a = Mathf.Clamp((nextY - fadeInPoint) / mapFadeInBand, 0, 1);
             MapCanvasGroup.alpha = a;
             // At alpha 0 both the map canvas and the map camera are switched off, so they cost
             // nothing while hidden.

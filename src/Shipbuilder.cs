@@ -426,6 +426,10 @@ public class Shipbuilder : Manager<Shipbuilder>
 
 		Instance.shipGrid.gameObject.SetActive(true);
 		Instance.shipCamera.targetTexture = camTexture;
+		// The capture's textures are released once the picture is written.
+		RenderTexture.active = null;
+		Destroy(renderTexture);
+		Destroy(text2d);
 
 	}
 

@@ -72,8 +72,12 @@ public class SpinnerButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 			if (timer > delay)
 			{
 				timer = 0;
-				// Each repeat comes 10% sooner than the last.
-				delay *= 0.9f;
+				// Each repeat comes 10% sooner than the last, until the delay is down to 0.001 s,
+				// so the step below grows to about 10 × baseInc at most.
+				if (delay > 0.001f)
+				{
+					delay *= 0.9f;
+				}
 				
 				// Once the delay drops below 0.01 s the step size grows instead, e.g. a delay of
 				// 0.005 gives 2 × baseInc per repeat.

@@ -88,12 +88,12 @@ public class Teletype : MonoBehaviour
 			}
 			string caret = string.Empty;
 			// With 10 characters and 8 visible, the caret is character 8 and the rest is 9 onward;
-			// at 9 visible neither the caret nor the rest is drawn.
-			if (visibleCharacters + 1 < _content.Length) {
+			// at 9 visible the caret is character 9 and there is no rest.
+			if (visibleCharacters < _content.Length) {
 				caret = "<color=#" +ColorUtility.ToHtmlStringRGBA(caretColor)  +">" + _content.Substring(visibleCharacters, 1) + "</color>";
 			}
 			string rhs = string.Empty;
-			if (visibleCharacters + 2 < _content.Length) {
+			if (visibleCharacters + 1 < _content.Length) {
 				rhs = "<color=#00000001>" + _content.Substring(visibleCharacters+1) + "</color>";
 			}
 

@@ -142,9 +142,7 @@ public class WorldMusicSource : MusicStateSource
         if (threatNear)
         {
             defaultState = threat;
-            // These branches read PlayerSector without the existence checks the explored branch
-            // makes, so they assume a current sector.
-            if (GameWorld.PlayerSector.threatOverride != MusicState.DEFAULT)
+            if (GameWorld.PlayerSector != null && GameWorld.PlayerSector.threatOverride != MusicState.DEFAULT)
             {
                 defaultState = GameWorld.PlayerSector.threatOverride;
             }
@@ -152,7 +150,7 @@ public class WorldMusicSource : MusicStateSource
         else if (unfriendlies || undiscovered)
         {
             defaultState = unexplored;
-            if (GameWorld.PlayerSector.unexploredOverride != MusicState.DEFAULT)
+            if (GameWorld.PlayerSector != null && GameWorld.PlayerSector.unexploredOverride != MusicState.DEFAULT)
             {
                 defaultState = GameWorld.PlayerSector.unexploredOverride;
             }

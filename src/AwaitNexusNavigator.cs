@@ -13,9 +13,6 @@ public class AwaitNexusNavigator : MissionNode
 
     private bool nexusNear;
 
-    /// <summary>
-    /// Nothing here ever sets nexusNear, so after entry it stays false.
-    /// </summary>
     public override void OnEnter()
     {
         base.OnEnter();
@@ -25,6 +22,14 @@ public class AwaitNexusNavigator : MissionNode
     public override void UpdateNode()
     {
         base.UpdateNode();
+        foreach (var persistent in GameWorld.ActivePersistents)
+        {
+            if (persistent != null && persistent.GetComponent<WarpNexus>() != null && !Player.PlayerHasTech("NEXUS_NAVIGATOR")
+                && Vector3.Distance(Player.PlayerPosition, persistent.Position) < nearRange)
+            {
+                nexusNear = true;
+            }
+        }
         // The flag makes the crew warning show once per mission, and only when no other crew
         // message is up.
         if (nexusNear && !Mission.missionFlags.Contains("NEXUS_DISCOVERED")

@@ -58,13 +58,13 @@ public class ConversationManager : Manager<ConversationManager>, ISaveable<Conve
 
 		conversantActor = actorId;
 		activeConvoId = convoId;
-		// If the actor has no team mapping, conversantTeam keeps the previous conversation's
-		// value, and disposition callbacks act on that team.
+		// An actor with no team mapping talks for the neutral team, not the previous conversant's.
 		if (Manager<ConversationManager>.Instance.actorTeams.ContainsKey(actorId)) {
 			conversantTeam = Manager<ConversationManager>.Instance.actorTeams[actorId];
 		}
 		else {
 			Debug.LogWarning("No conversant team for " + actorId);
+			conversantTeam = TeamId.NEUTRAL;
 		}
 
 		Manager<GameUIManager>.Instance.dialoguePanel.dialogueTitle.text = title;

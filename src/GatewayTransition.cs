@@ -56,10 +56,15 @@ public class GatewayTransition : GameTransition
         timer += Time.deltaTime;
 
         // Bails out clearing the mask and transition if the ship or destination disappears, so the
-        // screen is not left black.
+        // screen is not left black; a ship still there gets its colliders and scale back.
         if ( Player.PlayerShip == null || destination == null )
         {
             Debug.LogError( "Player ship did not exist" );
+            if ( Player.PlayerShip != null )
+            {
+                Player.PlayerShip.CollidersEnabled = true;
+                if ( state != TransitionState.WARP_OUT ) Player.PlayerShip.transform.localScale = normalScale;
+            }
             GameManager.ClearTransition();
             global::Manager<MetaManager>.Instance.maskCanvas.SetColor(Color.clear, 1.2f);
             Destroy(gameObject);

@@ -499,7 +499,7 @@ public class LocalizationManager : Manager<LocalizationManager>
         form.AddField("hash", hash);
         form.AddField("uid", GameAnalytics.Instance.userId);
 
-        UnityWebRequest www = UnityWebRequest.Post(suggestionUrl, form);
+        using UnityWebRequest www = UnityWebRequest.Post(suggestionUrl, form);
 
         yield return www.SendWebRequest();
 
@@ -529,7 +529,7 @@ public class LocalizationManager : Manager<LocalizationManager>
         form.AddField("lang", language);
         form.AddField("uid", GameAnalytics.Instance.userId);
 
-        UnityWebRequest www = UnityWebRequest.Post(Instance.translationsUrl, form);
+        using UnityWebRequest www = UnityWebRequest.Post(Instance.translationsUrl, form);
 
         yield return www.SendWebRequest();
 

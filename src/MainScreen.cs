@@ -112,7 +112,7 @@ public class MainScreen : MonoBehaviour
 
 		Debug.Log ("Submitting news request...");
 
-		UnityWebRequest www = UnityWebRequest.Post (newsUrl, form);
+		using UnityWebRequest www = UnityWebRequest.Post (newsUrl, form);
 		yield return www.SendWebRequest ();
 
 		Debug.Log ("Response received");

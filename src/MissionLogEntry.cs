@@ -26,8 +26,7 @@ public class MissionLogEntry : MissionNode
         LogItem existingItem = LogManager.GetLogItem(logId);
         if (existingItem == null)
         {
-            // Logged as MISSION whatever the type field holds.
-            existingItem = LogManager.LogEvent(title, LogItemType.MISSION, text, (int)GameManager.GameTime, imagePath, logId, attract, coordinates);
+            existingItem = LogManager.LogEvent(title, type, text, (int)GameManager.GameTime, imagePath, logId, attract, coordinates);
         }
         else
         {

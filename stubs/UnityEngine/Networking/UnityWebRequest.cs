@@ -4,7 +4,7 @@ using System.Net.Http;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         private static readonly HttpClient Client = new HttpClient();
 
@@ -72,6 +72,11 @@ namespace UnityEngine.Networking
                 error = "Request timeout";
             }
             return new UnityWebRequestAsyncOperation(this);
+        }
+
+        /// <summary>Nothing native is held here: each answer is read whole inside SendWebRequest.</summary>
+        public void Dispose()
+        {
         }
     }
 }

@@ -96,11 +96,11 @@ public class ShipyardScreen : StationScreen {
                 moduleInfo.ShowBuildDetails(value);
                 if (value != null) {
                     if (InputController.InputType == InputController.InputDevice.Gamepad) {
-                        string text = "SHIPYARD.CONTROLLER_BUILD";
-                        errorMessage.ShowMessage(LocalizationManager.GetLocalizedText(text, true), text, 4f);
+                        string key = "SHIPYARD.CONTROLLER_BUILD";
+                        errorMessage.ShowMessage(LocalizationManager.GetLocalizedText(key, true), key, 4f);
                     } else {
-                        string text2 = "SHIPYARD.CLICK_TO_BUILD";
-                        errorMessage.ShowMessage(LocalizationManager.GetLocalizedText(text2, true).Replace("[x]", value.moduleName), text2, 4f);
+                        string key = "SHIPYARD.CLICK_TO_BUILD";
+                        errorMessage.ShowMessage(LocalizationManager.GetLocalizedText(key, true).Replace("[x]", value.moduleName), key, 4f);
                     }
                 }
                 RefreshGrid();
@@ -392,11 +392,11 @@ public class ShipyardScreen : StationScreen {
         }
         float closestDistance = float.MaxValue;
         for (int i = 0; i < hitCount; i++) {
-            ShipGridCell component = colliderCache[i].GetComponent<ShipGridCell>();
-            if ((bool)component) {
-                float distance = Vector3.Distance(coord, component.transform.position);
+            ShipGridCell cell = colliderCache[i].GetComponent<ShipGridCell>();
+            if (cell) {
+                float distance = Vector3.Distance(coord, cell.transform.position);
                 if (distance < closestDistance) {
-                    result = component;
+                    result = cell;
                     closestDistance = distance;
                 }
             }
@@ -535,11 +535,11 @@ public class ShipyardScreen : StationScreen {
         if (neighbors.Count == 0 && !Player.Team.HasTech("_DEV_CHEAT")) {
             return;
         }
-        List<CommodityQuantity> list = MissingResources(BuildSelection);
-        if (list.Count > 0) {
-            string text = "Need more " + GameUIManager.GetCommodityName(list[0].commodity);
-            if (list.Count > 1) {
-                text = text + " and " + GameUIManager.GetCommodityName(list[1].commodity);
+        List<CommodityQuantity> missing = MissingResources(BuildSelection);
+        if (missing.Count > 0) {
+            string text = "Need more " + GameUIManager.GetCommodityName(missing[0].commodity);
+            if (missing.Count > 1) {
+                text = text + " and " + GameUIManager.GetCommodityName(missing[1].commodity);
             }
             errorMessage.ShowError(text, 2f);
             return;
@@ -610,9 +610,9 @@ public class ShipyardScreen : StationScreen {
         ModuleRecycleEffect moduleRecycleEffect = UnityEngine.Object.Instantiate(recycleEffectPrefab);
         moduleRecycleEffect.moduleInstance = SelectedShipModule;
         RecoverResources(SelectedShipModule);
-        ICollection<ShipModule> list = Shipbuilder.FindOrphans(Ship);
+        ICollection<ShipModule> orphans = Shipbuilder.FindOrphans(Ship);
         float delay = 0f;
-        foreach (ShipModule item in list) {
+        foreach (ShipModule item in orphans) {
             delay += 0.2f;
             Ship.RemoveModule(item);
             RecoverResources(item);
@@ -696,11 +696,11 @@ public class ShipyardScreen : StationScreen {
     /// selection could legally go. With no selection, nothing is filled.
     /// </summary>
     private void RefreshGrid() {
-        foreach (ShipGridCell allCell in Manager<Shipbuilder>.Instance.shipGrid.AllCells) {
-            allCell.Outline = Color.clear;
-            allCell.Glow = Color.clear;
-            allCell.Fill = Color.clear;
-            allCell.Visible = true;
+        foreach (ShipGridCell cell in Manager<Shipbuilder>.Instance.shipGrid.AllCells) {
+            cell.Outline = Color.clear;
+            cell.Glow = Color.clear;
+            cell.Fill = Color.clear;
+            cell.Visible = true;
         }
         if (!(Ship != null)) {
             return;

@@ -169,7 +169,7 @@ public class BeamModule : ShipModule {
         if (Target == null) return;
 
         // Casts toward the target; the closest qualifying hit wins, by squared distance.
-        var numHits = Physics.RaycastNonAlloc(transform.position, Target.transform.position - transform.position, hitCache, Ship.Beams.Range, (int)TeamManager.Instance.beamCollisionMask);
+        var numHits = Physics.RaycastNonAlloc(transform.position, Target.transform.position - transform.position, hitCache, Ship.Beams.Range, TeamManager.Instance.beamCollisionMask);
 
         float bestDistance = float.MaxValue;
         for(int i = 0; i < numHits; i++)

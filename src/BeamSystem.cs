@@ -78,8 +78,7 @@ public class BeamSystem : ShipSystem<BeamModule>, ISecondaryWeapon
 	{
 		get
 		{
-			float dpe = Ship.Stats.GetStatValue(Stat.BEAM_DPE_100) * 0.01f;
-			return dpe;
+			return Ship.Stats.GetStatValue(Stat.BEAM_DPE_100) * 0.01f;
 		}
 	}
 

@@ -474,7 +474,7 @@ public class EngineSystem : ShipSystem<EngineModule> {
 		} else {
 			// Reverse thrust gets half force but the full energy cost.
 			thrust = thrust * .5F;
-			_effectiveImpulse = maxThrust > 0 ? ((float)-thrust) / maxThrust : 0;
+			_effectiveImpulse = maxThrust > 0 ? -thrust / maxThrust : 0;
 			rigid.AddForce(-transform.forward * thrust, ForceMode.Force);
 		}
 		Ship.Reactor.DrawEnergy(energyCost);

@@ -40,8 +40,7 @@ public class FighterSystem : ShipSystem<FighterModule> {
 				return 0;
 			}
 			// Uses the squadronSize field, not the SquadronSize stat property.
-			float fighterDPS = DroneDamage * modules.Count * squadronSize * 6;
-			return fighterDPS;
+			return DroneDamage * modules.Count * squadronSize * 6;
 		}
 	}
 

@@ -124,7 +124,7 @@ public class Missile : MonoBehaviour, IPoolableComponent
 					var lbubble = health as ShieldBubble;
 					if (lbubble != null) {
 						float unleashed = damage * 10;
-						(health as ShieldBubble).DamageEffect(transform.position, unleashed);
+						lbubble.DamageEffect(transform.position, unleashed);
 						health.TakeDamage(unleashed, null);
 					}
 					Health.Kill();

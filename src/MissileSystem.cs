@@ -30,8 +30,7 @@ public class MissileSystem : ShipSystem<MissileModule>, ISecondaryWeapon
 
     public float Range {
         get {
-            float runBonus = Ship.Stats.GetStatValue(Stat.MISSILES_RANGE);
-            float range = runBonus;
+            float range = Ship.Stats.GetStatValue(Stat.MISSILES_RANGE);
             if (Ship.IsPlayerEnemy) 
             {
                 // Enemy ships get a mild difficulty bonus; with difficulty 2, range grows by
@@ -58,8 +57,7 @@ public class MissileSystem : ShipSystem<MissileModule>, ISecondaryWeapon
 
     public float Damage {
         get {
-            float damage = Ship.Stats.GetStatValue(Stat.MISSILES_DAMAGE);
-            return damage;
+            return Ship.Stats.GetStatValue(Stat.MISSILES_DAMAGE);
         }
     }
 
@@ -102,11 +100,9 @@ public class MissileSystem : ShipSystem<MissileModule>, ISecondaryWeapon
 
     public float PredictedDPS {
         get {
-            float dps = 0;
             // A rough estimate, not a simulation; with damage 10 and 8 missiles it gives
             // 10*2.5*8*0.1 = 20.
-            dps = Damage * 2.5f * MaxMissiles * 0.1f;
-            return dps;
+            return Damage * 2.5f * MaxMissiles * 0.1f;
         }
     }
 

@@ -96,7 +96,7 @@ public class Projectile : MonoBehaviour, IPoolableComponent
 		var o = other.GetComponent<Health>();
 		if (o is ShieldBubble) {
 			var bubble = (ShieldBubble) o;
-			if (bubble != null && (!Owner.IsFriend(((ShieldBubble)o).Owner))) {
+			if (bubble != null && (!Owner.IsFriend(bubble.Owner))) {
 				// Weaker shields let the projectile pass with no effect.
 				if (bubble.current >= damage) {
 					bubble.TakeDamage(damage, _owner.Team);

@@ -235,8 +235,7 @@ public class Shipbuilder : Manager<Shipbuilder>
 			return null;
 		}
 		ShipModule template = Instance.modulePrefabs[moduleName];
-		var newInstance = UnityEngine.Object.Instantiate(template);
-		return newInstance;
+		return UnityEngine.Object.Instantiate(template);
 	}
 
 	/// <summary>

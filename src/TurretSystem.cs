@@ -38,8 +38,7 @@ public class TurretSystem : ShipSystem<TurretModule>
 
     public float Damage {
         get {
-            float damageBonus = Ship.Stats.GetStatValue(Stat.PLASMA_DAMAGE);
-            return damageBonus;
+            return Ship.Stats.GetStatValue(Stat.PLASMA_DAMAGE);
         }
     }
 

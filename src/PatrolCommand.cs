@@ -58,8 +58,8 @@ public struct PatrolCommand: ICommand {
 			float distance = Vector3.Distance(ai.transform.position, target.Position);
 
 			// hard translate to 0 after this distance
-			if(distance > 4000f) {
-				// 4000 equals SECTOR_SIZE, so targets beyond one sector width get no score.
+			if(distance > SuperCoordinates.SECTOR_SIZE) {
+				// Targets beyond one sector width (4000 units) get no score.
 				return 0;
 			}
 

@@ -816,13 +816,13 @@ public class Ship : PersistentObject, ISecondaryTarget
 
         if (Turrets != null)
         {
-            // Range is scaled by COLLISION_DAMAGE, which is 0.01. Example: 50 DPS at range 200
-            // adds 50*2 = 100 to offense.
-            offense += Turrets.PredictedDPS * (Turrets.Range * COLLISION_DAMAGE);
+            // Range is scaled by 0.01, so it counts in hundreds of units. Example: 50 DPS at range
+            // 200 adds 50*2 = 100 to offense.
+            offense += Turrets.PredictedDPS * (Turrets.Range * 0.01f);
         }
         if (Beams != null)
         {
-            offense += Beams.PredictedDPS * (Beams.Range * COLLISION_DAMAGE) * 1.25f;
+            offense += Beams.PredictedDPS * (Beams.Range * 0.01f) * 1.25f;
         }
         if (Axial != null)
         {

@@ -134,7 +134,7 @@ public class ShipModule : MonoBehaviour, ISaveable<ModuleData>
 		get {
 			string str = string.Empty;
 			// Mass is shown scaled by 100, so a mass of 1.5 displays as 150.
-			str += "Mass: " + (int)(mass * MAX_BURN_SPEED) + "\n";
+			str += "Mass: " + (int)(mass * 100f) + "\n";
 			str += "Health: " + Health.maxHealth;
 			return str;
 		}

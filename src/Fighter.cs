@@ -101,10 +101,10 @@ public class Fighter : MonoBehaviour, IPoolableComponent
 		// fighter waits until an enemy is in the ray.
 		if (fireTimer > 1 / fireRate) {
 			var dir = transform.TransformDirection(Vector3.forward);
-			var n = Physics.RaycastNonAlloc(transform.position, dir, hitCache, attackRange, targetLayers);
+			var hitCount = Physics.RaycastNonAlloc(transform.position, dir, hitCache, attackRange, targetLayers);
 			// Fire runs once per enemy hit in the same ray, so several enemies in line fire
 			// several projectiles this frame.
-			for (var i = 0; i < n; i++) {
+			for (var i = 0; i < hitCount; i++) {
 				var other = hitCache[i];
 				var health = other.collider.GetComponent<Health>();
 				if (health != null && Owner.IsEnemy(health.Owner)) {
@@ -145,15 +145,15 @@ public class Fighter : MonoBehaviour, IPoolableComponent
 	/// </summary>
 	void OnKilled (Health health)
 	{
-		var s = gameObject.AddComponent<SmoothRemove>();
-		s.minLife = 0.25f;
-		s.OnRemoveComplete = Die;
+		var remove = gameObject.AddComponent<SmoothRemove>();
+		remove.minLife = 0.25f;
+		remove.OnRemoveComplete = Die;
 		if (deathEffect != null) {
-			var ex = PoolingManager.GetInstance(deathEffect);
-			var p = transform.position;
-			p.y += 0.5f;
-			ex.transform.position = p;
-			var rigid = ex.GetComponent<Rigidbody>();
+			var effect = PoolingManager.GetInstance(deathEffect);
+			var position = transform.position;
+			position.y += 0.5f;
+			effect.transform.position = position;
+			var rigid = effect.GetComponent<Rigidbody>();
 			if (rigid != null) {
 				rigid.velocity = Rigid.velocity;
 			}
@@ -162,8 +162,8 @@ public class Fighter : MonoBehaviour, IPoolableComponent
 
 	public void Recover()
 	{
-		var s = gameObject.AddComponent<SmoothRemove>();
-		s.OnRemoveComplete = Die;
+		var remove = gameObject.AddComponent<SmoothRemove>();
+		remove.OnRemoveComplete = Die;
 		Rigid.velocity = Vector3.zero;
 		recovered = true;
 	}

@@ -19,9 +19,9 @@ public class FighterModule : ShipModule
 	public override float ThreatLevel
 	{
 		get {
-			Fighter f = fighterPrefab.GetComponent<Fighter>();
-			float d = f.attackDamage * 6f * MaxFighters;
-			return Health.maxHealth * 0.1f + d;
+			Fighter fighter = fighterPrefab.GetComponent<Fighter>();
+			float squadronThreat = fighter.attackDamage * 6f * MaxFighters;
+			return Health.maxHealth * 0.1f + squadronThreat;
 		}
 	}
 	
@@ -74,10 +74,10 @@ public class FighterModule : ShipModule
 		Vector3 avoidVector;
 		Vector3 targetVector;
 		
-		foreach(Fighter f in squadron) {
-			Vector3 vel = f.Rigid.velocity;
+		foreach(Fighter fighter in squadron) {
+			Vector3 vel = fighter.Rigid.velocity;
 			heading += vel;
-			center += f.transform.position;
+			center += fighter.transform.position;
 		}
 		
 		// Average velocity and position, flattened to the y = 0 plane, drive alignment and
@@ -92,23 +92,23 @@ public class FighterModule : ShipModule
 		float sepRadSqr = Mathf.Pow(Ship.Fighters.separationRadius, 2f);
 		
 		int id = 0;
-		foreach(Fighter f in squadron) {
-			cohesionVector = (center - f.transform.position).normalized;
+		foreach(Fighter fighter in squadron) {
+			cohesionVector = (center - fighter.transform.position).normalized;
 			
 			targetVector = Vector3.zero;
 			if(launchTarget != null) {
 				// Fighters steer at the target for about two thirds of each ping-pong cycle and
 				// drift in formation for the rest.
-				float r = Mathf.PingPong(Time.time / Ship.Fighters.attackPeriod, 1f);
-				if(r > 0.33f)
-					targetVector = (launchTarget.Position - f.transform.position).normalized;
+				float phase = Mathf.PingPong(Time.time / Ship.Fighters.attackPeriod, 1f);
+				if(phase > 0.33f)
+					targetVector = (launchTarget.Position - fighter.transform.position).normalized;
 			}
 			
 			avoidVector = Vector3.zero;
 			// The fighter's own entry gives a zero difference, which normalizes to zero and adds
 			// nothing.
 			foreach(Fighter other in squadron) {
-				Vector3 dif = f.transform.position - other.transform.position;
+				Vector3 dif = fighter.transform.position - other.transform.position;
 				if(dif.sqrMagnitude < sepRadSqr)
 					avoidVector += dif.normalized;
 			}
@@ -119,7 +119,7 @@ public class FighterModule : ShipModule
 				// Formation slots are relative to the first fighter in the list and wrap when
 				// there are more fighters than slots.
 				Transform leader = squadron[0].transform;
-				formationVector = leader.TransformPoint(Ship.Fighters.formation[id % count]) - f.transform.position;
+				formationVector = leader.TransformPoint(Ship.Fighters.formation[id % count]) - fighter.transform.position;
 			}
 			
 			Vector3 move = (
@@ -139,10 +139,10 @@ public class FighterModule : ShipModule
 			else
 				speed += speed * 0.1f * dot;
 			
-			Vector3 dir = Vector3.RotateTowards(f.transform.forward, move, Time.deltaTime * Ship.Fighters.fighterTurn, 0f);
+			Vector3 dir = Vector3.RotateTowards(fighter.transform.forward, move, Time.deltaTime * Ship.Fighters.fighterTurn, 0f);
 			dir.y = 0f;
-			f.transform.rotation = Quaternion.LookRotation(dir);
-			f.Rigid.velocity = f.transform.forward * speed;
+			fighter.transform.rotation = Quaternion.LookRotation(dir);
+			fighter.Rigid.velocity = fighter.transform.forward * speed;
 			id++;
 		}
 	}
@@ -157,26 +157,26 @@ public class FighterModule : ShipModule
 	{
 		GameObject go = PoolingManager.GetInstance(fighterPrefab);
 		
-		Fighter f = go.GetComponent<Fighter>();
-		f.MotherShip = Ship;
-		f.Target = launchTarget;
-		f.attackDamage = Ship.Fighters.DroneDamage;
+		Fighter fighter = go.GetComponent<Fighter>();
+		fighter.MotherShip = Ship;
+		fighter.Target = launchTarget;
+		fighter.attackDamage = Ship.Fighters.DroneDamage;
 		
 		Vector3 pos = transform.position;
 		pos.y = 0f;
-		f.transform.position = pos;
+		fighter.transform.position = pos;
 		Vector3 rot = transform.rotation.eulerAngles;
 		rot.y += Random.Range(-25, 25);
-		f.transform.rotation = Quaternion.Euler(rot);
-		f.Rigid.velocity = f.transform.forward * Ship.Fighters.fighterSpeed;
-		foreach(TrailRenderer t in f.GetComponentsInChildren<TrailRenderer>())
-			t.Clear();
+		fighter.transform.rotation = Quaternion.Euler(rot);
+		fighter.Rigid.velocity = fighter.transform.forward * Ship.Fighters.fighterSpeed;
+		foreach(TrailRenderer trail in fighter.GetComponentsInChildren<TrailRenderer>())
+			trail.Clear();
 		
-		f.transform.position += f.transform.forward * 0.5f;
-		f.Owner.teamId = Ship.Owner.teamId;
-		f.Health.OnKilled += OnFighterKilled;
+		fighter.transform.position += fighter.transform.forward * 0.5f;
+		fighter.Owner.teamId = Ship.Owner.teamId;
+		fighter.Health.OnKilled += OnFighterKilled;
 		
-		squadron.Add(f);
+		squadron.Add(fighter);
 		
 		// The counter counts this fighter before it is checked, so one wave launches MaxFighters
 		// fighters.
@@ -192,8 +192,8 @@ public class FighterModule : ShipModule
 	/// </summary>
 	void OnFighterKilled (Health health)
 	{
-		Fighter f = health.GetComponent<Fighter>();
-		squadron.Remove(f);
+		Fighter fighter = health.GetComponent<Fighter>();
+		squadron.Remove(fighter);
 		health.OnKilled -= OnFighterKilled;
 	}
 }

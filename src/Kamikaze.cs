@@ -35,13 +35,13 @@ public class Kamikaze : Fighter
 							module.Health.TakeDamage(damage, null);
 
 							if (impactEffect != null) {
-								var ex = PoolingManager.GetInstance(impactEffect);
-								var r = ex.GetComponent<Rigidbody>();
-								var p = transform.position;
-								p.y += 0.5f;
-								ex.transform.position = p;
-								r.transform.rotation = transform.rotation;
-								r.velocity = Rigid.velocity * Random.Range(0.1f, 0.2f) + module.Health.Rigidbody.velocity * Random.Range(0.2f, 0.5f);
+								var effect = PoolingManager.GetInstance(impactEffect);
+								var effectRigid = effect.GetComponent<Rigidbody>();
+								var position = transform.position;
+								position.y += 0.5f;
+								effect.transform.position = position;
+								effectRigid.transform.rotation = transform.rotation;
+								effectRigid.velocity = Rigid.velocity * Random.Range(0.1f, 0.2f) + module.Health.Rigidbody.velocity * Random.Range(0.2f, 0.5f);
 							}
 
 							// The fighter detonates once, on the first module in reach.

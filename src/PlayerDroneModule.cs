@@ -11,11 +11,11 @@ public class PlayerDroneModule : ShipModule
 	public override float ThreatLevel
 	{
 		get {
-			Fighter f = fighterPrefab.GetComponent<Fighter>();
+			Fighter fighter = fighterPrefab.GetComponent<Fighter>();
 			// Threat is six hits per drone at the ship's maximum drone count, plus a tenth of
 			// module health.
-			float d = f.attackDamage * 6f * Ship.Drones.MaxDrones;
-			return Health.maxHealth * 0.1f + d;
+			float droneThreat = fighter.attackDamage * 6f * Ship.Drones.MaxDrones;
+			return Health.maxHealth * 0.1f + droneThreat;
 		}
 	}
 	
@@ -51,10 +51,10 @@ public class PlayerDroneModule : ShipModule
 		Vector3 avoidVector;
 		Vector3 targetVector;
 		
-		foreach(Fighter f in squadron) {
-			Vector3 vel = f.Rigid.velocity;
+		foreach(Fighter fighter in squadron) {
+			Vector3 vel = fighter.Rigid.velocity;
 			heading += vel;
-			center += f.transform.position;
+			center += fighter.transform.position;
 		}
 		
 		heading /= squadron.Count;
@@ -69,31 +69,31 @@ public class PlayerDroneModule : ShipModule
 		// The loop runs backwards because RecoverFighter removes drones from the list while it
 		// runs.
 		for(int i = squadron.Count - 1; i >= 0; i--) {
-			Fighter f = squadron[i];
+			Fighter fighter = squadron[i];
 			
-			if(f.recovered)
+			if(fighter.recovered)
 				continue;
 			
-			cohesionVector = (center - f.transform.position).normalized;
+			cohesionVector = (center - fighter.transform.position).normalized;
 			
 			targetVector = Vector3.zero;
-			Vector3 newForward = f.transform.forward;
+			Vector3 newForward = fighter.transform.forward;
 			// Once a drone outlives its flight time it drops its target and heads home.
-			if(f.Age > Ship.Drones.FlightTime)
-				f.Target = null;
+			if(fighter.Age > Ship.Drones.FlightTime)
+				fighter.Target = null;
 			
-			if(f.Target != null) {
+			if(fighter.Target != null) {
 				//avoid other fighters
 				avoidVector = Vector3.zero;
 				foreach(Fighter other in squadron) {
-					Vector3 dif = f.transform.position - other.transform.position;
+					Vector3 dif = fighter.transform.position - other.transform.position;
 					if(dif.sqrMagnitude < sepRadSqr)
 						avoidVector += dif.normalized;
 				}
 				
-				float r = Mathf.PingPong(Time.time / Ship.Drones.attackPeriod, 1f);
-				if(r > 0.33f)
-					targetVector = (f.Target.Position - f.transform.position).normalized;
+				float phase = Mathf.PingPong(Time.time / Ship.Drones.attackPeriod, 1f);
+				if(phase > 0.33f)
+					targetVector = (fighter.Target.Position - fighter.transform.position).normalized;
 				
 				newForward = (
 					heading * Ship.Drones.alignmentWeight +
@@ -103,17 +103,17 @@ public class PlayerDroneModule : ShipModule
 			}
 			else {
 				//maneuver towards recovery
-				Vector3 dif = transform.position - f.transform.position;
+				Vector3 dif = transform.position - fighter.transform.position;
 				// If the ship is inside the drone's turning circle, the drone keeps straight to
 				// widen the loop instead of circling forever.
-				if(Intercept.InTurningRadius(f.transform, transform.position, f.Rigid.velocity.magnitude, Ship.Drones.fighterTurn, 0f))
-					newForward = f.transform.forward;
+				if(Intercept.InTurningRadius(fighter.transform, transform.position, fighter.Rigid.velocity.magnitude, Ship.Drones.fighterTurn, 0f))
+					newForward = fighter.transform.forward;
 				else
 					newForward = dif.normalized;
 				
 				// Within about 1.7 units (3 squared) the drone is taken back aboard.
 				if(dif.sqrMagnitude < 3f)
-					RecoverFighter(f);
+					RecoverFighter(fighter);
 			}
 			
 			float dot = Vector3.Dot(newForward, transform.forward);
@@ -123,14 +123,14 @@ public class PlayerDroneModule : ShipModule
 			else
 				speed += speed * 0.1f * dot;
 			
-			Vector3 dir = Vector3.RotateTowards(f.transform.forward, newForward, Time.deltaTime * Ship.Drones.fighterTurn, 0f);
+			Vector3 dir = Vector3.RotateTowards(fighter.transform.forward, newForward, Time.deltaTime * Ship.Drones.fighterTurn, 0f);
 			dir.y = 0f;
-			f.transform.rotation = Quaternion.LookRotation(dir);
+			fighter.transform.rotation = Quaternion.LookRotation(dir);
 			// Recovered drones are stopped so they do not drift while pooled.
-			if(!f.recovered)
-				f.Rigid.velocity = f.transform.forward * speed;
+			if(!fighter.recovered)
+				fighter.Rigid.velocity = fighter.transform.forward * speed;
 			else
-				f.Rigid.velocity = Vector3.zero;
+				fighter.Rigid.velocity = Vector3.zero;
 			
 		}
 	}
@@ -139,30 +139,30 @@ public class PlayerDroneModule : ShipModule
 	{
 		GameObject go = PoolingManager.GetInstance(fighterPrefab);
 		
-		Fighter f = go.GetComponent<Fighter>();
-		f.MotherShip = Ship;
-		f.Target = target as Ship;
+		Fighter fighter = go.GetComponent<Fighter>();
+		fighter.MotherShip = Ship;
+		fighter.Target = target as Ship;
 		// Drone health and damage come from the ship's current drone stats at launch, not from the
 		// prefab.
-		f.Health.maxHealth = Ship.Drones.DroneHealth;
-		f.Health.current = Ship.Drones.DroneHealth;
-		f.attackDamage = Ship.Drones.DroneDamage;
+		fighter.Health.maxHealth = Ship.Drones.DroneHealth;
+		fighter.Health.current = Ship.Drones.DroneHealth;
+		fighter.attackDamage = Ship.Drones.DroneDamage;
 		
 		Vector3 pos = transform.position;
 		pos.y = 0f;
-		f.transform.position = pos;
+		fighter.transform.position = pos;
 		Vector3 rot = transform.rotation.eulerAngles;
 		rot.y += Random.Range(-25, 25);
-		f.transform.rotation = Quaternion.Euler(rot);
-		f.Rigid.velocity = f.transform.forward * Ship.Drones.DroneSpeed;
-		foreach(TrailRenderer t in f.GetComponentsInChildren<TrailRenderer>())
-			t.Clear();
+		fighter.transform.rotation = Quaternion.Euler(rot);
+		fighter.Rigid.velocity = fighter.transform.forward * Ship.Drones.DroneSpeed;
+		foreach(TrailRenderer trail in fighter.GetComponentsInChildren<TrailRenderer>())
+			trail.Clear();
 		
-		f.transform.position += f.transform.forward * 0.5f;
-		f.Owner.teamId = Ship.Owner.teamId;
-		f.Health.OnKilled += OnFighterKilled;
+		fighter.transform.position += fighter.transform.forward * 0.5f;
+		fighter.Owner.teamId = Ship.Owner.teamId;
+		fighter.Health.OnKilled += OnFighterKilled;
 		
-		squadron.Add(f);
+		squadron.Add(fighter);
 		
 		SoundManager.PlaySound(SoundManager.GameSound.FIGHTER_LAUNCH, transform.position, 0.66f, 1f);
 	}
@@ -181,8 +181,8 @@ public class PlayerDroneModule : ShipModule
 	
 	void OnFighterKilled (Health health)
 	{
-		Fighter f = health.GetComponent<Fighter>();
-		squadron.Remove(f);
+		Fighter fighter = health.GetComponent<Fighter>();
+		squadron.Remove(fighter);
 		health.OnKilled -= OnFighterKilled;
 	}
 }

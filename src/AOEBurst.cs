@@ -34,18 +34,18 @@ public class AOEBurst : MonoBehaviour, IPoolableComponent
 			if (health != null && health.IsAlive) {
 				var dist = Vector3.Distance (transform.position, health.transform.position);
 				if (dist < blastRadius) {
-					// Falloff exponent 1.5: at half radius, util ≈ 0.354, so about 65% of
+					// Falloff exponent 1.5: at half radius, falloff ≈ 0.354, so about 65% of
 					// maxDamage.
-					var util = Mathf.Pow (dist / blastRadius, 1.5f);
-					var downUtil = Mathf.Lerp (maxDamage, 0, util);
+					var falloff = Mathf.Pow (dist / blastRadius, 1.5f);
+					var damage = Mathf.Lerp (maxDamage, 0, falloff);
 					var ship = health.GetComponentInParent<Ship> ();
 					// Shields absorb the whole hit only if their strength exceeds it. Otherwise
 					// the full damage goes to the hull and the shield takes none.
-					if (ship != null && ship.Shields != null && ship.Shields.ShieldsUp && ship.Shields.Strength > downUtil) {
-						ship.Shields.Bubble.TakeDamage (downUtil, null);
-						ship.Shields.Bubble.DamageEffect (transform.position, downUtil);
+					if (ship != null && ship.Shields != null && ship.Shields.ShieldsUp && ship.Shields.Strength > damage) {
+						ship.Shields.Bubble.TakeDamage (damage, null);
+						ship.Shields.Bubble.DamageEffect (transform.position, damage);
 					} else {
-						health.TakeDamage (downUtil, team);
+						health.TakeDamage (damage, team);
 					}
 				}
 			}

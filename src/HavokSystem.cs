@@ -191,11 +191,11 @@ public class HavokSystem : ShipSystem<HavokModule> {
 						if ((target.transform.position - burst.transform.position).sqrMagnitude < burstRange) {
 							// Two random parts give damage per step averaging damage *
 							// fixedDeltaTime and peaking at twice that.
-							float rand = Random.Range(0F, Time.fixedDeltaTime * damage) + Random.Range(0F, Time.fixedDeltaTime * damage);
+							float hitDamage = Random.Range(0F, Time.fixedDeltaTime * damage) + Random.Range(0F, Time.fixedDeltaTime * damage);
 							if ((1 << target.gameObject.layer & damageBoostMask) != 0) {
-								rand *= DRONE_DAMAGE_MODIFIER;
+								hitDamage *= DRONE_DAMAGE_MODIFIER;
 							}
-							target.TakeDamage(rand, null);
+							target.TakeDamage(hitDamage, null);
 						}
 					}
 				}

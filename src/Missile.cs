@@ -121,10 +121,10 @@ public class Missile : MonoBehaviour, IPoolableComponent
 				// Only shield bubbles take direct damage, ten times the missile's damage. Other
 				// enemy contacts just kill the missile, and the blast does the harm.
 				if (health != null && !Owner.IsFriend(health.Owner)) {
-					var lbubble = health as ShieldBubble;
-					if (lbubble != null) {
+					var bubble = health as ShieldBubble;
+					if (bubble != null) {
 						float unleashed = damage * 10;
-						lbubble.DamageEffect(transform.position, unleashed);
+						bubble.DamageEffect(transform.position, unleashed);
 						health.TakeDamage(unleashed, null);
 					}
 					Health.Kill();
@@ -150,7 +150,7 @@ public class Missile : MonoBehaviour, IPoolableComponent
 	{
 		Ship best = null;
 
-		float pat = 0;
+		float bestScore = 0;
 
 		if (Owner == null) {
 			return null;
@@ -168,9 +168,9 @@ public class Missile : MonoBehaviour, IPoolableComponent
 				float val = Vector3.Dot(transform.forward, targVector.normalized);
 				if (val > 0 && targVector.magnitude < MAX_AUTOTARGET_DIST) {
 					float dist = targVector.magnitude;
-					float wing = val / dist;
-					if (wing > pat) {
-						pat = wing;
+					float score = val / dist;
+					if (score > bestScore) {
+						bestScore = score;
 						best = ship;
 					}
 				}
@@ -189,9 +189,9 @@ public class Missile : MonoBehaviour, IPoolableComponent
 	void OnKilled (Health health)
 	{
 		health.OnKilled -= OnKilled;
-		var s = gameObject.AddComponent<SmoothRemove>();
-		s.minLife = 0.25f;
-		s.OnRemoveComplete = pooled.Decommission;
+		var remove = gameObject.AddComponent<SmoothRemove>();
+		remove.minLife = 0.25f;
+		remove.OnRemoveComplete = pooled.Decommission;
 
 		// explosion effect
 		if (armed) {
@@ -223,10 +223,10 @@ public class Missile : MonoBehaviour, IPoolableComponent
 			var dot = Vector3.Dot(transform.forward, dir);
 			if (dot < 0) dot = 0;
 
-			float mot = phase + Time.time * 3.1415f * 2;
+			float orbitAngle = phase + Time.time * 3.1415f * 2;
 			float amp = 23 * dot;
-			var w = new Vector3(tpos.x + Mathf.Cos(mot) * amp, 0, tpos.z + Mathf.Sin(mot) * amp);
-			TurnToTarget(w, 1.1f);
+			var weavePoint = new Vector3(tpos.x + Mathf.Cos(orbitAngle) * amp, 0, tpos.z + Mathf.Sin(orbitAngle) * amp);
+			TurnToTarget(weavePoint, 1.1f);
 		}
 	}
 

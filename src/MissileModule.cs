@@ -29,22 +29,22 @@ public class MissileModule : StatModule
 	public Missile Fire (Health target = null)
 	{
 		GameObject go = PoolingManager.GetInstance(missilePrefab);
-		Missile m = go.GetComponent<Missile>();
-		m.Target = target;
+		Missile missile = go.GetComponent<Missile>();
+		missile.Target = target;
 		
 		// Missiles leave along the module's facing, bent toward the target by at most aimDegrees.
 		if(Ship.Missiles.aimDegrees > 0f && target != null) {
 			Vector3 newDir = Vector3.RotateTowards(transform.forward, target.transform.position - transform.position, Ship.Missiles.aimDegrees * Mathf.Deg2Rad, 0f);
-			m.transform.rotation = Quaternion.LookRotation(newDir);
+			missile.transform.rotation = Quaternion.LookRotation(newDir);
 		} else
-			m.transform.rotation = transform.rotation;
+			missile.transform.rotation = transform.rotation;
 		
 		// Missiles spawn on the y = 0 play plane, half a unit forward so they clear the hull.
-		m.transform.position = new Vector3(transform.position.x, 0f, transform.position.z);
-		m.transform.position += m.transform.forward * 0.5f;
-		m.Owner.teamId = Ship.Owner.teamId;
+		missile.transform.position = new Vector3(transform.position.x, 0f, transform.position.z);
+		missile.transform.position += missile.transform.forward * 0.5f;
+		missile.Owner.teamId = Ship.Owner.teamId;
 		
 		SoundManager.PlaySound(SoundManager.GameSound.MISSILE_LAUNCH, transform.position, 0.5f, 1f);
-		return m;
+		return missile;
 	}
 }

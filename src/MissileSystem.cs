@@ -194,20 +194,20 @@ public class MissileSystem : ShipSystem<MissileModule>, ISecondaryWeapon
         // turrets.
         if (Ship.Reactor.EnergyPercent < 0.25f)return;
 
-        float faberate = 0;
+        float fabricationRate = 0;
         foreach (MissileModule module in modules) {
             // Each module adds efficacy / fabricationTime missiles per second; a 4 s module at
             // efficacy 1 adds 0.25.
-            faberate += 1f / module.fabricationTime * module.Efficacy;
+            fabricationRate += 1f / module.fabricationTime * module.Efficacy;
         }
-        float factime = faberate * Time.deltaTime;
+        float progress = fabricationRate * Time.deltaTime;
 
-        float energy = FabricationEnergy * factime;
+        float energy = FabricationEnergy * progress;
         // If the reactor cannot pay for this frame, nothing is built and no progress is made.
         if (Ship.Reactor.Energy < energy)return;
         Ship.Reactor.DrawEnergy(energy);
 
-        fabricationCharge += factime;
+        fabricationCharge += progress;
         // At most one missile per frame; extra charge carries into the next frame.
         if (fabricationCharge > 1) {
             Ship.Commodities.Missiles++;

@@ -93,9 +93,9 @@ public class Projectile : MonoBehaviour, IPoolableComponent
 		if (damage < 0.1f)
 			return;
 
-		var o = other.GetComponent<Health>();
-		if (o is ShieldBubble) {
-			var bubble = (ShieldBubble) o;
+		var health = other.GetComponent<Health>();
+		if (health is ShieldBubble) {
+			var bubble = (ShieldBubble) health;
 			if (bubble != null && (!Owner.IsFriend(bubble.Owner))) {
 				// Weaker shields let the projectile pass with no effect.
 				if (bubble.current >= damage) {
@@ -104,19 +104,19 @@ public class Projectile : MonoBehaviour, IPoolableComponent
 					Die();
 				}
 			}
-		} else if (o != null && o.IsAlive && !Owner.Team.IsFriend(o)) {
+		} else if (health != null && health.IsAlive && !Owner.Team.IsFriend(health)) {
 			// Push only from damage over 3: 10 damage gives (10−3)×30 = 210 force.
-			if (damage > 3 && kineticImpact && o.Rigidbody != null) o.Rigidbody.AddForce(Rigidbody.velocity.normalized * (damage - 3) * 30);
+			if (damage > 3 && kineticImpact && health.Rigidbody != null) health.Rigidbody.AddForce(Rigidbody.velocity.normalized * (damage - 3) * 30);
 
-			var left = o.TakeDamage(damage, Owner.Team);
+			var left = health.TakeDamage(damage, Owner.Team);
 
 			if (impactEffect != null) {
 				var impact = PoolingManager.GetInstance(impactEffect);
 				impact.transform.position = transform.position;
 				impact.transform.rotation = transform.rotation;
 				var rigid = impact.GetComponent<Rigidbody>();
-				if (rigid != null && o.Rigidbody != null) {
-					rigid.velocity = Rigidbody.velocity * 0.02f + o.Rigidbody.velocity * 0.75f;
+				if (rigid != null && health.Rigidbody != null) {
+					rigid.velocity = Rigidbody.velocity * 0.02f + health.Rigidbody.velocity * 0.75f;
 				}
 			}
 
@@ -124,7 +124,7 @@ public class Projectile : MonoBehaviour, IPoolableComponent
 
 			// Punch-through projectiles, and any that hit player-owned targets, carry leftover
 			// damage onward. Others stop at the first hit.
-			if (punchThru || o.Owner != null && o.Owner.teamId == TeamId.PLAYER) {
+			if (punchThru || health.Owner != null && health.Owner.teamId == TeamId.PLAYER) {
 				damage = left;
 				if (damage <= 0) Die();
 			} else {

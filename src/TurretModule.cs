@@ -32,22 +32,22 @@ public class TurretModule : ShipModule
 	public Projectile Fire (Vector3 targetPos)
 	{
 		// The team hands out its turret projectile; this method only positions and launches it.
-		Projectile p = Ship.Owner.Team.TurretProjectile;
-		p.transform.position = new Vector3(transform.position.x, 0f, transform.position.z);
+		Projectile projectile = Ship.Owner.Team.TurretProjectile;
+		projectile.transform.position = new Vector3(transform.position.x, 0f, transform.position.z);
 
 		float dist = Vector3.Distance(targetPos, transform.position);
-		float d = Ship.Stats.GetStatValue(Stat.PLASMA_ACCURACY);
+		float accuracy = Ship.Stats.GetStatValue(Stat.PLASMA_ACCURACY);
 		// Spread grows with distance and shrinks with accuracy; at 100 units and accuracy 16 the
 		// error radius is 100 / 9, about 11.
-		Vector2 error = Random.insideUnitCircle * dist / (1f + Mathf.Pow(d, 0.75f));
+		Vector2 error = Random.insideUnitCircle * dist / (1f + Mathf.Pow(accuracy, 0.75f));
 
 		Vector3 targ = new Vector3(targetPos.x + error.x, 0f, targetPos.z + error.y);
-		p.transform.LookAt( targ );
-		p.transform.position += p.transform.forward * 0.85f;
+		projectile.transform.LookAt( targ );
+		projectile.transform.position += projectile.transform.forward * 0.85f;
 		// The hull's velocity at the turret is added so shots keep pace with a moving or turning
 		// ship.
-		p.Rigidbody.velocity = p.transform.forward * Ship.Turrets.ProjectileSpeed + Ship.Rigid.GetPointVelocity( transform.position);
-		p.Owner.teamId = Ship.Owner.teamId;
+		projectile.Rigidbody.velocity = projectile.transform.forward * Ship.Turrets.ProjectileSpeed + Ship.Rigid.GetPointVelocity( transform.position);
+		projectile.Owner.teamId = Ship.Owner.teamId;
 		
 		GameObject flash = Ship.Owner.Team.MuzzleFlash;
 		if(flash != null) {
@@ -57,6 +57,6 @@ public class TurretModule : ShipModule
 		
 		SoundManager.PlaySound(SoundManager.GameSound.TURRET_FIRE, transform.position, 1f, 1f);
 		
-		return p;
+		return projectile;
 	}
 }

@@ -358,10 +358,10 @@ public class Ship : PersistentObject, ISecondaryTarget
     {
         get
         {
-            ShipModule b = GetModuleAt(HexCoordinates.Origin);
-            if (b != null)
+            ShipModule bridge = GetModuleAt(HexCoordinates.Origin);
+            if (bridge != null)
             {
-                return b.Health;
+                return bridge.Health;
             }
             return null;
         }
@@ -470,10 +470,10 @@ public class Ship : PersistentObject, ISecondaryTarget
         // bridge is killed. That goes through OnModuleKilled and destroys the ship.
         if (hullOk < hullCollapse)
         {
-            ShipModule b = GetModuleAt(HexCoordinates.Origin);
-            if (b != null)
+            ShipModule bridge = GetModuleAt(HexCoordinates.Origin);
+            if (bridge != null)
             {
-                b.Health.Kill();
+                bridge.Health.Kill();
             }
         }
 
@@ -848,7 +848,7 @@ public class Ship : PersistentObject, ISecondaryTarget
             ShipModule module = child.GetComponent<ShipModule>();
             if (module != null)
             {
-                float damage = module.Health.current;
+                float health = module.Health.current;
                 // Toughness is current health divided by the share of a 10-point hit that gets
                 // through armor. The divisor is floored at 0.01 so that full protection cannot
                 // divide by zero.
@@ -860,7 +860,7 @@ public class Ship : PersistentObject, ISecondaryTarget
                     divisor = 0.01f;
                 }
 
-                float toughness = damage / divisor;
+                float toughness = health / divisor;
                 defense += toughness;
             }
         }
@@ -1022,9 +1022,9 @@ public class Ship : PersistentObject, ISecondaryTarget
         {
             // The impulse is scaled by the square root of the mass ratio, so a lighter body
             // scales it down and a heavier one scales it up.
-            float damage = UnityEngine.Mathf.Pow(otherBody.mass / Rigid.mass, 0.5f);
+            float massFactor = UnityEngine.Mathf.Pow(otherBody.mass / Rigid.mass, 0.5f);
 
-            float impulse = collision.impulse.magnitude * damage;
+            float impulse = collision.impulse.magnitude * massFactor;
 
             if (impulse > COLLISION_MIN_IMPULSE)
             {

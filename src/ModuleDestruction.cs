@@ -34,8 +34,8 @@ public class ModuleDestruction : MonoBehaviour
             // inside the loop, so the children are walked from the last.
             for (int i = transform.childCount - 1; i >= 0; i--)
             {
-                Transform t = transform.GetChild(i);
-                ShipModule sm = t.GetComponent<ShipModule>();
+                Transform child = transform.GetChild(i);
+                ShipModule sm = child.GetComponent<ShipModule>();
                 if (sm != null)
                 {
                     ModuleShatter shatter = PoolingManager.GetInstance(shatterPrefab.name).GetComponent<ModuleShatter>();

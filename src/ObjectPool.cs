@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class ObjectPool
 {
     private List<PooledObject> pooledObjects;
-    private PooledObject pooledObj;
+    private PooledObject prefab;
 
     private int maxPoolSize;
     private int initialPoolSize;
@@ -15,14 +15,14 @@ public class ObjectPool
     /// shouldShrink is not stored. Prewarmed objects start inactive under the container, and an
     /// inactive object means it is free.
     /// </summary>
-    public ObjectPool(PooledObject obj, int initialPoolSize, int maxPoolSize, bool shouldShrink, Transform container)
+    public ObjectPool(PooledObject prefab, int initialPoolSize, int maxPoolSize, bool shouldShrink, Transform container)
     {
         this.container = container;
 
         pooledObjects = new List<PooledObject>();
         for (int i = 0; i < initialPoolSize; i++)
         {
-            PooledObject newObj = GameObject.Instantiate(obj, Vector3.zero, Quaternion.identity);
+            PooledObject newObj = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
             newObj.poolingContainer = container;
             newObj.gameObject.SetActive(false);
             newObj.transform.parent = container;
@@ -30,7 +30,7 @@ public class ObjectPool
         }
 
         this.maxPoolSize = maxPoolSize;
-        this.pooledObj = obj;
+        this.prefab = prefab;
         this.initialPoolSize = initialPoolSize;
     }
 
@@ -44,7 +44,7 @@ public class ObjectPool
             // A destroyed entry stays in the list and still counts toward maxPoolSize.
             if (pooledObjects[i] == null)
             {
-                Debug.LogError("Pooled object '" + this.pooledObj + "' was destroyed, to use object pools, it must be set inactive");
+                Debug.LogError("Pooled object '" + this.prefab + "' was destroyed, to use object pools, it must be set inactive");
                 continue;
             }
 
@@ -61,7 +61,7 @@ public class ObjectPool
         // if nobody is available then see if we can grow
         if (maxPoolSize > pooledObjects.Count)
         {
-            newObj = GameObject.Instantiate(pooledObj, Vector3.zero, Quaternion.identity);
+            newObj = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
 
             // With a null container, the object stays at scene root and poolingContainer stays
             // null, so Decommission reparents it to null.
@@ -81,7 +81,7 @@ public class ObjectPool
         }
 
         // return a one-time object the creator is responsible for cleaning up
-        newObj = GameObject.Instantiate(pooledObj, Vector3.zero, Quaternion.identity);
+        newObj = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
         newObj.isFromPool = false;
         newObj.Recommission();
         return newObj;

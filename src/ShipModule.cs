@@ -192,8 +192,8 @@ public class ShipModule : MonoBehaviour, ISaveable<ModuleData>
 	
 	void SpawnEffect ()
 	{
-		GameObject fireGUI = PoolingManager.GetInstance("Hull Burn");
-		_burnEffect = fireGUI.GetComponent<BurnEffect>();
+		GameObject burnObject = PoolingManager.GetInstance("Hull Burn");
+		_burnEffect = burnObject.GetComponent<BurnEffect>();
 		_burnEffect.transform.parent = transform;
 		_burnEffect.transform.localScale = Vector3.one;
 		Vector3 rand = Random.insideUnitSphere * 0.5f;

@@ -264,15 +264,15 @@ public class Shipbuilder : Manager<Shipbuilder>
 	/// <returns>The neighbors.</returns>
 	public static List<ShipModule> GetNeighbors(Ship ship, HexCoordinates coordinates)
 	{
-		var list = new List<ShipModule>();
+		var neighbors = new List<ShipModule>();
 		foreach(HexCoordinates coord in Instance.shipGrid.GetNeighbors(coordinates))
 		{
 			ShipModule mod = ship.GetModuleAt(coord);
 			if(mod != null){
-				list.Add(mod);
+				neighbors.Add(mod);
 			} 
 		}
-		return list;
+		return neighbors;
 	}
 
 	/// <summary>
@@ -414,11 +414,11 @@ public class Shipbuilder : Manager<Shipbuilder>
 		RenderTexture.active = renderTexture;
 		// ReadPixels copies from RenderTexture.active, which was just set to the off-screen
 		// target.
-		Texture2D text2d = new Texture2D(256,256, TextureFormat.RGB24, false);
-		text2d.ReadPixels(new Rect(0,0,256,256),0,0);
-		text2d.Apply();
+		Texture2D texture = new Texture2D(256,256, TextureFormat.RGB24, false);
+		texture.ReadPixels(new Rect(0,0,256,256),0,0);
+		texture.Apply();
 
-		byte[] imageBytes = text2d.EncodeToPNG();
+		byte[] imageBytes = texture.EncodeToPNG();
 		string imagePath = bluePrintPath + "/" + name + ".png";
 
 		File.WriteAllBytes(imagePath,imageBytes);
@@ -428,7 +428,7 @@ public class Shipbuilder : Manager<Shipbuilder>
 		// The capture's textures are released once the picture is written.
 		RenderTexture.active = null;
 		Destroy(renderTexture);
-		Destroy(text2d);
+		Destroy(texture);
 
 	}
 

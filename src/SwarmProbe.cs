@@ -73,13 +73,13 @@ public class SwarmProbe : PersistentObject {
             // find new destination
             Planet bestPlanet = null;
             float bestDistance = float.PositiveInfinity;
-            foreach (var planet in GameWorld.ActivePersistents) {
-                if (planet is Planet) {
-                    var planetPreview = planet as Planet;
-                    if (!visitedPlanets.Contains(planetPreview)) {
-                        var distance = Vector3.Distance(transform.position, planetPreview.Position);
+            foreach (var persistent in GameWorld.ActivePersistents) {
+                if (persistent is Planet) {
+                    var planet = persistent as Planet;
+                    if (!visitedPlanets.Contains(planet)) {
+                        var distance = Vector3.Distance(transform.position, planet.Position);
                         if (distance < bestDistance) {
-                            bestPlanet = planetPreview;
+                            bestPlanet = planet;
                             bestDistance = distance;
                         }
                     }

@@ -176,16 +176,16 @@ public class ShipyardScreen : StationScreen {
     /// hits a missing key.
     /// </summary>
     public Dictionary<Commodity, int> GetPlayerTotalResources() {
-        Dictionary<Commodity, int> dictionary = new Dictionary<Commodity, int>();
+        Dictionary<Commodity, int> totals = new Dictionary<Commodity, int>();
         foreach (Commodity value in Enum.GetValues(typeof(Commodity))) {
-            dictionary[value] = Player.GetResourceQty(value);
+            totals[value] = Player.GetResourceQty(value);
         }
         foreach (ShipModule module in Player.PlayerShip.Modules) {
             foreach (CommodityQuantity item in module.buildCost) {
-                dictionary[item.commodity] += item.quantity;
+                totals[item.commodity] += item.quantity;
             }
         }
-        return dictionary;
+        return totals;
     }
 
     /// <summary>

@@ -23,7 +23,7 @@ public abstract class Manager<T> : SerializedMonoBehaviour where T : Component
       return true;
     }
     // Checking Exists scans the scene but leaves the cached instance unset.
-    T[] _instances = (object) FindObjectsOfType(typeof(T)) as T[];
+    T[] _instances = FindObjectsOfType(typeof(T)) as T[];
     if (_instances.Length > 0) {
       return true;
     }
@@ -42,7 +42,7 @@ public abstract class Manager<T> : SerializedMonoBehaviour where T : Component
       if(Manager<T>._instance == null) {
         // https://forum.unity.com/threads/top-tip-don-t-use-findobjectoftype-today-use-object-findobjectoftype-instead.943254/
         // for some reason findobjectoftype is acting funny
-        T[] _instances = (object) FindObjectsOfType(typeof(T)) as T[];
+        T[] _instances = FindObjectsOfType(typeof(T)) as T[];
         // When zero or several instances are found, this logs a warning. With several, it still
         // keeps the first one found.
         if (_instances.Length != 1) {

@@ -780,11 +780,11 @@ public class InputController : MonoBehaviour
 		
 		float range = _playerShip.Turrets.Range;
 		
-		int num =  Physics.OverlapSphereNonAlloc(_playerShip.Position, range * 1.5f, colliderCache);
+		int hitCount =  Physics.OverlapSphereNonAlloc(_playerShip.Position, range * 1.5f, colliderCache);
 		
 		float bestScore = 0;
 		
-		for(int i = 0; i < num; i++)
+		for(int i = 0; i < hitCount; i++)
 		{
 			Health h = colliderCache[i].GetComponent<Health>();
 			if(h != null && h.IsAlive)
@@ -860,12 +860,12 @@ public class InputController : MonoBehaviour
 			{
 				Vector3 mapPos = CameraController.MapPosition;
 			
-				int num =  Physics.OverlapSphereNonAlloc(mapPos, 5f, colliderCache, Manager<MapManager>.Instance.mapMask);
+				int hitCount =  Physics.OverlapSphereNonAlloc(mapPos, 5f, colliderCache, Manager<MapManager>.Instance.mapMask);
 				
 				float bestScore = float.MaxValue;
 				MapIcon bestIcon = null;
 				
-				for(int i = 0; i < num; i++)
+				for(int i = 0; i < hitCount; i++)
 				{
 					NexusIcon icon = colliderCache[i].GetComponentInParent<NexusIcon>();
 					if(icon != null && icon.IsVisible)

@@ -72,7 +72,7 @@ public class PrefabFactory : SerializedMonoBehaviour
         }
         else
         {
-            return (GameObject)GameObject.Instantiate(lookup[name]);
+            return GameObject.Instantiate(lookup[name]);
         }
     }
 

@@ -59,9 +59,7 @@ public class PrefabSelector : MonoBehaviour
         if(lookup == null)
             Initialize();
 
-        var result = selector.ChooseElement();
-
-        return result;
+        return selector.ChooseElement();
     }
 
     public GameObject RandomPrefab(System.Random rand)
@@ -71,9 +69,7 @@ public class PrefabSelector : MonoBehaviour
 
         // Takes one draw from the caller's generator, so a seeded generator gives a repeatable
         // pick.
-        var result = selector.ChooseElement(rand.NextDouble());
-
-        return result;
+        return selector.ChooseElement(rand.NextDouble());
     }
 }
 

@@ -35,10 +35,10 @@ public class GameCreator : MonoBehaviour
 	{
 		GameData gameData = new GameData();
 		
-		int s = seed;
+		int startSeed = seed;
 		if (randomSeed)
 		{
-			s = UnityEngine.Random.Range(0, int.MaxValue);
+			startSeed = UnityEngine.Random.Range(0, int.MaxValue);
 		}
 
 		bool validated = false;
@@ -47,7 +47,7 @@ public class GameCreator : MonoBehaviour
 		{
 			gameData = new GameData();
 			// Each retry uses the next seed, so a given start seed always gives the same results.
-			gameData.initialSeed = s + i;
+			gameData.initialSeed = startSeed + i;
 			UniverseGenerator.CreateUniverse(gameData.initialSeed, gameData);
 			
 			validated = UniverseGenerator.ValidateUniverse(gameData);

@@ -50,25 +50,25 @@ public class MissionLocalizationSource : LocalizationSource {
                 }
 
                 if (n is MissionLogEntry) {
-                    MissionLogEntry m = n as MissionLogEntry;
+                    MissionLogEntry logEntry = n as MissionLogEntry;
 
-                    if (!string.IsNullOrEmpty(m.title)) {
+                    if (!string.IsNullOrEmpty(logEntry.title)) {
                         // Log entry keys include the node id, so the same logId in two nodes still
                         // gets two keys.
-                        string symbol = string.Format("{0}.{1}_{2}_TITLE", sourceId, m.logId, m.nodeId);
+                        string symbol = string.Format("{0}.{1}_{2}_TITLE", sourceId, logEntry.logId, logEntry.nodeId);
                         if (keys.ContainsKey(symbol)) {
                             Debug.LogWarning("Duplicate key: "+symbol);
                         } else {
-                            keys[symbol] = m.title;
+                            keys[symbol] = logEntry.title;
                         }
                     }
 
-                    if (!string.IsNullOrEmpty(m.details)) {
-                        string symbol = string.Format("{0}.{1}_{2}_TEXT", sourceId, m.logId, m.nodeId);
+                    if (!string.IsNullOrEmpty(logEntry.details)) {
+                        string symbol = string.Format("{0}.{1}_{2}_TEXT", sourceId, logEntry.logId, logEntry.nodeId);
                         if (keys.ContainsKey(symbol)) {
                             Debug.LogWarning("Duplicate key: "+symbol);
                         } else {
-                            keys[symbol] = m.details;
+                            keys[symbol] = logEntry.details;
                         }
                     }
                 }
@@ -102,22 +102,22 @@ public class MissionLocalizationSource : LocalizationSource {
             null);
 
         string key = string.Format("{0}.{1}_TITLE", sourceId, original.localizationSymbol);
-        string s = LocalizationManager.GetLocalizedText(key, true);
-        if (s != null) {
-            localized.title = s;
+        string translation = LocalizationManager.GetLocalizedText(key, true);
+        if (translation != null) {
+            localized.title = translation;
         }
 
         localized.localizationSymbol = string.Format("{0}.{1}", sourceId, original.localizationSymbol);
         key = string.Format("{0}.{1}_TEXT", sourceId, original.localizationSymbol);
-        s = LocalizationManager.GetLocalizedText(key, true);
-        if (s != null) {
-            localized.text = s;
+        translation = LocalizationManager.GetLocalizedText(key, true);
+        if (translation != null) {
+            localized.text = translation;
         }
 
         key = string.Format("{0}.{1}_EXTRA", sourceId, original.localizationSymbol);
-        s = LocalizationManager.GetLocalizedText(key, true);
-        if (s != null) {
-            localized.extra = s;
+        translation = LocalizationManager.GetLocalizedText(key, true);
+        if (translation != null) {
+            localized.extra = translation;
         }
 
         // Display time grows with text length. For example, 100 characters gives 8 + 11 = 19
@@ -142,7 +142,6 @@ public class MissionLocalizationSource : LocalizationSource {
 
     public string LocalizeStationNotice(MissionGraph mission, int nodeId) {
         string key = string.Format("{0}.{1}_NOTICE_{2}", sourceId, mission.name, nodeId);
-        string text = LocalizationManager.GetLocalizedText(key, true);
-        return text;
+        return LocalizationManager.GetLocalizedText(key, true);
     }
 }

@@ -115,14 +115,14 @@ public class WWiseMusicBridge : MonoBehaviour
         }
 
         float closest = float.MaxValue;
-        foreach (PersistentObject obj in GameWorld.ActivePersistents)
+        foreach (PersistentObject persistent in GameWorld.ActivePersistents)
         {
-            if (obj is Ship)
+            if (persistent is Ship)
             {
-                Owner owner = (obj as Ship).Owner;
+                Owner owner = (persistent as Ship).Owner;
                 if (Player.Team.IsEnemy(owner))
                 {
-                    var distance = Vector3.Distance(Player.PlayerPosition, obj.Position);
+                    var distance = Vector3.Distance(Player.PlayerPosition, persistent.Position);
                     if (distance < closest)
                     {
                         closest = distance;

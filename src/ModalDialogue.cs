@@ -112,26 +112,26 @@ public class ModalDialogue : MonoBehaviour
         onOpenComplete.Invoke();
         if (InputController.InputType == InputController.InputDevice.Gamepad)
         {
-            // Despite its name, this flag ends up true when the current selection is valid; a
+            // This flag ends up true when the current selection is valid; a
             // false value triggers a new selection.
-            bool needSelection = true;
+            bool selectionValid = true;
             if (UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject == null)
             {
-                needSelection = false;
+                selectionValid = false;
             }
             else
             {
                 if (!UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.activeInHierarchy)
                 {
-                    needSelection = false;
+                    selectionValid = false;
                 }
                 var currentButton = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.GetComponent<UIButton>();
                 if (currentButton == null || currentButton.Button == null || !currentButton.Button.interactable)
                 {
-                    needSelection = false;
+                    selectionValid = false;
                 }
             }
-            if (!needSelection)
+            if (!selectionValid)
             {
                 UIButton bestSelection = null;
                 var buttons = GetComponentsInChildren<UIButton>();

@@ -140,7 +140,7 @@ public class Player : Manager<Player>, ISaveable<PlayerData>
     {
         // Exponential in morale and clamped: morale 0 gives 1.0, about 70 gives 2.0 and about -70
         // gives 0.5.
-        get { float result = Mathf.Clamp(Mathf.Pow(1.01f, Morale), 0.5f, 2.00f); return result; }
+        get { return Mathf.Clamp(Mathf.Pow(1.01f, Morale), 0.5f, 2.00f); }
     }
 
     public static void JumpToSuperCoordinates(SuperCoordinates coordinates)

@@ -92,22 +92,22 @@ public class SoundManager : Manager<SoundManager>
     {
         get
         {
-            float v = 0;
+            float decibels = 0;
             // Mixer levels are stored in decibels; exp(dB/20) turns them back into a linear slider
             // value, e.g. -6.02 dB gives about 0.74. Silence, -80 dB, reads as 0, so the music
             // volume scaled by it is silent too.
-            Instance.audioMixer.GetFloat("MasterVolume", out v);
-            return v <= -80f ? 0f : Mathf.Exp(v / 20f);
+            Instance.audioMixer.GetFloat("MasterVolume", out decibels);
+            return decibels <= -80f ? 0f : Mathf.Exp(decibels / 20f);
         }
         set
         {
-            float v2 = -80f;
+            float decibels = -80f;
             // Zero or negative slider values map to -80 dB, the mixer's silence, because Log(0) is
             // negative infinity; IsMuted mutes by setting zero.
             if (value > 0)
-                v2 = Mathf.Log(value) * 20f;
+                decibels = Mathf.Log(value) * 20f;
 
-            Instance.audioMixer.SetFloat("MasterVolume", v2);
+            Instance.audioMixer.SetFloat("MasterVolume", decibels);
 
             //set music volume using the master volume as an offset
             MusicVolume = MusicVolume;
@@ -135,17 +135,17 @@ public class SoundManager : Manager<SoundManager>
     {
         get
         {
-            float v = 0;
-            Instance.audioMixer.GetFloat("GameVolume", out v);
-            return Mathf.Exp(v / 20f);
+            float decibels = 0;
+            Instance.audioMixer.GetFloat("GameVolume", out decibels);
+            return Mathf.Exp(decibels / 20f);
         }
         set
         {
-            float v2 = -80f;
+            float decibels = -80f;
             if (value > 0)
-                v2 = Mathf.Log(value) * 20f;
+                decibels = Mathf.Log(value) * 20f;
 
-            Instance.audioMixer.SetFloat("GameVolume", v2);
+            Instance.audioMixer.SetFloat("GameVolume", decibels);
         }
     }
 
@@ -154,17 +154,17 @@ public class SoundManager : Manager<SoundManager>
     {
         get
         {
-            float v = 0;
-            Instance.audioMixer.GetFloat("UIVolume", out v);
-            return Mathf.Exp(v / 20f);
+            float decibels = 0;
+            Instance.audioMixer.GetFloat("UIVolume", out decibels);
+            return Mathf.Exp(decibels / 20f);
         }
         set
         {
-            float v2 = -80f;
+            float decibels = -80f;
             if (value > 0)
-                v2 = Mathf.Log(value) * 20f;
+                decibels = Mathf.Log(value) * 20f;
 
-            Instance.audioMixer.SetFloat("UIVolume", v2);
+            Instance.audioMixer.SetFloat("UIVolume", decibels);
         }
     }
 
@@ -383,8 +383,7 @@ public class SoundManager : Manager<SoundManager>
             _musicState = best;
             if (wwiseBridge != null && musicEvents.ContainsKey(_musicState))
             {
-                string event2 = musicEvents[_musicState];
-                wwiseBridge.WWiseEvent(event2);
+                wwiseBridge.WWiseEvent(musicEvents[_musicState]);
             }
         }
 

@@ -239,7 +239,6 @@ public class GameManager : Manager<GameManager>, ISaveable<GameData> {
     /// </summary>
     public static System.DateTime GetGameDate(int offset = 0)
     { 
-        GameManager gameManager = Instance;
         var startDate = new System.DateTime(Instance.gameStartDate.year, Instance.gameStartDate.month, Instance.gameStartDate.day);
         double advance = offset * (86400f / SECONDS_PER_DAY);
         startDate = startDate.AddSeconds(advance);
@@ -522,12 +521,10 @@ public class GameManager : Manager<GameManager>, ISaveable<GameData> {
         
         // TypeNameHandling.Auto writes "$type" only where a runtime type differs from the declared
         // type, which lets subclasses such as StarData round-trip.
-        var json = JsonConvert.SerializeObject(
+        return JsonConvert.SerializeObject(
             gameData, Formatting.Indented,
             new JsonSerializerSettings {TypeNameHandling = TypeNameHandling.Auto}
         );
-
-        return json;
     }
 
     /// <summary>
@@ -590,9 +587,8 @@ public class GameManager : Manager<GameManager>, ISaveable<GameData> {
         {
             CheckSaveTypes(JToken.Parse(json));
         }
-        var gameData = JsonConvert.DeserializeObject<GameData>(json,
+        return JsonConvert.DeserializeObject<GameData>(json,
             new JsonSerializerSettings {TypeNameHandling = TypeNameHandling.Auto});
-        return gameData;
     }
 
     /// <summary>

@@ -23,7 +23,6 @@ public class EndGameCreditEntity : MonoBehaviour
         float depthRatio = endGame.GetDepthRatio(transform.position.y);
         // At depth ratio 0.25 the alpha is 0.5; beyond the far plane the ratio exceeds 1 and alpha
         // goes negative.
-        float f = 1 - Mathf.Sqrt(depthRatio);
-        canvasGroup.alpha = f;
+        canvasGroup.alpha = 1 - Mathf.Sqrt(depthRatio);
     }
 }

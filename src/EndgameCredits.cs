@@ -72,8 +72,7 @@ public class Endgame : MonoBehaviour
 			else
 			{
 				// initial delay plus one period per credit plus time for the last one to pass
-				float duration = initialCreditDelay + creditsArray.Length * CreditPeriod + 30.0f;
-				return duration;
+				return initialCreditDelay + creditsArray.Length * CreditPeriod + 30.0f;
 			}
 		}
 	}
@@ -110,9 +109,9 @@ public class Endgame : MonoBehaviour
 		timer += Time.unscaledDeltaTime;
 		foreach (Transform t in starContainer)
 		{
-			float f = (-t.transform.position.y - minDepth ) / (maxDepth - minDepth);
-			float s = Mathf.Lerp(nearSpeed, farSpeed, f);
-			t.transform.position += Vector3.up * s * Time.deltaTime;
+			float depthRatio = (-t.transform.position.y - minDepth ) / (maxDepth - minDepth);
+			float speed = Mathf.Lerp(nearSpeed, farSpeed, depthRatio);
+			t.transform.position += Vector3.up * speed * Time.deltaTime;
 			
 			// Objects are removed once they pass the near plane at -minDepth.
 			if (t.transform.position.y >= -minDepth)
@@ -123,9 +122,9 @@ public class Endgame : MonoBehaviour
 		
 		foreach (Transform t in creditContainer)
 		{
-			float f = (-t.transform.position.y - minDepth ) / (maxDepth - minDepth);
-			float s = Mathf.Lerp(nearSpeed, farSpeed, f);
-			t.transform.position += Vector3.up * s * Time.deltaTime;
+			float depthRatio = (-t.transform.position.y - minDepth ) / (maxDepth - minDepth);
+			float speed = Mathf.Lerp(nearSpeed, farSpeed, depthRatio);
+			t.transform.position += Vector3.up * speed * Time.deltaTime;
 
 			if (t.transform.position.y >= -minDepth)
 			{
@@ -191,26 +190,26 @@ public class Endgame : MonoBehaviour
 		GameObject go = Instantiate(Selector.RandomPrefab(), creditContainer);
 		go.transform.position = pos;
 
-		EndGameCreditEntity credits = go.GetComponent<EndGameCreditEntity>();
-		if (credits != null)
+		EndGameCreditEntity creditEntity = go.GetComponent<EndGameCreditEntity>();
+		if (creditEntity != null)
 		{
 			// The earlier return makes this always true.
 			if (index < creditsArray.Length)
 			{
-				credits.text.text = creditsArray[index].Trim();
+				creditEntity.text.text = creditsArray[index].Trim();
 			}
 			else
 			{
-				credits.text.text = string.Empty;
+				creditEntity.text.text = string.Empty;
 			}
 
 			if (index < anomalyImages.Count)
 			{
-				credits.image.sprite = anomalyImages[index];
+				creditEntity.image.sprite = anomalyImages[index];
 			}
 			else
 			{
-				credits.image.sprite = null;
+				creditEntity.image.sprite = null;
 			}
 
 			// Only advances when the prefab has a credit component, so a prefab without one does

@@ -147,8 +147,7 @@ public class ConversationManager : Manager<ConversationManager>, ISaveable<Conve
 	}
 
 	public double GetDisposition() {
-		double disp = TeamManager.GetTeam(conversantTeam).GetDisposition(TeamId.PLAYER);
-		return disp;
+		return TeamManager.GetTeam(conversantTeam).GetDisposition(TeamId.PLAYER);
 	}
 
 	public double GetLocalThreat(double range) {

@@ -582,9 +582,7 @@ public class InteractionManager : Manager<InteractionManager>, ISaveable<List<In
 
         // Uses the x and z map axes with one decimal place. For example, (12.34, 0, 5.0) gives
         // "12.3 x 5.0".
-        string s = string.Format("{0:0.0} x {1:0.0}", coordinates.MapCoordinates.x, coordinates.MapCoordinates.z);
-
-        return s;
+        return string.Format("{0:0.0} x {1:0.0}", coordinates.MapCoordinates.x, coordinates.MapCoordinates.z);
     }
 
     public void SetObjective(string persistentId)
@@ -665,9 +663,7 @@ public class InteractionManager : Manager<InteractionManager>, ISaveable<List<In
             return 0;
         }
 
-        double value = Player.PlayerShip.Commodities.GetCurrent(c);
-
-        return value;
+        return Player.PlayerShip.Commodities.GetCurrent(c);
     }
 
     public void Give(string commodity, double amount)

@@ -51,8 +51,7 @@ public class MissionLogEntry : MissionNode
         // Only attracting entries notify the player with a message and sound.
         if (attract)
         {
-            string logMessage = string.Format("Mission log entry updated");
-            GameUIManager.LogMessage(logMessage);
+            GameUIManager.LogMessage("Mission log entry updated");
             SoundManager.PlayUI(UISound.DETECTION);
         }
         MoveNext();

@@ -90,9 +90,7 @@ public class Team : MonoBehaviour
         get
         {
             if (beamEffectPrefab == null) return null;
-            var instance = PoolingManager.GetInstance(beamEffectPrefab.name).GetComponent<BeamEffect>();
-
-            return instance;
+            return PoolingManager.GetInstance(beamEffectPrefab.name).GetComponent<BeamEffect>();
         }
     }
 

@@ -136,8 +136,7 @@ public class WelderArtifact : PersistentLocation {
 			// appear two thirds of the time.
 			if (impactPrefab != null && Random.Range(0.0f, 1.5f) < downUtil / peakDamage) {
 				GameObject impact = PoolingManager.GetInstance(impactPrefab);
-				Quaternion q = Quaternion.LookRotation(direction);
-				impact.transform.rotation = q;
+				impact.transform.rotation = Quaternion.LookRotation(direction);
 				impact.transform.position = hitPoint;
 			}
 		}

@@ -38,11 +38,11 @@ public class MissionLogPanel : ShipAreaPanel
     {
         if(InputController.InputType == InputController.InputDevice.Gamepad)
         {
-            float x = Input.GetAxis("Right Stick Y Axis");
+            float stickY = Input.GetAxis("Right Stick Y Axis");
             // The scroll speed is scaled by the content height, so it covers about 500 units per
             // second whatever the log length. The result is then clamped to the 0 to 1 range the
             // ScrollRect uses.
-            logScrollRect.verticalNormalizedPosition -= x * Time.unscaledDeltaTime * 500f / logScrollRect.content.rect.height;
+            logScrollRect.verticalNormalizedPosition -= stickY * Time.unscaledDeltaTime * 500f / logScrollRect.content.rect.height;
 
             if (logScrollRect.verticalNormalizedPosition < 0) logScrollRect.verticalNormalizedPosition = 0;
             if (logScrollRect.verticalNormalizedPosition > 1) logScrollRect.verticalNormalizedPosition = 1;
@@ -198,22 +198,22 @@ public class MissionLogPanel : ShipAreaPanel
             LogItem item = logs[i];
             if(item.ShowInMissionLog)
             {
-                MissionSummaryButton use;
+                MissionSummaryButton row;
                 // Rows are created once per log id and reused after that. A row that has been
                 // destroyed is created again.
                 if (!entryLookUp.ContainsKey(item.id) || entryLookUp[item.id] == null)
                 {
-                    use = GameObject.Instantiate(summaryButtonPrototype, logContainer, false);
-                    use.gameObject.SetActive(true);
-                    use.LogData = item;
-                    entryLookUp[item.id] = use;
+                    row = GameObject.Instantiate(summaryButtonPrototype, logContainer, false);
+                    row.gameObject.SetActive(true);
+                    row.LogData = item;
+                    entryLookUp[item.id] = row;
                 } else
                 {
-                    use = entryLookUp[item.id];
-                    use.LogData = item;
+                    row = entryLookUp[item.id];
+                    row.LogData = item;
                 }
-                use.position = position;
-                use.transform.SetSiblingIndex(position);
+                row.position = position;
+                row.transform.SetSiblingIndex(position);
                 position++;
             }
         }

@@ -41,8 +41,8 @@ public class NavigatorMission : MissionGraph {
         // This runs on every SlowUpdate once the tech is held, so the marking must tolerate
         // repeats.
         if (Player.PlayerHasTech("NEXUS_NAVIGATOR")) {
-            foreach (var survey in discoveredGatewayIds) {
-                GameWorld.MarkDiscovered(survey);
+            foreach (var gatewayId in discoveredGatewayIds) {
+                GameWorld.MarkDiscovered(gatewayId);
             }
         }
     }

@@ -11,11 +11,11 @@ public class SpawnEncounter : MissionNode
 
         // The node waits here until the target persistent exists, and then spawns the encounter in
         // that object's sector.
-        PersistentObject obj = GameWorld.GetPersistent(targetId);
+        PersistentObject target = GameWorld.GetPersistent(targetId);
 
-        if (obj != null)
+        if (target != null)
         {
-            encounter.SpawnEncounter(obj.Sector, obj);
+            encounter.SpawnEncounter(target.Sector, target);
             MoveNext();
         }
     }

@@ -21,7 +21,7 @@ public class SpawnInPlayerPath : MissionNode
             GameObject prefab = this.possibleObjects[Random.Range(0, this.possibleObjects.Count)];
             if (prefab != null)
             {
-                GameObject obj = GameObject.Instantiate(prefab, Manager<GameManager>.Instance.transients);
+                GameObject spawned = GameObject.Instantiate(prefab, Manager<GameManager>.Instance.transients);
                 Vector3 pos = Player.PlayerPosition + Player.PlayerShip.transform.forward * this.distance;
 
                 // A tiny angle is treated as zero, so the plain forward vector is used without a
@@ -37,7 +37,7 @@ public class SpawnInPlayerPath : MissionNode
                 pos += Random.insideUnitSphere * this.spread;
                 pos.y = 0;
 
-                obj.transform.position = pos;
+                spawned.transform.position = pos;
             }
         }
 

@@ -82,7 +82,7 @@ public class SpawnRandomPoint : MissionNode
         }
 
         // create the object and put it somewhere
-        PersistentObject spwned = GameWorld.SpawnPersistent(persistentPrefab.prefabName, GameWorld.PlayerSector, null);
+        PersistentObject spawned = GameWorld.SpawnPersistent(persistentPrefab.prefabName, GameWorld.PlayerSector, null);
 
         // get a random distance from the player
         float spawnDistance = Random.Range(minPlayerDistance, maxPlayerDistance);
@@ -94,7 +94,7 @@ public class SpawnRandomPoint : MissionNode
         pos.z += Mathf.Sin(angle) * spawnDistance;
 
         // set it
-        spwned.transform.position = pos;
+        spawned.transform.position = pos;
 
         MoveNext();
     }

@@ -130,11 +130,11 @@ public class WelderArtifact : PersistentLocation {
 			// Damage falls off linearly from peakDamage at the emitter to zero at the beam's tip.
 			// For example, peak 50 at half the length gives 25 per second. It uses the target's
 			// centre, not the hit point.
-			var downUtil = Mathf.Lerp(peakDamage, 0, dist / CurrentLength);
-			hitHealth.TakeDamage(downUtil * Time.deltaTime, null);
-			// Impact effects spawn with probability downUtil/1.5 relative to peak. At peak they
+			var damagePerSecond = Mathf.Lerp(peakDamage, 0, dist / CurrentLength);
+			hitHealth.TakeDamage(damagePerSecond * Time.deltaTime, null);
+			// Impact effects spawn with probability damagePerSecond/1.5 relative to peak. At peak they
 			// appear two thirds of the time.
-			if (impactPrefab != null && Random.Range(0.0f, 1.5f) < downUtil / peakDamage) {
+			if (impactPrefab != null && Random.Range(0.0f, 1.5f) < damagePerSecond / peakDamage) {
 				GameObject impact = PoolingManager.GetInstance(impactPrefab);
 				impact.transform.rotation = Quaternion.LookRotation(direction);
 				impact.transform.position = hitPoint;

@@ -35,8 +35,8 @@ public class KeyDiscovered : MissionNode
         }
         else if (crewMessageTimer < minPromptDelay)
         {
-            // Adds 0.5 per slow tick, assuming that interval; default 3 needs six free ticks.
-            crewMessageTimer += 0.5f;
+            // Adds one slow-tick interval per tick; default 3 needs six free ticks.
+            crewMessageTimer += MissionManager.SLOW_UPDATE;
             return;
         }
 

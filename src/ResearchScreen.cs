@@ -10,10 +10,10 @@ using UnityEngine;
 public class ResearchScreen : StationScreen
 {
     /// <summary>
-    /// The player's home faction (TeamId 300) shares the player's research; Lua Respec takes a
+    /// The player's home faction (STARCOM) shares the player's research; Lua Respec takes a
     /// refunded tech back from both teams.
     /// </summary>
-    const TeamId HOME_FACTION = (TeamId)300;
+    const TeamId HOME_FACTION = TeamId.STARCOM;
 
     public List<TechBranch> branches = new List<TechBranch>();
     [Tooltip("Source of the localized tech names and descriptions; without one the asset texts show")]

@@ -14,7 +14,6 @@ public class ReplacePersistent : MissionNode
         PersistentObject original = GameWorld.GetPersistent(persistentId);
         if (original != null)
         {
-            Transform parent = original.transform.parent;
             // Deactivated first so it vanishes this frame; its game object goes at the frame's end.
             original.gameObject.SetActive(false);
             Destroy(original.gameObject);

@@ -64,7 +64,7 @@ public class SpawnRandomPoint : MissionNode
 
             if (persistent is Star)
             {
-                star = persistent as Star;
+                star = persistent;
             }
         }
 

@@ -51,8 +51,8 @@ public class DysonTransition : GameTransition
             case DysonTransition.State.ZOOM:
                 float t = this.zoomCurve.Evaluate( this.timer / this.zoomDuration );
                 Player.PlayerShip.transform.position = Vector3.Lerp( playerStart, zoomTarget.position, t );
-                Vector3 vector3 = Player.PlayerShip.transform.position;
-                float newElevation = Mathf.Lerp( startElevation, vector3.y + 50, t );
+                Vector3 shipPosition = Player.PlayerShip.transform.position;
+                float newElevation = Mathf.Lerp( startElevation, shipPosition.y + 50, t );
                 Manager<Player>.Instance.cameraController.JumpToElevation( newElevation );
                 float animationTime = 2f;
                 // The fade to white fires once after maskDelay; the else means the zoom end is
@@ -95,7 +95,7 @@ public class DysonTransition : GameTransition
     {
         GameManager.ClearTransition();
         GameManager.QuickSave();
-        UnityEngine.Object.Destroy( (Object)this.gameObject );
+        UnityEngine.Object.Destroy( this.gameObject );
     }
 
     private enum State

@@ -167,11 +167,11 @@ public abstract class Planet : PersistentObject
 
                 if(atmosphereRenderer != null)
                 {
-                    Color col = Color.Lerp(atmosphereScatter, Color.black, fade);
-                    atmosphereRenderer.material.SetColor("_Color", col);
+                    Color scatterColor = Color.Lerp(atmosphereScatter, Color.black, fade);
+                    atmosphereRenderer.material.SetColor("_Color", scatterColor);
 
-                    Color col2 = Color.Lerp(atmosphereGlow, Color.black, fade);
-                    atmosphereRenderer.material.SetColor("_InnerRingColor", col2);
+                    Color glowColor = Color.Lerp(atmosphereGlow, Color.black, fade);
+                    atmosphereRenderer.material.SetColor("_InnerRingColor", glowColor);
                 }
 
                 return;

@@ -38,10 +38,10 @@ public class PlanetIcon : MapIcon {
             }
             else if (state == PlanetInteractionState.SURVEY_COMPLETE || state == PlanetInteractionState.SURVEY_INCOMPLETE) {
                 if (!string.IsNullOrEmpty(anomaly)) {
-                    var pa = AnomalyManager.GetAnomaly(anomaly);
-                    if (pa != null) {
-                        tipData.text = pa.name;
-                        tipData.image = pa.image;
+                    var planetAnomaly = AnomalyManager.GetAnomaly(anomaly);
+                    if (planetAnomaly != null) {
+                        tipData.text = planetAnomaly.name;
+                        tipData.image = planetAnomaly.image;
                     }
                 }
                 else {

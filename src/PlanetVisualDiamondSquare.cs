@@ -52,8 +52,8 @@ public class PlanetVisualDiamondSquare : MonoBehaviour
 		// The atmosphere is lit from a point on the Y axis at this object's height, updated every
 		// frame.
 		int sunPosId = Shader.PropertyToID("_SunPos");
-		Vector3 p = new Vector3(0, transform.position.y, 0);
-		atmosphereRenderer.material.SetVector(sunPosId, p);
+		Vector3 sunPosition = new Vector3(0, transform.position.y, 0);
+		atmosphereRenderer.material.SetVector(sunPosId, sunPosition);
 	}
 
 

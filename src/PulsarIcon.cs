@@ -40,8 +40,8 @@ public class PulsarIcon : MapIcon {
 
     public override void LoadFromData (SuperCoordinates sectorCoord, PersistentData data, PersistentObject prefab) {
         base.LoadFromData(sectorCoord, data, prefab);
-        Pulsar p = (Pulsar)prefab;
-        InitFromPrefab(p);
+        Pulsar pulsarPrefab = (Pulsar)prefab;
+        InitFromPrefab(pulsarPrefab);
         period = ((PulsarData)data).period;
     }
 

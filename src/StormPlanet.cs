@@ -18,11 +18,11 @@ public class StormPlanet : Planet
         localPlanetMaterial = new Material(planetRenderer.sharedMaterial);
         System.Random random = new System.Random(seed);
 
-        var c = specColor.Evaluate((float)random.NextDouble());
-        localPlanetMaterial.SetColor("_SpecColor", c);
+        var spec = specColor.Evaluate((float)random.NextDouble());
+        localPlanetMaterial.SetColor("_SpecColor", spec);
 
-        var l = lightningColor.Evaluate((float)random.NextDouble());
-        localPlanetMaterial.SetColor("_LightningColor", l);
+        var lightning = lightningColor.Evaluate((float)random.NextDouble());
+        localPlanetMaterial.SetColor("_LightningColor", lightning);
 
         planetRenderer.sharedMaterial = localPlanetMaterial;
     }

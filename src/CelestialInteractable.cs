@@ -53,12 +53,12 @@ public class CelestialInteractable : Interactable, IPersistentComponent
                 return 0f;
             }
 
-            float p = base.InteractPriority;
+            float priority = base.InteractPriority;
             if (state == InteractionState.SURVEY_COMPLETE)
             {
-                p /= 2f;
+                priority /= 2f;
             }
-            return p;
+            return priority;
         }
     }
 

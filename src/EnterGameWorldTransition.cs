@@ -40,11 +40,11 @@ public class EnterGameWorldTransition : SceneTransition
         {
             // Tips rotate in order across launches using a counter saved in PlayerPrefs; it is 0
             // on the first run.
-            int n = PlayerPrefs.GetInt("LOAD_NUMBER");
-            int ind = n % loadingTips.Count;
-            tipText.text = loadingTips[ind];
-            n++;
-            PlayerPrefs.SetInt("LOAD_NUMBER", n);
+            int loadNumber = PlayerPrefs.GetInt("LOAD_NUMBER");
+            int tipIndex = loadNumber % loadingTips.Count;
+            tipText.text = loadingTips[tipIndex];
+            loadNumber++;
+            PlayerPrefs.SetInt("LOAD_NUMBER", loadNumber);
         }
     }
     

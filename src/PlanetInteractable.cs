@@ -77,15 +77,15 @@ public class PlanetInteractable : Interactable
 				return 0f;
             }
 
-            float p = 1 - (dist / (radius * 2));
+            float priority = 1 - (dist / (radius * 2));
 
             if(state == PlanetInteractionState.SURVEY_COMPLETE)
             {
                 // Halved after the survey is done, so nearer unfinished planets win focus.
-                p /= 2f;
+                priority /= 2f;
             }
 
-            return p;
+            return priority;
         }
     }
 

@@ -43,7 +43,7 @@ public class SurveyLander : MonoBehaviour
 
     void Update()
     {
-        float mags = 0f;
+        float distance = 0f;
         timer += Time.deltaTime;
 
         // Either end vanishing ends the trip at once; no landed or returned callback fires in that
@@ -65,10 +65,10 @@ public class SurveyLander : MonoBehaviour
 
                 transform.position += transform.forward * speed * Time.deltaTime;
 
-                mags = Vector3.Distance(transform.position, farPoint);
+                distance = Vector3.Distance(transform.position, farPoint);
                 // The 6 second cap guarantees progress even if the turn rate is too low to ever
                 // reach within 10 units.
-                if (mags < 10f || timer > 6f)
+                if (distance < 10f || timer > 6f)
                 {
                     state = LanderState.LANDING_IN;
                     timer = 0f;
@@ -86,8 +86,8 @@ public class SurveyLander : MonoBehaviour
 
                 transform.position += transform.forward * speed * Time.deltaTime;
 
-                mags = Vector3.Distance(transform.position, pos);
-                if (mags < 15f || timer > 6f)
+                distance = Vector3.Distance(transform.position, pos);
+                if (distance < 15f || timer > 6f)
                 {
                     state = LanderState.LANDED;
                     timer = 0f;
@@ -114,8 +114,8 @@ public class SurveyLander : MonoBehaviour
 
                 transform.position += transform.forward * speed * Time.deltaTime;
 
-                mags = Vector3.Distance(transform.position, farPoint);
-                if (mags < 10f || timer > 6f)
+                distance = Vector3.Distance(transform.position, farPoint);
+                if (distance < 10f || timer > 6f)
                 {
                     state = LanderState.RETURNING_IN;
                     timer = 0f;
@@ -130,7 +130,7 @@ public class SurveyLander : MonoBehaviour
 
                 transform.position += transform.forward * speed * Time.deltaTime;
 
-                mags = Vector3.Distance(transform.position, ship.Position);
+                distance = Vector3.Distance(transform.position, ship.Position);
 
                 // Speed up as we approach the ship
                 turnRate *= 1.01f;
@@ -138,7 +138,7 @@ public class SurveyLander : MonoBehaviour
                 if (speed > 500f) { speed = 500f; }
 
                 // The 8 second cap lets a lander that keeps circling the ship still finish.
-                if (mags < 5f || timer > 8f)
+                if (distance < 5f || timer > 8f)
                 {
                     // LanderReturn switches state to RETURNED first, so this branch and the
                     // returned callback run only once.

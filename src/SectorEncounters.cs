@@ -106,10 +106,10 @@ public class SectorEncounters : MonoBehaviour
         spawnLocations = new List<PersistentObject>();
         foreach (Transform child in this.transform)
         {
-            PersistentObject obj = child.GetComponent<PersistentObject>();
-            if (obj is Planet)
+            PersistentObject persistent = child.GetComponent<PersistentObject>();
+            if (persistent is Planet)
             {
-                spawnLocations.Add(obj);
+                spawnLocations.Add(persistent);
             }
         }
     }

@@ -73,9 +73,9 @@ public class WanderingEncounters : PersistentObject
                     if (encounter != null)
                     {
                         List<PersistentObject> objects = encounter.SpawnEncounter(this.Sector, this);
-                        foreach (PersistentObject obj in objects)
+                        foreach (PersistentObject spawned in objects)
                         {
-                            wanderingIds.Add(obj.persistentId);
+                            wanderingIds.Add(spawned.persistentId);
                         }
                     }
                 }
@@ -89,10 +89,10 @@ public class WanderingEncounters : PersistentObject
         base.LoadFromData(data);
 
         // Cast throws if the data was saved by another type.
-        WanderingEncountersData ed = (WanderingEncountersData) data;
+        WanderingEncountersData wanderingData = (WanderingEncountersData) data;
         // Ids are saved so a group spawned before saving still blocks a new spawn after loading.
-        wanderingIds = ed.wanderingIds;
-        minPlayerDist = ed.minPlayerDist;
+        wanderingIds = wanderingData.wanderingIds;
+        minPlayerDist = wanderingData.minPlayerDist;
     }
 
     public override PersistentData GetSaveData()

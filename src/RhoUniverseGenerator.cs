@@ -67,10 +67,10 @@ public class RhoUniverseGenerator : UniverseGenerator
             int x = (int)(sdStart.ux + Mathf.Cos(angle) * (rad + err));
             int z = (int)(sdStart.uz + Mathf.Sin(angle) * (rad + err));
             
-            Vector2 delta = new Vector2(x, z);
+            Vector2 candidate = new Vector2(x, z);
             // Points within minSpacing of the previous accepted sector are skipped; coordinates
             // truncate to integers.
-            if (Vector2.Distance(delta, lastSector) < minSpacing)
+            if (Vector2.Distance(candidate, lastSector) < minSpacing)
             {
                 continue; // Try another one
             }
@@ -80,7 +80,7 @@ public class RhoUniverseGenerator : UniverseGenerator
             sector.uz = z;
             ValidateIds(sector);
             gameData.SetSectorData(sector);
-            lastSector = delta;
+            lastSector = candidate;
             
             count += 1;
             if (count >= mainBranchLength)
@@ -113,31 +113,31 @@ public class RhoUniverseGenerator : UniverseGenerator
                 Vector3 b = ChooseNexusLocation(lastSector, sectorData, true);
                 
                 // Create the nexus from last to current sector
-                WarpNexusData warpData = (warpNexusPrefab.GetSaveData() as WarpNexusData);
-                warpData.x = a.x;
-                warpData.z = a.z;
-                warpData.coordinates =
-                    new SuperCoordinates(sectorData.universe, sectorData.ux, sectorData.uz, warpData.x, warpData.z);
-                warpData.isLandmark = true;
+                WarpNexusData outboundData = (warpNexusPrefab.GetSaveData() as WarpNexusData);
+                outboundData.x = a.x;
+                outboundData.z = a.z;
+                outboundData.coordinates =
+                    new SuperCoordinates(sectorData.universe, sectorData.ux, sectorData.uz, outboundData.x, outboundData.z);
+                outboundData.isLandmark = true;
                 // The ids are built from the sector id and direction so that the pair can find
                 // each other.
-                warpData.persistentId = "Warp Nexus::" + sectorData.SectorId + "::outbound";
-                sectorData.persistents.Add(warpData);
+                outboundData.persistentId = "Warp Nexus::" + sectorData.SectorId + "::outbound";
+                sectorData.persistents.Add(outboundData);
                 
                 // Create the nexus from current to last sector
-                WarpNexusData warpData2 = (warpNexusPrefab.GetSaveData() as WarpNexusData);
-                warpData2.x = b.x;
-                warpData2.z = b.z;
-                warpData2.coordinates =
-                    new SuperCoordinates(lastSector.universe, lastSector.ux, lastSector.uz, warpData2.x, warpData2.z);
-                warpData2.isLandmark = true;
-                warpData2.persistentId = "Warp Nexus::" + lastSector.SectorId + "::inbound";
+                WarpNexusData inboundData = (warpNexusPrefab.GetSaveData() as WarpNexusData);
+                inboundData.x = b.x;
+                inboundData.z = b.z;
+                inboundData.coordinates =
+                    new SuperCoordinates(lastSector.universe, lastSector.ux, lastSector.uz, inboundData.x, inboundData.z);
+                inboundData.isLandmark = true;
+                inboundData.persistentId = "Warp Nexus::" + lastSector.SectorId + "::inbound";
                 
                 // Link the two together
-                warpData.destinationId = warpData2.persistentId;
-                warpData2.destinationId = warpData.persistentId;
+                outboundData.destinationId = inboundData.persistentId;
+                inboundData.destinationId = outboundData.persistentId;
                 
-                lastSector.persistents.Add(warpData2);
+                lastSector.persistents.Add(inboundData);
             }
 
             lastSector = sectorData;
@@ -232,8 +232,7 @@ public class RhoUniverseGenerator : UniverseGenerator
         {
             Vector3 planetPos = new Vector3(nearestPlanet.x, 0, nearestPlanet.z);
             // Takes the midpoint of the planet and the point 500 units toward the destination.
-            Vector3 position = (dir * 500.0f + planetPos) / 2.0f;
-            return position;
+            return (dir * 500.0f + planetPos) / 2.0f;
         }
         
         // Without planets, the point is 500 units toward the destination.

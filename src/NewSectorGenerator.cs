@@ -167,13 +167,13 @@ public class NewSectorGenerator : MonoBehaviour
         }
 
         float angleOffset = (float)random.NextDouble() * Mathf.PI * 2f;
-        float dist2 = 0f;
+        float ringDist = 0f;
 
         for (int i = 0; i < maxRadii; i++)
         {
             // Computed before the skip checks so the random sequence stays the same whatever is
             // skipped.
-            dist2 = (float)((i + 1) * procStar.orbitSpacing + random.NextDouble() * procStar.orbitSpacing);
+            ringDist = (float)((i + 1) * procStar.orbitSpacing + random.NextDouble() * procStar.orbitSpacing);
             angleOffset += UniverseGenerator.Range(-1.2f, 2.5f, random);
             // Chance falls cubically with planets already placed: with 3 of 9 the factor is
             // (2/3)^3, about 0.30, and at 9 it is zero.
@@ -188,9 +188,9 @@ public class NewSectorGenerator : MonoBehaviour
             // shrinks on wider rings so the arc moved stays similar.
             for (int j = 0; placed == null && j < 5f; j++)
             {
-                placed = TryGenerateOrbit(sectorData, procStar, starData, angleOffset, dist2, random);
+                placed = TryGenerateOrbit(sectorData, procStar, starData, angleOffset, ringDist, random);
 
-                angleOffset += (float)(random.NextDouble() * 200f) / dist2;
+                angleOffset += (float)(random.NextDouble() * 200f) / ringDist;
             }
             if (placed != null)
             {
@@ -299,12 +299,12 @@ public class NewSectorGenerator : MonoBehaviour
         returnData.x = x;
         returnData.z = z;
 
-        OrbitData od = (OrbitData) returnData.FindData("Orbit");
-        if (od != null)
+        OrbitData orbitData = (OrbitData) returnData.FindData("Orbit");
+        if (orbitData != null)
         {
-            od.orbittedId = starData.persistentId;
-            od.angle = angle;
-            od.distance = dist;
+            orbitData.orbittedId = starData.persistentId;
+            orbitData.angle = angle;
+            orbitData.distance = dist;
         }
 
         return returnData;

@@ -21,8 +21,7 @@ public abstract class UniverseGenerator : MonoBehaviour
             max = tmp;
         }
         float range = max - min;
-        float value = min + (float)(range * rand.NextDouble());
-        return value;
+        return min + (float)(range * rand.NextDouble());
     }
 
     public static float NormalDistribution(float mean, float stdDeviation, System.Random random)
@@ -33,9 +32,7 @@ public abstract class UniverseGenerator : MonoBehaviour
         float u2 = (float)(1.0 - random.NextDouble());
         float randStdNormal = Mathf.Sqrt(-2f * Mathf.Log(u1)) *
                      Mathf.Sin(2f * Mathf.PI * u2); ;
-        float result = mean + stdDeviation * randStdNormal;
-
-        return result;
+        return mean + stdDeviation * randStdNormal;
     }
 
     // Fisher-Yates shuffle algorithm
@@ -150,8 +147,8 @@ public abstract class UniverseGenerator : MonoBehaviour
             for (int z = uz - 1; z <= uz + 1; z++)
             {
                 var neighborId = SectorData.GetSectorId(universe, x, z);
-                var eval = gameData.GetSectorData(neighborId);
-                if(eval != null)
+                var neighbor = gameData.GetSectorData(neighborId);
+                if(neighbor != null)
                 {
                     count++;
                 }
@@ -185,14 +182,14 @@ public abstract class UniverseGenerator : MonoBehaviour
                     continue;
                 }
 
-                var info = PersistentFactory.GetPrefab(pd.prefabName);
-                if(info == null)
+                var prefab = PersistentFactory.GetPrefab(pd.prefabName);
+                if(prefab == null)
                 {
                     Debug.LogWarning("No prefab: " + pd.prefabName);
                     continue;
                 }
-                if (info.proceduralPOI > 0)
-                    sector.pointsOfInterest += info.proceduralPOI;
+                if (prefab.proceduralPOI > 0)
+                    sector.pointsOfInterest += prefab.proceduralPOI;
 
                 if(pd is PlanetData planetData)
                 {

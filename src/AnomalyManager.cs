@@ -353,9 +353,7 @@ public class AnomalyManager : Manager<AnomalyManager>
     PlanetAnomaly CreateAnomalyAsset(string id)
     {
         // create the anomaly object
-        var asset = ScriptableObject.CreateInstance<PlanetAnomaly>();
-
-        return asset;
+        return ScriptableObject.CreateInstance<PlanetAnomaly>();
     }
 
     /// <summary>

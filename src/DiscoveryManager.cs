@@ -102,8 +102,7 @@ public class DiscoveryManager : Manager<DiscoveryManager>, ISaveable<List<string
     }
 
     public List<string> GetSaveData() {
-        var copy = new List<string>(playerDiscoveries);
-        return copy;
+        return new List<string>(playerDiscoveries);
     }
     #endregion
 }

@@ -136,9 +136,7 @@ public class HexGrid<T> : MonoBehaviour where T : MonoBehaviour, IHexCell
         // Columns with an odd x are moved up by half a row. The != 0 check also covers negative
         // odd x, where % gives -1.
         float vOffset = coord.axialY * verticalSpacing + (coord.axialX % 2 != 0 ? verticalSpacing / 2 : 0);
-        var pos = new Vector3(hOffset, 0, vOffset);
-
-        return pos;
+        return new Vector3(hOffset, 0, vOffset);
     }
 
     protected virtual T AddCellAt(int x, int y)

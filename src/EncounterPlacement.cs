@@ -57,26 +57,26 @@ public class EncounterPlacement : ProceduralPlacement
         return false;
     }
 
-    private void PlaceAt(SectorData sd, PersistentData pd, System.Random random)
+    private void PlaceAt(SectorData sectorData, PersistentData planet, System.Random random)
     {
         // Adds a fixed half point of interest, whatever the prefab's interest value is.
-        sd.pointsOfInterest += 0.5f;
-        sd.procThreatLevel += encounter.ThreatLevel;
+        sectorData.pointsOfInterest += 0.5f;
+        sectorData.procThreatLevel += encounter.ThreatLevel;
         
-        InitialEncounterData ied = encounterPrefab.GetSaveData() as InitialEncounterData;
+        InitialEncounterData encounterData = encounterPrefab.GetSaveData() as InitialEncounterData;
         // The list is replaced so that this placement holds exactly the one chosen encounter.
-        ied.encounters = new System.Collections.Generic.List<EncounterEntry>();
+        encounterData.encounters = new System.Collections.Generic.List<EncounterEntry>();
         
         EncounterEntry entry = new EncounterEntry();
         entry.encounterName = encounter.name;
         entry.frequency = 1;
-        ied.encounters.Add(entry);
+        encounterData.encounters.Add(entry);
 
-        ied.x = pd.x;
-        ied.z = pd.z;
-        ied.persistentId = string.Empty; // Let other code assign it
+        encounterData.x = planet.x;
+        encounterData.z = planet.z;
+        encounterData.persistentId = string.Empty; // Let other code assign it
         
-        sd.persistents.Add(ied);
+        sectorData.persistents.Add(encounterData);
 
         placements += 1;
     }

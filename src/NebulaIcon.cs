@@ -32,7 +32,7 @@ public class NebulaIcon : MapIcon {
     /// </summary>
     void InitFromPrefab (Nebula nebula, float maxRange) {
         visual.GetComponent<Renderer>().material.SetColor("_TintColor", nebula.mapTint);
-        var scale = 2 * maxRange * mapCorrection / 4000f;
+        var scale = 2 * maxRange * mapCorrection / SuperCoordinates.SECTOR_SIZE;
         visual.transform.localScale = new Vector3(scale, scale, scale);
     }
 }

@@ -94,7 +94,7 @@ public class NexusIcon : MapIcon {
     }
 
     void InitFromPrefab (WarpNexus nexus) {
-        var scale = this.scale / 4000f;
+        var scale = this.scale / SuperCoordinates.SECTOR_SIZE;
         visual.transform.localScale = new Vector3(scale, scale, scale);
     }
 

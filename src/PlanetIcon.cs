@@ -109,7 +109,7 @@ public class PlanetIcon : MapIcon {
     /// icon's current alpha.
     /// </summary>
     void InitFromPrefab (Planet planet, float scale) {
-        float planetScale = scaleCorrection * scale / 4000f;
+        float planetScale = scaleCorrection * scale / SuperCoordinates.SECTOR_SIZE;
         visual.transform.localScale = new Vector3(planetScale, planetScale, planetScale);
 
         mapColor = planet.mapTint;

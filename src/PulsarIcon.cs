@@ -46,7 +46,7 @@ public class PulsarIcon : MapIcon {
     }
 
     void InitFromPrefab (Pulsar pulsar) {
-        var scale = this.scale / 4000f;
+        var scale = this.scale / SuperCoordinates.SECTOR_SIZE;
         visual.transform.localScale = new Vector3(scale, scale, scale);
     }
 }

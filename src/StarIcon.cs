@@ -48,7 +48,7 @@ public class StarIcon : MapIcon
 	
 	private void InitFromPrefab(Star star)
 	{
-		float s = scale / 4000;
+		float s = scale / SuperCoordinates.SECTOR_SIZE;
 		visual.transform.localScale = new Vector3(s,s,s);
 		
 		Color c = star.mapTint;

@@ -38,10 +38,10 @@ public class PlanetIcon : MapIcon {
             }
             else if (state == PlanetInteractionState.SURVEY_COMPLETE || state == PlanetInteractionState.SURVEY_INCOMPLETE) {
                 if (!string.IsNullOrEmpty(anomaly)) {
-                    var pa = AnomalyManager.GetAnomaly(anomaly);
-                    if (pa != null) {
-                        tipData.text = pa.name;
-                        tipData.image = pa.image;
+                    var planetAnomaly = AnomalyManager.GetAnomaly(anomaly);
+                    if (planetAnomaly != null) {
+                        tipData.text = planetAnomaly.name;
+                        tipData.image = planetAnomaly.image;
                     }
                 }
                 else {
@@ -109,7 +109,7 @@ public class PlanetIcon : MapIcon {
     /// icon's current alpha.
     /// </summary>
     void InitFromPrefab (Planet planet, float scale) {
-        float planetScale = scaleCorrection * scale / 4000f;
+        float planetScale = scaleCorrection * scale / SuperCoordinates.SECTOR_SIZE;
         visual.transform.localScale = new Vector3(planetScale, planetScale, planetScale);
 
         mapColor = planet.mapTint;

@@ -40,13 +40,13 @@ public class PulsarIcon : MapIcon {
 
     public override void LoadFromData (SuperCoordinates sectorCoord, PersistentData data, PersistentObject prefab) {
         base.LoadFromData(sectorCoord, data, prefab);
-        Pulsar p = (Pulsar)prefab;
-        InitFromPrefab(p);
+        Pulsar pulsarPrefab = (Pulsar)prefab;
+        InitFromPrefab(pulsarPrefab);
         period = ((PulsarData)data).period;
     }
 
     void InitFromPrefab (Pulsar pulsar) {
-        var scale = this.scale / 4000f;
+        var scale = this.scale / SuperCoordinates.SECTOR_SIZE;
         visual.transform.localScale = new Vector3(scale, scale, scale);
     }
 }

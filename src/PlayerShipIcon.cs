@@ -23,7 +23,7 @@ public class PlayerShipIcon : MapIcon {
         }
         set {
             ship = (Ship)value;
-            var scale = this.scale / 4000f;
+            var scale = this.scale / SuperCoordinates.SECTOR_SIZE;
             visual.transform.localScale = new Vector3(scale, scale, scale);
         }
     }

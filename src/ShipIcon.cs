@@ -30,7 +30,7 @@ public class ShipIcon : MapIcon
 	private void Awake()
 	{
 		// Divides the inspector scale by 4000, so the default 50 gives a local scale of 0.0125.
-		float s = scale / 4000;
+		float s = scale / SuperCoordinates.SECTOR_SIZE;
 		visual.transform.localScale = new Vector3(s,s,s);
 	}
 }

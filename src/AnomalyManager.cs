@@ -46,7 +46,7 @@ public class AnomalyManager : Manager<AnomalyManager>
             return null;
         }
 
-        PlanetAnomaly anomaly = null; ;
+        PlanetAnomaly anomaly = null;
         // Keys are asset names, not the Id property, so pass "Ruins" rather than "ANOMALY::Ruins".
         anomalyLookUp.TryGetValue(anomalyId, out anomaly);
 

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Diamond-square height map generator whose output wraps at the edges.
 /// </summary>
-public class DiamondSquare : object
+public class DiamondSquare
 {
     /// <summary>
     /// Builds a grayscale texture from the height map, so its side is 2^scale + 1, for example 65

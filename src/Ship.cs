@@ -496,7 +496,7 @@ public class Ship : PersistentObject, ISecondaryTarget
             }
             else
             {
-                EdgedarTarget.iconColor = Manager<TeamManager>.Instance.friendlyColor; ;
+                EdgedarTarget.iconColor = Manager<TeamManager>.Instance.friendlyColor;
             }
         }
         _speed = Rigid.velocity.magnitude;

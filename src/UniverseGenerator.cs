@@ -31,7 +31,7 @@ public abstract class UniverseGenerator : MonoBehaviour
         float u1 = (float)(1.0 - random.NextDouble());
         float u2 = (float)(1.0 - random.NextDouble());
         float randStdNormal = Mathf.Sqrt(-2f * Mathf.Log(u1)) *
-                     Mathf.Sin(2f * Mathf.PI * u2); ;
+                     Mathf.Sin(2f * Mathf.PI * u2);
         return mean + stdDeviation * randStdNormal;
     }
 

@@ -257,7 +257,7 @@ public class Player : Manager<Player>, ISaveable<PlayerData>
         {
             if (playerVelocity.magnitude > 100f) playerVelocity = playerVelocity.normalized * 100f;
             lastPlayerPosition += playerVelocity * Time.deltaTime;
-            playerVelocity *= MORALE_DECAY_NEGATIVE;
+            playerVelocity *= 0.99f;
         }
 
         if (PlayerShip != null)
